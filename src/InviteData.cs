@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class InviteData 
+{
+    private int inviteNum;
+    private int rewardNum;
+
+	public int InviteNum
+	{
+		get { return inviteNum; }
+	}
+	public int RewardNum
+	{
+		get { return rewardNum; }
+	}
+    public InviteData(int numOne,int numTwo)
+    {
+         inviteNum=numOne;
+        rewardNum=numTwo;
+    }
+}

@@ -1,0 +1,415 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using DG.Tweening;
+using LitJson;
+using Manager;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Invite panel: fetches and shows the player's invite code, shares it with a composed picture,
+/// accepts one friend's code, and lists five reward tiers.
+/// </summary>
+public class InviteFriendPanel : MonoBehaviour
+{
+	[SerializeField] private Button closeBtn;
+
+	[SerializeField] private Text inviteCode;
+
+	[SerializeField] private Button copyBtn;
+
+	[SerializeField] private Button shareBtn;
+
+	[SerializeField] private InputField inputCode;
+
+	[SerializeField] private Button sureBtn;
+
+	[SerializeField] private Button sureBtnDis;
+
+	[SerializeField] private GameObject InputCodeField;
+
+	[SerializeField] private List<Transform> ItemList;
+
+	[SerializeField] private Image rewardIconImg;
+
+	[SerializeField] private GameObject InfoField;
+
+	[SerializeField] private Text InfoText;
+
+	[SerializeField] private UIText InfoUIText;
+
+	[SerializeField] private Image InfoTextImg;
+
+	[SerializeField] private Text InfoTextSub;
+
+	private string savePath;
+
+	private void GetInviteCode()
+	{
+		// Every request carries the stored uid, ttp and tok, with cmd "expand" and the real action
+		// in _cmd.
+		string data = GameStartData.LoadJsonFromFile("IDInfo", "tok");
+		string data2 = GameStartData.LoadJsonFromFile("IDInfo", "ttp");
+		string data3 = GameStartData.LoadJsonFromFile("IDInfo", "uid");
+		JsonData jsonData = new JsonData();
+		jsonData["uid"] = data3;
+		jsonData["ttp"] = data2;
+		jsonData["tok"] = data;
+		jsonData["cmd"] = "expand";
+		jsonData["_cmd"] = "invite_code";
+		MonoBehaviour monoBehaviour = this;
+		string url = WWWEX.URL;
+		string data4 = jsonData.ToJson();
+		Action<string> doneListener = ResponseInviteCode;
+		monoBehaviour.StartCoroutine(WWWEX.WaitForResponse(url, data4, doneListener));
+	}
+
+	private void ResponseInviteCode(string text)
+	{
+		Debug.LogError("====ResponseInviteCode: " + text);
+		JsonData jsonData = JsonMapper.ToObject(text);
+		string text2 = jsonData["code"].ToString();
+		// A response "code" of 1 means success. int.Parse throws if the field is not numeric.
+		if (int.Parse(text2) == 1)
+		{
+			InviteCodeDataManager.InviteCode = jsonData["invite_code"].ToString();
+			inviteCode.text = InviteCodeDataManager.InviteCode;
+			// Once set, InitInvitePanel reuses the cached code and skips the request.
+			InviteCodeDataManager.IsInit = true;
+		}
+		else
+		{
+			Debug.LogError("获取邀请码失败");
+		}
+	}
+
+	public static void ShowInviteFriend()
+	{
+		GameObject gameObject = GameObject.Find("InviteFriendPanelParent");
+		if (gameObject != null)
+		{
+			// The parent holds at most one panel, so reuse it rather than instantiate a second
+			// one.
+			if (gameObject.transform.childCount != 0)
+			{
+				gameObject.transform.GetChild(0).GetComponent<PopWindowAnimator>().ShowWithoutCreate();
+				gameObject.transform.GetChild(0).GetComponent<InviteFriendPanel>().InitInvitePanel();
+				return;
+			}
+			GameObject original = Resources.Load("InviteFriendPanel") as GameObject;
+			GameObject gameObject2 = UnityEngine.Object.Instantiate(original);
+			gameObject2.transform.SetParent(gameObject.transform);
+			gameObject2.transform.localScale = Vector3.one;
+			gameObject2.transform.localPosition = Vector3.zero;
+			gameObject2.GetComponent<InviteFriendPanel>().InitInvitePanel();
+		}
+		else
+		{
+			Debug.LogError("No parent: ShowInviteFriend");
+		}
+	}
+
+	private void SetInfoTextAndShow(string contentText)
+	{
+		InfoText.text = contentText;
+		InfoField.GetComponent<PopWindowAnimator>().ShowWithoutCreate();
+		Sequence sequence = DOTween.Sequence();
+		sequence.AppendCallback(delegate
+		{
+			InfoField.GetComponent<PopWindowAnimator>().HideWithoutDes();
+		}).SetDelay(2f);
+		sequence.Play();
+	}
+
+	public void InitInvitePanel()
+	{
+		if (InviteCodeDataManager.IsInit)
+		{
+			inviteCode.text = InviteCodeDataManager.InviteCode;
+		}
+		else
+		{
+			GetInviteCode();
+		}
+		if (sureBtn != null)
+		{
+			// Clearing first keeps repeated InitInvitePanel calls from stacking duplicate
+			// handlers.
+			sureBtn.onClick.RemoveAllListeners();
+			sureBtn.onClick.AddListener(delegate
+			{
+				CheckInviteCode();
+			});
+		}
+		if (shareBtn != null)
+		{
+			shareBtn.onClick.RemoveAllListeners();
+			shareBtn.onClick.AddListener(delegate
+			{
+				MergerTextureAndSave();
+			});
+		}
+		if (copyBtn != null)
+		{
+			copyBtn.onClick.RemoveAllListeners();
+			copyBtn.onClick.AddListener(delegate
+			{
+				CopyInviteCode();
+			});
+		}
+		InitProgressItems();
+		inputCode.onValueChanged.AddListener(delegate(string str)
+		{
+			EreaseContent(str);
+		});
+		// A player can enter only one friend's code. After that, input is disabled and the greyed
+		// button replaces the active one.
+		if (!InviteCodeDataManager.hasEnterCode)
+		{
+			InfoTextImg.sprite = Resources.Load<Sprite>("InviteFriend/invite_code_placeholder");
+			InfoUIText.key = "LC_INVITE_Input";
+			InfoTextSub.text = LanguageManager.Instance.localLanguageDict["LC_INVITE_Input"][LanguageManager.languageKind];
+			inputCode.enabled = true;
+			inputCode.text = string.Empty;
+			rewardIconImg.sprite = Resources.Load<Sprite>("InviteFriend/diamond_icon_30");
+			sureBtn.gameObject.SetActive(true);
+			sureBtnDis.gameObject.SetActive(false);
+		}
+		else
+		{
+			InfoTextImg.sprite = Resources.Load<Sprite>("InviteFriend/fd_code_placeholder");
+			InfoUIText.key = "LC_INVITE_Success_input";
+			InfoTextSub.text = LanguageManager.Instance.localLanguageDict["LC_INVITE_Success_input"][LanguageManager.languageKind];
+			inputCode.enabled = false;
+			inputCode.text = string.Empty;
+			rewardIconImg.sprite = Resources.Load<Sprite>("InviteFriend/diamond_icon_done");
+			sureBtn.gameObject.SetActive(false);
+			sureBtnDis.gameObject.SetActive(true);
+		}
+	}
+
+	private void EreaseContent(string str)
+	{
+		// Hide the hint while the field has text, and restore it when the field is emptied.
+		if (!string.IsNullOrEmpty(str))
+		{
+			InfoTextSub.text = string.Empty;
+		}
+		else
+		{
+			InfoTextSub.text = LanguageManager.Instance.localLanguageDict["LC_INVITE_Input"][LanguageManager.languageKind];
+		}
+	}
+
+	public void ShareWithNative()
+	{
+		StartCoroutine(ShareCodeAndImgIOS());
+	}
+
+	private IEnumerator ShareCodeAndImgIOS()
+	{
+		yield return new WaitForEndOfFrame();
+		System.Random rd = new System.Random();
+		// Next(1, 4) returns 1 to 3, so one of share_photo_s1 to s3.
+		string cardName = "share_photo_s" + rd.Next(1, 4);
+		Texture2D tempImage = Resources.Load<Texture2D>("ExtraCard/" + cardName);
+		Texture2D[] textures = new Texture2D[2]
+		{
+			tempImage,
+			Resources.Load<Texture2D>("CardCombine/combinePart")
+		};
+		int width = 629;
+		int height = 759;
+		Texture2D newTexture = new Texture2D(width, height);
+		Color32[] color = textures[0].GetPixels32();
+		// Texture rows start at the bottom. The card goes from row 130 up and the combine part
+		// from row 0, so the part sits under the card on the 629x759 canvas.
+		newTexture.SetPixels32(0, 130, textures[0].width, textures[0].height, color);
+		Color32[] colorSub = textures[1].GetPixels32();
+		newTexture.SetPixels32(0, 0, textures[1].width, textures[1].height, colorSub);
+		newTexture.Apply();
+		GJCNativeShare.Instance.NativeShare("#Stories#邀请码为:" + InviteCodeDataManager.InviteCode, newTexture);
+		// The texture is destroyed right after the call, so the share call must be done with it by
+		// then.
+		UnityEngine.Object.Destroy(newTexture);
+	}
+
+	private void MergerTextureAndSave()
+	{
+		System.Random rd = new System.Random();
+		string cardName = "share_photo_s" + rd.Next(1, 4);
+		Texture2D tempImage = Resources.Load<Texture2D>("ExtraCard/" + cardName);
+		Texture2D[] textures = new Texture2D[2]
+		{
+			tempImage,
+			Resources.Load<Texture2D>("CardCombine/combinePart")
+		};
+		int width = 629;
+		int height = 759;
+		Texture2D newTexture = new Texture2D(width, height);
+		Color32[] color = textures[0].GetPixels32();
+		newTexture.SetPixels32(0, 130, textures[0].width, textures[0].height, color);
+		Color32[] colorSub = textures[1].GetPixels32();
+		newTexture.SetPixels32(0, 0, textures[1].width, textures[1].height, colorSub);
+		newTexture.Apply();
+		// The file name reuses the card name, so each of the three cards overwrites its own
+		// earlier file.
+		savePath = Application.persistentDataPath + "/" + cardName + ".jpg";
+		FileStream fileStream = new FileStream(savePath, FileMode.Create, FileAccess.Write);
+		byte[] array = newTexture.EncodeToJPG();
+		fileStream.Write(array, 0, array.Length);
+		fileStream.Close();
+		fileStream.Dispose();
+		ShareInviteCode();
+	}
+
+	private void ShareInviteCode()
+	{
+		using (AndroidJavaClass androidJavaClass = new AndroidJavaClass("android.os.StrictMode"))
+		{
+			using (AndroidJavaObject androidJavaObject = new AndroidJavaObject("android.os.StrictMode$VmPolicy$Builder"))
+			{
+				androidJavaClass.CallStatic("setVmPolicy", androidJavaObject.Call<AndroidJavaObject>("build"));
+			}
+		}
+		using (AndroidJavaClass androidJavaClass2 = new AndroidJavaClass("android.content.Intent"))
+		{
+			using (AndroidJavaObject androidJavaObject2 = new AndroidJavaObject("android.content.Intent"))
+			{
+				androidJavaObject2.Call<AndroidJavaObject>("setType", "text/plain");
+				androidJavaObject2.Call<AndroidJavaObject>("putExtra", androidJavaClass2.GetStatic<string>("EXTRA_SUBJECT"), "分享");
+				androidJavaObject2.Call<AndroidJavaObject>("putExtra", androidJavaClass2.GetStatic<string>("EXTRA_TITLE"), "Title");
+				androidJavaObject2.Call<AndroidJavaObject>("putExtra", androidJavaClass2.GetStatic<string>("EXTRA_TEXT"), inviteCode.text);
+				androidJavaObject2.Call<AndroidJavaObject>("setFlags", androidJavaClass2.GetStatic<int>("FLAG_ACTIVITY_NEW_TASK"));
+				AndroidJavaClass androidJavaClass3 = new AndroidJavaClass("android.net.Uri");
+				AndroidJavaObject androidJavaObject3 = new AndroidJavaObject("java.io.File", new object[1]
+				{
+					savePath
+				});
+				AndroidJavaObject value = androidJavaClass3.CallStatic<AndroidJavaObject>("fromFile", new object[1]
+				{
+					androidJavaObject3
+				});
+				androidJavaObject2.Call<AndroidJavaObject>("putExtra", androidJavaClass2.GetStatic<string>("EXTRA_STREAM"), value);
+				// This second setType replaces "text/plain", so the chooser offers image targets.
+				androidJavaObject2.Call<AndroidJavaObject>("setType", "image/jpeg");
+				using (AndroidJavaClass androidJavaClass4 = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+				{
+					AndroidJavaObject androidJavaObject4 = androidJavaClass4.GetStatic<AndroidJavaObject>("currentActivity");
+					AndroidJavaObject value2 = androidJavaClass2.CallStatic<AndroidJavaObject>("createChooser", new object[2]
+					{
+						androidJavaObject2,
+						"请选择"
+					});
+					androidJavaObject4.Call("startActivity", value2);
+				}
+			}
+		}
+	}
+
+	private void InitProgressItems()
+	{
+		// The tier count is fixed at 5, so ItemList, InviteDataList and InviteNumList each need at
+		// least five entries.
+		for (int i = 0; i < 5; i++)
+		{
+			// GetDict is keyed by a tier's InviteNum, and true means that tier's reward was
+			// already claimed.
+			if (!InviteCodeDataManager.GetDict[InviteDataManager.Instance.InviteDataList[i].InviteNum])
+			{
+				// A tier is claimable only when its progress count equals its threshold exactly.
+				// Otherwise it shows CompleteNum as progress.
+				if (InviteCodeDataManager.InviteNumList[i] == InviteDataManager.Instance.InviteDataList[i].InviteNum)
+				{
+					ItemList[i].GetComponent<InviteProgressItem>().InitProgressItem(i, isComplete: false, InviteDataManager.Instance.InviteDataList[i].InviteNum, canGet: true);
+				}
+				else
+				{
+					ItemList[i].GetComponent<InviteProgressItem>().InitProgressItem(i, isComplete: false, InviteCodeDataManager.CompleteNum, canGet: false);
+				}
+			}
+			else
+			{
+				ItemList[i].GetComponent<InviteProgressItem>().InitProgressItem(i, isComplete: true, InviteDataManager.Instance.InviteDataList[i].InviteNum, canGet: false);
+			}
+		}
+	}
+
+	private void CopyInviteCode()
+	{
+		AndroidJavaObject androidJavaObject = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaClass androidJavaClass = new AndroidJavaClass("android.content.ClipboardManager");
+		AndroidJavaObject androidJavaObject2 = new AndroidJavaClass("android.content.ClipboardManager");
+		AndroidJavaClass androidJavaClass2 = new AndroidJavaClass("android.os.Looper");
+		AndroidJavaClass androidJavaClass3 = new AndroidJavaClass("android.content.ClipData");
+		// The clipboard service needs a Looper on the calling thread. Prepare one only when
+		// missing, because preparing twice throws.
+		if (androidJavaClass2.CallStatic<AndroidJavaObject>("myLooper") == null)
+		{
+			androidJavaClass2.CallStatic<AndroidJavaObject>("prepare");
+		}
+		androidJavaObject2 = androidJavaObject.Call<AndroidJavaObject>("getSystemService", "clipboard");
+		// The copied text is the localized label followed by the code, not the bare code.
+		AndroidJavaObject value = androidJavaClass3.CallStatic<AndroidJavaObject>("newPlainText", "data", LanguageManager.Instance.localLanguageDict["LC_INVITE_Code"][LanguageManager.languageKind] + InviteCodeDataManager.InviteCode);
+		androidJavaObject2.Call("setPrimaryClip", value);
+		SetInfoTextAndShow(LanguageManager.Instance.localLanguageDict["LC_INVITE_Copy_success"][LanguageManager.languageKind]);
+	}
+
+	private void CheckInviteCode()
+	{
+		string data = GameStartData.LoadJsonFromFile("IDInfo", "tok");
+		string data2 = GameStartData.LoadJsonFromFile("IDInfo", "ttp");
+		string data3 = GameStartData.LoadJsonFromFile("IDInfo", "uid");
+		JsonData jsonData = new JsonData();
+		jsonData["uid"] = data3;
+		jsonData["ttp"] = data2;
+		jsonData["tok"] = data;
+		jsonData["cmd"] = "expand";
+		jsonData["_cmd"] = "to_be_invit_to";
+		jsonData["code"] = inputCode.text;
+		MonoBehaviour monoBehaviour = this;
+		string url = WWWEX.URL;
+		string data4 = jsonData.ToJson();
+		Action<string> doneListener = CheckResult;
+		monoBehaviour.StartCoroutine(WWWEX.WaitForResponse(url, data4, doneListener));
+	}
+
+	private void CheckResult(string text)
+	{
+		Debug.LogError("====CheckResult: " + text);
+		JsonData jsonData = JsonMapper.ToObject(text);
+		string text2 = jsonData["code"].ToString();
+		if (int.Parse(text2) == 1)
+		{
+			SetInfoTextAndShow(LanguageManager.Instance.localLanguageDict["LC_INVITE_Success"][LanguageManager.languageKind]);
+			// Take the new energy and cash from the server reply so the main UI refresh below
+			// shows them.
+			GetProperty.instatce.coffeNum = jsonData["attr"]["energy"].ToString();
+			GetProperty.instatce.dianum = jsonData["attr"]["cash"].ToString();
+			CheckSuccess();
+		}
+		else
+		{
+			InfoPanel.ShowPanel(LanguageManager.Instance.localLanguageDict["LC_INVITE_Error"][LanguageManager.languageKind], 1, LanguageManager.Instance.localLanguageDict["LC_UI_Confirm"][LanguageManager.languageKind]);
+			// Clear the field so the player has to type a new code after a rejection.
+			inputCode.text = null;
+		}
+	}
+
+	private void CheckSuccess()
+	{
+		RefreshCostUI.RefreshMainUI();
+		inputCode.text = string.Empty;
+		InfoTextImg.sprite = Resources.Load<Sprite>("InviteFriend/fd_code_placeholder");
+		InfoUIText.key = "LC_INVITE_Success_input";
+		InfoTextSub.text = LanguageManager.Instance.localLanguageDict["LC_INVITE_Success_input"][LanguageManager.languageKind];
+		inputCode.enabled = false;
+		rewardIconImg.sprite = Resources.Load<Sprite>("InviteFriend/diamond_icon_done");
+		sureBtn.gameObject.SetActive(false);
+		sureBtnDis.gameObject.SetActive(true);
+		// The flag is set last, after the UI has switched to the entered state.
+		InviteCodeDataManager.hasEnterCode = true;
+	}
+}

@@ -1,0 +1,116 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+using System;
+using Utage;
+using LitJson;
+public class ProgressManager
+{
+    public static bool iscontain = false;
+    public static Dictionary<string, string> parameDic = new Dictionary<string, string>(); // 存储var的字典
+    public static Dictionary<string, Dictionary<string, string>> parameArray = new Dictionary<string, Dictionary<string, string>>(); //读取本地每章节记录的变量值
+    public static List<string> isPass = new List<string>();  //选项ID
+    public static Dictionary<string, List<string>> selectionId = new Dictionary<string, List<string>>();
+
+    public static bool PassCostDia(List<string> pass, string id)
+    {
+        List<string> selections = new List<string>();
+        for (int i = 0; i < pass.Count; i++)
+        {
+            string str = pass[i].ToString();
+            selections.Add(str);
+        }
+        if (selections.Contains(id))
+        {
+            return true;
+        }
+        else
+        {
+            return false;
+        }
+
+    }
+
+}
+public class ParameInfo 
+{
+    public static Dictionary<string, string> parameDic = new Dictionary<string, string>(); // 存储var的字典
+    public static Dictionary<string, Dictionary<string, string>> parameArray = new Dictionary<string, Dictionary<string, string>>(); //读取本地每章节记录的变量值
+
+    public string key;
+    public string value;
+
+    List<string> NameArray = new List<string>();
+    public ParameInfo() { }
+   
+    public ParameInfo(string _key, string _value)
+    {
+        this.key = _key;
+        this.value = _value;
+    }
+
+    public void CreatParameDic(JsonData Paramedata)
+    {
+        ProgressManager.isPass.Clear();
+        ProgressManager.parameDic.Clear();
+        GetKey(Paramedata);
+        ProgressManager.selectionId.Clear();
+        ProgressManager.parameArray.Clear();
+        foreach (string str in NameArray)
+        {
+            Dictionary<string, string> pair = new Dictionary<string, string>();
+            JSONObject selection = new JSONObject(Paramedata["expd"][str].ToJson());       
+            if (selection.Count != 0)
+            {
+                foreach (string key in selection.keys)
+                {
+                    if (key == "var")
+                    {
+                        string varExpd = (string)Paramedata["expd"][str]["var"];
+                        
+                        JsonData externdToJson = JsonMapper.ToObject(varExpd);
+                        JSONObject externed = JSONObject.Create(varExpd);
+
+                        if (selection.Count != 0)
+                        {
+                            foreach (string key1 in externed.keys)
+                            {
+                                string keyValue = externed[key1].ToString();
+                                string[] keyValues = keyValue.Split(new char[] { '"' });
+                                string value = keyValues[1];
+                                pair.Add(key1, value);
+                            }
+                        }
+                        ProgressManager.parameArray.Add(str, pair);
+                    }
+                    else if (key == "diamond_consume")
+                    {
+                        for (int i = 0; i < selection["diamond_consume"].Count; i++)
+                        {
+                            string selectionId = selection["diamond_consume"][i].ToString();
+                            string[] selectArray = selectionId.Split(new char[] { '"' });
+                            string id = selectArray[1];
+                            ProgressManager.isPass.Add(id);
+                        }
+
+                        ProgressManager.selectionId.Add(str, ProgressManager.isPass);
+                    }
+                }
+            }
+
+        }
+    }
+
+
+
+    private void GetKey(JsonData data)
+    {
+        JSONObject selection = new JSONObject(data["expd"].ToJson().ToString());
+
+        for (int i = 0; i < selection.Count; i++)
+        {
+            string key = selection.keys[i].ToString();
+            NameArray.Add(key);
+        }
+    }
+}

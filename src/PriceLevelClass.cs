@@ -1,0 +1,26 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Pairs a price level with its price.
+/// </summary>
+public class PriceLevelClass{
+	int priceLevel;
+	float price;
+	public PriceLevelClass(int lv,float num){
+		this.priceLevel = lv;
+		this.price = num;
+	}
+
+	public int PriceLevel {
+		get {
+			return this.priceLevel;
+		}
+	}
+
+	public float Price {
+		get {
+			return this.price;
+		}
+	}
+}

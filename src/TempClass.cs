@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>
+/// One story/chapter/cost row.
+/// </summary>
+public class TempClass {
+	string storyId;
+	int chapter;
+	int chapterCost;
+	public TempClass(string id,int cha,int chaCost){
+		this.storyId = id;
+		this.chapter = cha;
+		this.chapterCost = chaCost;
+	}
+
+	public string StoryID {
+		get {
+			return this.storyId;
+		}
+	}
+	public int Chapter {
+		get {
+			return this.chapter;
+		}
+	}
+	public int ChapterCost {
+		get {
+			return this.chapterCost;
+		}
+	}
+}
