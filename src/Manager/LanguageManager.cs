@@ -22,6 +22,13 @@ namespace Manager
             if (localLanguageDict == null) { localLanguageDict = new Dictionary<string, List<string>>(); }
         }
 
+        // The language kinds, as LanguageKind stores them: index 0 of each text is zhTW, index 1 zhCN.
+        public static class Language
+        {
+            public const int ChineseT = 0;
+            public const int ChineseS = 1;
+        }
+
         public void ChanageLanguage(int kind)
         {
             languageKind = kind;

@@ -1,0 +1,146 @@
+// Stand-in for the engine loading the game's first scene (scenes are engine content): settings for this machine, the objects
+// that startup finds (by name, with their components and serialized fields), and the player loop until Application.Quit or a time limit.
+// Run from the repository: mono Start.exe [--seconds N] [--data DIR]. Starts the server stand-in in-process unless STUB_SERVER_URL is set.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using DalneRio;
+using Manager;
+using StandIn.Server;
+using UnityEngine;
+using UnityEngine.UI;
+
+static class StartProgram
+{
+	static readonly Dictionary<string, GameObject> scene = new Dictionary<string, GameObject>();
+	static readonly List<GameObject> roots = new List<GameObject>();
+
+	static int Main(string[] args)
+	{
+		float seconds = 40f;
+		string data = null;
+		for (int i = 0; i + 1 < args.Length; i++)
+		{
+			if (args[i] == "--seconds") seconds = float.Parse(args[++i], CultureInfo.InvariantCulture);
+			else if (args[i] == "--data") data = args[++i];
+		}
+		string repo = FindRepo();
+		if (repo == null) { Console.Error.WriteLine("Run it from the repository (the folder with Assembly-CSharp.csproj)."); return 2; }
+
+		// 1. Settings: this machine's folders, and the server stand-in that every http(s) request goes to.
+		data = Path.GetFullPath(data ?? Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH")
+			?? Path.Combine(Path.GetTempPath(), "stories-start-" + System.Diagnostics.Process.GetCurrentProcess().Id));
+		Directory.CreateDirectory(data);
+		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);
+		Environment.SetEnvironmentVariable("UNITY_STREAMING_ASSETS_PATH", Path.Combine(repo, "StreamingAssets"));
+		Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", Path.Combine(repo, "Resources"));
+		Environment.SetEnvironmentVariable("UNITY_DATA_PATH", repo);
+		StubServer server = null;
+		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("STUB_SERVER_URL")))
+		{
+			server = StubServer.Start(0, Path.Combine(repo, "StreamingAssets"));
+			server.Log = line => Console.WriteLine("[server] " + line);
+			Environment.SetEnvironmentVariable("STUB_SERVER_URL", server.Url);
+		}
+		Console.WriteLine("[start] data " + data + ", server " + Environment.GetEnvironmentVariable("STUB_SERVER_URL") + ", " + seconds + " s");
+
+		// 2. The first scene: the loader and database reader (job 1), the managers that their Instance getters find...
+		Go("LoadAsset", typeof(LoadAsset), typeof(SqliteHelper), typeof(Text), typeof(RemoteNotification), typeof(SqliteDataManager))
+			.GetComponent<LoadAsset>().rootPath = "http://assets.example/Stories/client/versions/";
+		Go("Managers", typeof(StoryContentManager), typeof(LanguageManager), typeof(NotificationMessage));
+		Go("LandStManager/Text", typeof(Text), typeof(ShopDataManager), typeof(CollectionDataManager), typeof(InviteDataManager),
+			typeof(ActivityManager), typeof(ProgressDataManager), typeof(PriceLvManager));
+		Go("LANRENO", typeof(LANRENO), typeof(SWAccessManager), typeof(SWNotificationManager), typeof(SWXSellManager));
+		// ...the parents that dialogs and the waiting panel are put under (their prefabs are engine content)...
+		foreach (string parent in new[] { "InfoPanelParent", "InfoContainer", "ClosePanel", "LoadWaitPanelParent" })
+			Go(parent);
+
+		// ...and the intro (teaching) and main canvases that the start check's reply opens (StoriesWindowCtr, job 2).
+		var windows = Add<StoriesWindowCtr>("Root1/TeachingCanvas");
+		Add<CanvasGroup>("Root1/TeachingCanvas");
+		Add<CanvasGroup>("Root1/TeachingCanvas/TeachingScreen/BGIcon/Image");
+		Add<CanvasGroup>("Root1/MainCanvas");
+		const string screen = "Root1/MainCanvas/MainScreen/", menu = screen + "Mask/FunctionBtn/";
+		Add<Button>(menu + "Button/menu_BG");
+		Add<Animator>(menu + "Button/menu_Animation001");
+		Add<CanvasGroup>(menu + "FalseMenu");
+		foreach (string b in new[] { "setting", "facebook", "profile", "invite", "collect" })
+			Add<Button>(menu + "FalseMenu/" + b);
+		var invites = Add<InviteInfoManager>(menu + "HasNewGetInfo");
+		Set(invites, "cg", Add<CanvasGroup>(menu + "HasNewGetInfo/NewReward"));
+		Set(invites, "cgInvite", Add<CanvasGroup>(menu + "HasNewGetInfo/NewRewardInMenu"));
+		Add<CanvasGroup>(screen + "MaskBg/Image");
+		Go(screen + "Mask/FalseMenu");
+		Go(screen + "ScrollPanel/ScrollRect/ViewPoint/Content");
+		// A returning player's login panel (GameStartData), hidden until the intro shows it.
+		var login = Add<CanvasGroup>("Root1/MainCanvas/LoginPanel");
+		Set(Add<GameStartData>("Root1/MainCanvas/LoginPanel"), "title", Add<Text>("Root1/MainCanvas/LoginPanel/Title"));
+		login.gameObject.SetActive(false);
+		Set(windows, "loginP", login);
+		// A first run's background and language choice (LanguageSelectPanel), hidden until the intro shows them.
+		windows.MBG = Add<CanvasGroup>("Root1/MBG");
+		windows.selectPanel = Add<CanvasGroup>("Root1/LanguageSelectPanel");
+		Add<PopWindowAnimator>("Root1/LanguageSelectPanel").popWindow = windows.selectPanel.gameObject;
+		Add<LanguageSelectPanel>("Root1/LanguageSelectPanel").MBg = windows.MBG.gameObject;
+		Add<Button>("Root1/LanguageSelectPanel/Buttons/BtnCN");
+		Add<Button>("Root1/LanguageSelectPanel/Buttons/BtnTW");
+		foreach (string hidden in new[] { "Root1/MBG", "Root1/LanguageSelectPanel", "Root1/LoadScreen" })
+			Go(hidden).SetActive(false);
+
+		// Loading the scene: Awake and OnEnable everywhere, then Start and Update on the loop.
+		foreach (var root in roots)
+			root.SetActive(true);
+
+		// 3. The player loop, until Application.Quit or the time limit.
+		EngineLoop.RunUntil(() => EngineLoop.QuitRequested, seconds);
+		Console.WriteLine("[start] stopped at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s"
+			+ (EngineLoop.QuitRequested ? " (Application.Quit)" : " (time limit)")
+			+ "; read: stories " + StoryContentManager.Instance.storyContentList.Count
+			+ ", texts " + LanguageManager.Instance.localLanguageDict.Count
+			+ ", shop " + ShopDataManager.Instance.shopItemList.Count + "+" + ShopDataManager.Instance.activityItemList.Count
+			+ ", chapter costs " + ProgressDataManager.Instance.ProgressDataList.Count
+			+ ", cards " + CollectionDataManager.Instance.CardDataList.Count
+			+ ", month card " + ActivityManager.Instance.ActivityDataList.Count
+			+ ", invites " + InviteDataManager.Instance.InviteDataList.Count
+			+ ", pushes " + NotificationMessage.Instance.PushList.Count
+			+ ", prices " + PriceLvManager.Instance.PriceLevelList.Count);
+		if (server != null)
+			server.Stop();
+		return 0;
+	}
+
+	// The object at a path like "Root1/MainCanvas", made on first use; scene roots stay inactive until the scene is loaded.
+	static GameObject Go(string path, params Type[] components)
+	{
+		GameObject go;
+		if (!scene.TryGetValue(path, out go))
+		{
+			int slash = path.LastIndexOf('/');
+			go = new GameObject(path.Substring(slash + 1));
+			if (slash < 0) { go.SetActive(false); roots.Add(go); }
+			else go.transform.SetParent(Go(path.Substring(0, slash)).transform, false);
+			scene[path] = go;
+		}
+		foreach (var t in components)
+			go.AddComponent(t);
+		return go;
+	}
+
+	static T Add<T>(string path) where T : Component { return Go(path).AddComponent<T>(); }
+
+	// A serialized field as the scene sets it.
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	static string FindRepo()
+	{
+		for (var dir = new DirectoryInfo(Directory.GetCurrentDirectory()); dir != null; dir = dir.Parent)
+			if (File.Exists(Path.Combine(dir.FullName, "Assembly-CSharp.csproj")))
+				return dir.FullName;
+		return null;
+	}
+}
