@@ -1,6 +1,8 @@
 // Stand-in for Utage (the visual-novel engine): AdvSaveManager and AdvSaveData. Saves hold the scenario
-// label and the parameters, one file each under Application.persistentDataPath/<DirectoryName>/.
-// Plain: the automatic save is written on OnApplicationQuit (public, as the project had made it).
+// label and the parameters, one file each: Application.persistentDataPath/Save/<DirectoryName>/Auto.save for the
+// automatic save and Save<i>.save for the numbered ones (each story's engine has its story name as DirectoryName,
+// the layout that the project's StorySaveProgress clears). The automatic save is written on OnApplicationQuit
+// (public, as the project had made it).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -100,10 +102,10 @@ namespace Utage
 
 	public class AdvSaveManager : MonoBehaviour
 	{
+		public const string SaveRoot = "Save";
+
 		[SerializeField]
-		string directoryName = "Save";
-		[SerializeField]
-		string fileName = "save";
+		string directoryName = "";
 		[SerializeField]
 		int saveMax = 10;
 		[SerializeField]
@@ -113,10 +115,9 @@ namespace Utage
 		List<AdvSaveData> saveDataList;
 
 		public bool IsAutoSave { get { return isAutoSave; } set { isAutoSave = value; } }
-		// Changing the directory or file name reads the saves found there.
+		// Changing the directory reads the saves found there.
 		public string DirectoryName { get { return directoryName; } set { directoryName = value; Init(); } }
-		public string FileName { get { return fileName; } set { fileName = value; Init(); } }
-		public string SaveDirPath { get { return FilePathUtil.Combine(Application.persistentDataPath, directoryName); } }
+		public string SaveDirPath { get { return FilePathUtil.Combine(Application.persistentDataPath, SaveRoot, directoryName); } }
 		public AdvSaveData AutoSaveData { get { if (autoSaveData == null) Init(); return autoSaveData; } }
 		public List<AdvSaveData> SaveDataList { get { if (saveDataList == null) Init(); return saveDataList; } }
 
@@ -124,12 +125,12 @@ namespace Utage
 
 		public void Init()
 		{
-			autoSaveData = new AdvSaveData(FilePathUtil.Combine(SaveDirPath, fileName + "Auto.save"));
+			autoSaveData = new AdvSaveData(FilePathUtil.Combine(SaveDirPath, "Auto.save"));
 			autoSaveData.Read();
 			saveDataList = new List<AdvSaveData>();
 			for (int i = 0; i < saveMax; ++i)
 			{
-				var data = new AdvSaveData(FilePathUtil.Combine(SaveDirPath, fileName + i + ".save"));
+				var data = new AdvSaveData(FilePathUtil.Combine(SaveDirPath, "Save" + i + ".save"));
 				data.Read();
 				saveDataList.Add(data);
 			}
