@@ -99,38 +99,38 @@ TEXTS = {
 }
 
 # ---------------------------------------------------------------- shop (IAP_recharge)
-# Column layout (index: header label, what ReadShopData does with it):
-#  0 STR_ID           row id; ActivityItem's first argument (ActId), the IPA_30Dcard id of the month card
-#  1 INT_ItemKind     1 diamond pack, 2 coffee pack           ShopItem arg 0 / ActivityItem arg 1
-#  2 INT_GetDiamond   diamonds given                           ShopItem arg 1 / ActivityItem arg 2
+# Column layout, as src/ShopDataManager.cs names the constructor arguments that ReadShopData passes:
+#  0 STR_ID           row id; ActivityItem.ActId = the IPA_30Dcard id of the month card
+#  1 INT_PriceLv      price level in table price               ShopItem.PriceLv / ActivityItem.PriceLv
+#  2 INT_ItemKind     1 diamond pack, 2 coffee pack            ShopItem.ItemKind / ActivityItem.ItemKind
 #  3 INT_Type         1 shop item, 2 activity (month card)     row selector
-#  4 STR_NameKey      LC key of the label before the amount    ShopItem arg 2 / ActivityItem arg 3
-#  5 STR_Icon         sprite name under Resources/IAP/         ShopItem arg 3 / ActivityItem arg 4
-#  6 INT_GetCoffee    coffee given                             ShopItem arg 4 / ActivityItem arg 5
-#  7 INT_Days         days (30 for the month card, else 0)     ShopItem arg 5 / ActivityItem arg 6
-#  8 STR_DescKey      LC key of a short description            ShopItem arg 6 (activity skips it)
-#  9 STR_GplayId      Google Play id after "com.dranonex.lovestory.gp."  ShopItem arg 7 / ActivityItem arg 7
-# 10 INT_IsShowFlag   1 shows the corner flag                  ShopItem arg 8 (activity skips it)
-# 11 STR_FlagKey      LC key of the flag text ("0" = none)     ShopItem arg 9 (activity skips it)
-# 12 STR_BonusKey     LC key of the bonus text, "0" hides it   ShopItem arg 10 (activity skips it)
-# 13 INT_PriceLv      price level in table price               ShopItem arg 11 / ActivityItem arg 8
-IAP_COLUMNS = ["STR_ID", "INT_ItemKind", "INT_GetDiamond", "INT_Type", "STR_NameKey", "STR_Icon",
-               "INT_GetCoffee", "INT_Days", "STR_DescKey", "STR_GplayId", "INT_IsShowFlag",
-               "STR_FlagKey", "STR_BonusKey", "INT_PriceLv"]
+#  4 STR_Icon         sprite name under Resources/IAP/         IconImgPath
+#  5 STR_NameKey      LC key of the label before the amount    ItemName
+#  6 INT_GetDiamond   diamonds given                           GetDiamonds
+#  7 INT_GetCoffee    coffee given                             GetCoffee
+#  8 STR_DescKey      LC key of a short description            ShopItem.Description (activity skips it)
+#  9 STR_GplayId      Google Play id after "com.dranonex.lovestory.gp."   GplayId
+# 10 INT_IsShowFlag   1 shows the corner flag                  ShopItem.IsShowFlag (activity skips it)
+# 11 STR_FlagKey      LC key of the flag text ("0" = none)     ShopItem.FlagContent (activity skips it)
+# 12 STR_BonusKey     LC key of the bonus text, "0" hides it   ShopItem.Discount (activity skips it)
+# 13 INT_MoreDiamond  extra diamonds included in GetDiamonds   MoreDiamond (nothing reads it)
+IAP_COLUMNS = ["STR_ID", "INT_PriceLv", "INT_ItemKind", "INT_Type", "STR_Icon", "STR_NameKey",
+               "INT_GetDiamond", "INT_GetCoffee", "STR_DescKey", "STR_GplayId", "INT_IsShowFlag",
+               "STR_FlagKey", "STR_BonusKey", "INT_MoreDiamond"]
 # The order of the shop rows follows IAPdata.InitSkuList and ChargePanel's fallback price list:
 # the n-th shop item uses the n-th store price, and the month card's price is the one right after them.
 IAP_ROWS = [
-    ("IAP_1", 1, 60, 1, "LC_IAP_Diamond", "diamond_1", 0, 0, "LC_IAP_Desc_Diamond", "diamond010", 0, "0", "0", 1),
-    ("IAP_2", 1, 200, 1, "LC_IAP_Diamond", "diamond_2", 0, 0, "LC_IAP_Desc_Diamond", "diamond020", 0, "0", "LC_IAP_Bonus_10", 2),
-    ("IAP_3", 1, 850, 1, "LC_IAP_Diamond", "diamond_3", 0, 0, "LC_IAP_Desc_Diamond", "diamond030", 1, "LC_IAP_Flag_Hot", "LC_IAP_Bonus_10", 3),
-    ("IAP_4", 1, 1800, 1, "LC_IAP_Diamond", "diamond_4", 0, 0, "LC_IAP_Desc_Diamond", "diamond040", 0, "0", "LC_IAP_Bonus_20", 4),
-    ("IAP_5", 1, 3800, 1, "LC_IAP_Diamond", "diamond_5", 0, 0, "LC_IAP_Desc_Diamond", "diamond050", 1, "LC_IAP_Flag_Best", "LC_IAP_Bonus_20", 5),
-    ("IAP_6", 2, 0, 1, "LC_IAP_Coffee", "coffee_1", 5, 0, "LC_IAP_Desc_Coffee", "coffee010", 0, "0", "0", 1),
-    ("IAP_7", 2, 0, 1, "LC_IAP_Coffee", "coffee_2", 35, 0, "LC_IAP_Desc_Coffee", "coffee020", 1, "LC_IAP_Flag_Hot", "0", 6),
-    ("IAP_8", 2, 0, 1, "LC_IAP_Coffee", "coffee_3", 110, 0, "LC_IAP_Desc_Coffee", "coffee030", 0, "0", "LC_IAP_Bonus_10", 7),
+    ("IAP_1", 1, 1, 1, "diamond_1", "LC_IAP_Diamond", 60, 0, "LC_IAP_Desc_Diamond", "diamond010", 0, "0", "0", 0),
+    ("IAP_2", 2, 1, 1, "diamond_2", "LC_IAP_Diamond", 200, 0, "LC_IAP_Desc_Diamond", "diamond020", 0, "0", "LC_IAP_Bonus_10", 20),
+    ("IAP_3", 3, 1, 1, "diamond_3", "LC_IAP_Diamond", 850, 0, "LC_IAP_Desc_Diamond", "diamond030", 1, "LC_IAP_Flag_Hot", "LC_IAP_Bonus_10", 80),
+    ("IAP_4", 4, 1, 1, "diamond_4", "LC_IAP_Diamond", 1800, 0, "LC_IAP_Desc_Diamond", "diamond040", 0, "0", "LC_IAP_Bonus_20", 300),
+    ("IAP_5", 5, 1, 1, "diamond_5", "LC_IAP_Diamond", 3800, 0, "LC_IAP_Desc_Diamond", "diamond050", 1, "LC_IAP_Flag_Best", "LC_IAP_Bonus_20", 640),
+    ("IAP_6", 1, 2, 1, "coffee_1", "LC_IAP_Coffee", 0, 5, "LC_IAP_Desc_Coffee", "coffee010", 0, "0", "0", 0),
+    ("IAP_7", 6, 2, 1, "coffee_2", "LC_IAP_Coffee", 0, 35, "LC_IAP_Desc_Coffee", "coffee020", 1, "LC_IAP_Flag_Hot", "0", 0),
+    ("IAP_8", 7, 2, 1, "coffee_3", "LC_IAP_Coffee", 0, 110, "LC_IAP_Desc_Coffee", "coffee030", 0, "0", "LC_IAP_Bonus_10", 0),
     # The month card: ChargePanel buys activityItemList[0].GplayId and treats "package010" as the
     # month card; the 200 diamonds match what ChargePanel.Subscription shows after the purchase.
-    ("IAP_9", 1, 200, 2, "LC_IAP_Monthcard_1", "monthcard", 0, 30, "LC_IAP_Monthcard_Desc", "package010", 0, "0", "0", 6),
+    ("IAP_9", 6, 1, 2, "monthcard", "LC_IAP_Monthcard_1", 200, 0, "LC_IAP_Monthcard_Desc", "package010", 0, "0", "0", 0),
 ]
 
 # IPA_30Dcard: month card daily rewards (id = IAP_recharge STR_ID of the activity row)
