@@ -3,9 +3,10 @@ using UnityEngine;
 
 /// <summary>
 /// Holds the shop rows of IAP_recharge: type 1 rows in shopItemList, type 2 (month card) rows in
-/// activityItemList. Filled by SqliteDataManager.ReadShopData.
+/// activityItemList. Filled by SqliteDataManager.ReadShopData; it sits on LandStManager/Text beside the
+/// other table managers.
 /// </summary>
-public class ShopDataManager
+public class ShopDataManager : MonoBehaviour
 {
     private static ShopDataManager _instance;
 

@@ -41,7 +41,7 @@ static class StartProgram
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("STUB_SERVER_URL")))
 		{
 			server = StubServer.Start(0, Path.Combine(repo, "StreamingAssets"));
-			server.Log = line => Console.WriteLine("[server] " + line);
+			server.Log = line => Console.WriteLine("[server " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s] " + line);
 			Environment.SetEnvironmentVariable("STUB_SERVER_URL", server.Url);
 		}
 		Console.WriteLine("[start] data " + data + ", server " + Environment.GetEnvironmentVariable("STUB_SERVER_URL") + ", " + seconds + " s");
@@ -74,7 +74,18 @@ static class StartProgram
 		Add<CanvasGroup>(screen + "MaskBg/Image");
 		Go(screen + "Mask/FalseMenu");
 		Go(screen + "ScrollPanel/ScrollRect/ViewPoint/Content");
-		// A returning player's login panel (GameStartData), hidden until the intro shows it.
+		// A returning player's login panel (GameStartData), hidden until the intro shows it, and what its reply fills:
+		// the coffee countdown (FreeCoffeeManager) and the home story carousel (MainScripts).
+		Add<FreeCoffeeManager>(screen + "Coffe");
+		Add<Text>(screen + "Coffe/TimeCounter/TimeContent");
+		const string carousel = screen + "StoryScrollRect";
+		var home = Add<MainScripts>(carousel);
+		Add<ScrollRect>(carousel);
+		foreach (string field in new[] { "storyContentParent", "raycastPanel", "bottomBg", "anchorPos", "anchorPosTemp" })
+			Set(home, field, Go(carousel + "/" + field));
+		Set(home, "rootCanvas", Go("Root1").transform);
+		Set(home, "maskCanvas", Go(screen + "Mask").transform);
+		Set(home, "extraImg", Add<Image>(carousel + "/ExtraImage"));
 		var login = Add<CanvasGroup>("Root1/MainCanvas/LoginPanel");
 		Set(Add<GameStartData>("Root1/MainCanvas/LoginPanel"), "title", Add<Text>("Root1/MainCanvas/LoginPanel/Title"));
 		login.gameObject.SetActive(false);
@@ -89,6 +100,7 @@ static class StartProgram
 		foreach (string hidden in new[] { "Root1/MBG", "Root1/LanguageSelectPanel", "Root1/LoadScreen" })
 			Go(hidden).SetActive(false);
 
+		if (!typeof(Component).IsAssignableFrom(typeof(ShopDataManager))) typeof(ShopDataManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Activator.CreateInstance(typeof(ShopDataManager), true)); // TEMP
 		// Loading the scene: Awake and OnEnable everywhere, then Start and Update on the loop.
 		foreach (var root in roots)
 			root.SetActive(true);
@@ -96,16 +108,15 @@ static class StartProgram
 		// 3. The player loop, until Application.Quit or the time limit.
 		EngineLoop.RunUntil(() => EngineLoop.QuitRequested, seconds);
 		Console.WriteLine("[start] stopped at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s"
-			+ (EngineLoop.QuitRequested ? " (Application.Quit)" : " (time limit)")
-			+ "; read: stories " + StoryContentManager.Instance.storyContentList.Count
-			+ ", texts " + LanguageManager.Instance.localLanguageDict.Count
-			+ ", shop " + ShopDataManager.Instance.shopItemList.Count + "+" + ShopDataManager.Instance.activityItemList.Count
-			+ ", chapter costs " + ProgressDataManager.Instance.ProgressDataList.Count
-			+ ", cards " + CollectionDataManager.Instance.CardDataList.Count
-			+ ", month card " + ActivityManager.Instance.ActivityDataList.Count
-			+ ", invites " + InviteDataManager.Instance.InviteDataList.Count
-			+ ", pushes " + NotificationMessage.Instance.PushList.Count
-			+ ", prices " + PriceLvManager.Instance.PriceLevelList.Count);
+			+ (EngineLoop.QuitRequested ? " (Application.Quit)" : " (time limit)") + "; tables read: stories " + N(() => StoryContentManager.Instance.storyContentList.Count)
+			+ ", texts " + N(() => LanguageManager.Instance.localLanguageDict.Count)
+			+ ", chapter costs " + N(() => ProgressDataManager.Instance.TempClassList.Count)
+			+ ", shop " + N(() => ShopDataManager.Instance.shopItemList.Count) + "+" + N(() => ShopDataManager.Instance.activityItemList.Count)
+			+ ", pushes " + N(() => NotificationMessage.Instance.PushList.Count)
+			+ ", cards " + N(() => CollectionDataManager.Instance.CardDataList.Count)
+			+ ", month card " + N(() => ActivityManager.Instance.ActivityDataList.Count)
+			+ ", invites " + N(() => InviteDataManager.Instance.InviteDataList.Count)
+			+ ", prices " + N(() => PriceLvManager.Instance.PriceLevelList.Count));
 		if (server != null)
 			server.Stop();
 		return 0;
@@ -124,9 +135,11 @@ static class StartProgram
 			scene[path] = go;
 		}
 		foreach (var t in components)
-			go.AddComponent(t);
+			if (typeof(Component).IsAssignableFrom(t)) go.AddComponent(t); else Console.WriteLine("[start] TEMP: not a component: " + t);
 		return go;
 	}
+
+	static string N(Func<int> count) { try { return count().ToString(); } catch (Exception) { return "?"; } }
 
 	static T Add<T>(string path) where T : Component { return Go(path).AddComponent<T>(); }
 
