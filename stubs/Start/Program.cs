@@ -19,6 +19,7 @@ static class StartProgram
 
 	static int Main(string[] args)
 	{
+		Console.OutputEncoding = System.Text.Encoding.UTF8;
 		float seconds = 40f;
 		string data = null;
 		for (int i = 0; i + 1 < args.Length; i++)
@@ -100,7 +101,6 @@ static class StartProgram
 		foreach (string hidden in new[] { "Root1/MBG", "Root1/LanguageSelectPanel", "Root1/LoadScreen" })
 			Go(hidden).SetActive(false);
 
-		if (!typeof(Component).IsAssignableFrom(typeof(ShopDataManager))) typeof(ShopDataManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Activator.CreateInstance(typeof(ShopDataManager), true)); // TEMP
 		// Loading the scene: Awake and OnEnable everywhere, then Start and Update on the loop.
 		foreach (var root in roots)
 			root.SetActive(true);
@@ -135,7 +135,7 @@ static class StartProgram
 			scene[path] = go;
 		}
 		foreach (var t in components)
-			if (typeof(Component).IsAssignableFrom(t)) go.AddComponent(t); else Console.WriteLine("[start] TEMP: not a component: " + t);
+			go.AddComponent(t);
 		return go;
 	}
 

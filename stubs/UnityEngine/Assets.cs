@@ -267,7 +267,11 @@ namespace UnityEngine
 		static readonly string[] s_ImageExt = { ".png", ".jpg", ".jpeg" };
 		static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
 
-		internal static void DropCache() { s_Cache.Clear(); }
+		// Stand-in only: prefabs are engine content and aren't written; a test may put an object it
+		// built under a prefab's path, as the scene's assets would hold it. Cleared by EngineLoop.Reset.
+		public static readonly Dictionary<string, Object> Prefabs = new Dictionary<string, Object>();
+
+		internal static void DropCache() { s_Cache.Clear(); Prefabs.Clear(); }
 
 		public static string RootPath
 		{
@@ -285,6 +289,8 @@ namespace UnityEngine
 		{
 			if (path == null) return null;
 			path = path.Replace('\\', '/').Trim('/');
+			Object prefab;
+			if (Prefabs.TryGetValue(path, out prefab)) return prefab;
 			string key = RootPath + "|" + systemTypeInstance.FullName + "|" + path;
 			Object cached;
 			if (s_Cache.TryGetValue(key, out cached) && cached != null) return cached;
