@@ -12,7 +12,7 @@ using StandIn.Server;
 using UnityEngine;
 using UnityEngine.UI;
 
-static class StartProgram
+public static class StartProgram
 {
 	static readonly Dictionary<string, GameObject> scene = new Dictionary<string, GameObject>();
 	static readonly List<GameObject> roots = new List<GameObject>();
@@ -46,7 +46,30 @@ static class StartProgram
 			Environment.SetEnvironmentVariable("STUB_SERVER_URL", server.Url);
 		}
 		Console.WriteLine("[start] data " + data + ", server " + Environment.GetEnvironmentVariable("STUB_SERVER_URL") + ", " + seconds + " s");
+		LoadFirstScene();
 
+		// 3. The player loop, until Application.Quit or the time limit.
+		EngineLoop.RunUntil(() => EngineLoop.QuitRequested, seconds);
+		Console.WriteLine("[start] stopped at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s"
+			+ (EngineLoop.QuitRequested ? " (Application.Quit)" : " (time limit)") + "; tables read: stories " + N(() => StoryContentManager.Instance.storyContentList.Count)
+			+ ", texts " + N(() => LanguageManager.Instance.localLanguageDict.Count)
+			+ ", chapter costs " + N(() => ProgressDataManager.Instance.TempClassList.Count)
+			+ ", shop " + N(() => ShopDataManager.Instance.shopItemList.Count) + "+" + N(() => ShopDataManager.Instance.activityItemList.Count)
+			+ ", pushes " + N(() => NotificationMessage.Instance.PushList.Count)
+			+ ", cards " + N(() => CollectionDataManager.Instance.CardDataList.Count)
+			+ ", month card " + N(() => ActivityManager.Instance.ActivityDataList.Count)
+			+ ", invites " + N(() => InviteDataManager.Instance.InviteDataList.Count)
+			+ ", prices " + N(() => PriceLvManager.Instance.PriceLevelList.Count));
+		if (server != null)
+			server.Stop();
+		return 0;
+	}
+
+	// 2. The first scene, as the engine would load it (tests load it the same way).
+	public static void LoadFirstScene()
+	{
+		scene.Clear();
+		roots.Clear();
 		// 2. The first scene: the loader and database reader (job 1), the managers that their Instance getters find...
 		Go("LoadAsset", typeof(LoadAsset), typeof(SqliteHelper), typeof(Text), typeof(RemoteNotification), typeof(SqliteDataManager))
 			.GetComponent<LoadAsset>().rootPath = "http://assets.example/Stories/client/versions/";
@@ -104,26 +127,10 @@ static class StartProgram
 		// Loading the scene: Awake and OnEnable everywhere, then Start and Update on the loop.
 		foreach (var root in roots)
 			root.SetActive(true);
-
-		// 3. The player loop, until Application.Quit or the time limit.
-		EngineLoop.RunUntil(() => EngineLoop.QuitRequested, seconds);
-		Console.WriteLine("[start] stopped at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s"
-			+ (EngineLoop.QuitRequested ? " (Application.Quit)" : " (time limit)") + "; tables read: stories " + N(() => StoryContentManager.Instance.storyContentList.Count)
-			+ ", texts " + N(() => LanguageManager.Instance.localLanguageDict.Count)
-			+ ", chapter costs " + N(() => ProgressDataManager.Instance.TempClassList.Count)
-			+ ", shop " + N(() => ShopDataManager.Instance.shopItemList.Count) + "+" + N(() => ShopDataManager.Instance.activityItemList.Count)
-			+ ", pushes " + N(() => NotificationMessage.Instance.PushList.Count)
-			+ ", cards " + N(() => CollectionDataManager.Instance.CardDataList.Count)
-			+ ", month card " + N(() => ActivityManager.Instance.ActivityDataList.Count)
-			+ ", invites " + N(() => InviteDataManager.Instance.InviteDataList.Count)
-			+ ", prices " + N(() => PriceLvManager.Instance.PriceLevelList.Count));
-		if (server != null)
-			server.Stop();
-		return 0;
 	}
 
 	// The object at a path like "Root1/MainCanvas", made on first use; scene roots stay inactive until the scene is loaded.
-	static GameObject Go(string path, params Type[] components)
+	public static GameObject Go(string path, params Type[] components)
 	{
 		GameObject go;
 		if (!scene.TryGetValue(path, out go))
