@@ -285,7 +285,8 @@ namespace StandIn.Server
             story = Get(req, "story");
             if (string.IsNullOrEmpty(story))
                 return null;
-            if (Data.ChapterTotals.Count > 0 && !Data.ChapterTotals.ContainsKey(story))
+            // Stories of Story_table, and the prelude's cards' story (100) of Card_collection.
+            if (Data.ChapterTotals.Count > 0 && !Data.ChapterTotals.ContainsKey(story) && !Data.CardStories.ContainsValue(story))
                 return null;
             return p.Story(story);
         }

@@ -25,7 +25,7 @@ namespace StandIn.Server
         public int BindRewardDiamonds = 50;
         public int InviteeRewardDiamonds = 30;
         public int AdDailyCap = 5;
-        public int AdRewardDiamonds = 1;
+        public int AdRewardDiamonds = 5;            // "watch a video, get {0} diamonds" is shown with 5
         public int DefaultChoiceCost = 150;
         public Dictionary<string, int> ChoiceCosts = new Dictionary<string, int> { { "101_ch2_dia_3", 150 } };
 
