@@ -236,10 +236,9 @@ public class CollectionPanel : MonoBehaviour {
             Debug.LogError("查询卡牌解锁信息成功！");
             Debug.LogError("_storyId: " + _storyId);
             LocalCardManager.initCardLockedList(_storyId, response["list"]);
-            // Loading ends and the rows are built only when the response for the last story in the
-            // list arrives. That response may come before the others, so earlier stories can still
-            // be empty when the rows are built.
-            if (_storyId == StoryContentManager.Instance.storyContentList[StoryContentManager.Instance.storyContentList.Count - 1].StoryId) {
+            // Loading ends and the rows are built when every story's response has arrived, in
+            // whatever order they came.
+            if (LocalCardManager.isApplyDict.Count == storyIdList.Count) {
                 LoadWaitingPanel.HideLoadWaitingPanel("LoadWaitPanelParent");
                 InitItems();
             }
