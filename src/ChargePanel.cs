@@ -177,9 +177,9 @@ public class ChargePanel : MonoBehaviour
 
             Debug.LogError("Verify Success!");
 
-            // Only a package010 purchase switches the month card to its bought state. curTransId
-            // holds the last id passed to Subscription.
-            if(curTransId != null && curTransId.Equals("package010"))
+            // Only a package010 purchase switches the month card to its bought state.
+            // RefreshCostUI.productId holds the id of the last purchase started, pack or card.
+            if(RefreshCostUI.productId != null && RefreshCostUI.productId.Equals("package010"))
             {
                 InitGetPanel();
             }

@@ -163,6 +163,15 @@ public class ShopTests : GameFixture
         Assert.True(Get<Button>(shop, "getBtn").gameObject.activeSelf);
         Assert.False(subscribe.gameObject.activeSelf);
 
+        // A diamond pack bought afterwards leaves the claimed card as it is.
+        GoogleIAB.TestCompleteNextPurchase();
+        Get<Button>(Cards()[0], "buyBtn").onClick.Invoke();
+        Assert.True(EngineLoop.RunUntil(() => Server.Requests().Count(r => r.EndsWith("rmb/gp_pay")) == 2, 5));
+        EngineLoop.Run(0.5f);
+        Assert.Equal("300", GetProperty.instatce.dianum);
+        Assert.False(RewardData.todayGet);
+        Assert.False(subscribe.gameObject.activeSelf);
+
         // The info popup (the ChargeInfoPanel prefab), opened under infoParent.
         GameObject holder = new GameObject("Prefabs");
         holder.SetActive(false);
