@@ -125,6 +125,7 @@ public class ShopTests : GameFixture
         Assert.True(EngineLoop.RunUntil(() => Server.Requests().Any(r => r.EndsWith("rmb/gp_pay")), 5));
         EngineLoop.Run(0.5f);
 
+        // 20 at the start, 200 and the 20 more of diamond020: the server's totals replace the local ones.
         Assert.Equal(240, Server.GetPlayer(uid).Cash);
         Assert.Equal("240", GetProperty.instatce.dianum);
         Assert.Equal("240", Get<Text>(shop, "diamondNum").text);
