@@ -249,11 +249,11 @@ public class ShopTests : GameFixture
         Assert.Equal(0, AdsDataManager.leftTimes);
         Assert.Equal(0, offer.alpha);
         DiamondPanel won = GameObject.Find("DiamondPanelParent").GetComponentInChildren<DiamondPanel>();
-        Assert.Equal(string.Format(Manager.LanguageManager.Instance.localLanguageDict["LC_UI_GetDiamonds"][Manager.LanguageManager.languageKind], 1), Get<Text>(won, "title").text);
+        Assert.Equal(string.Format(Manager.LanguageManager.Instance.localLanguageDict["LC_UI_GetDiamonds"][Manager.LanguageManager.languageKind], 5), Get<Text>(won, "title").text);
         Get<Button>(won, "confirmBtn").onClick.Invoke();
-        Assert.Equal("21", GetProperty.instatce.dianum);
-        Assert.Equal("21", GameObject.Find("StatusBar/Diamond/Add/Text").GetComponent<Text>().text);
-        Assert.Equal(21, Server.GetPlayer(uid).Cash);
+        Assert.Equal("25", GetProperty.instatce.dianum);
+        Assert.Equal("25", GameObject.Find("StatusBar/Diamond/Add/Text").GetComponent<Text>().text);
+        Assert.Equal(25, Server.GetPlayer(uid).Cash);
     }
 
     [Fact]
