@@ -93,6 +93,7 @@ public class ChangeNamePanel : MonoBehaviour {
         if (regFruit.IsMatch(nameInput.text) && !isOver) 
         {
             tr.OnEndEditInputFiled(parameName, text);
+            GameObject.Find("LevelManager").GetComponent<ParameManager>().ChangeParame(ChapterEventNew.CurStoryName, parameName, text);
             
         }
         else 

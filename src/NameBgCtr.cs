@@ -17,7 +17,7 @@ public class NameBgCtr : MonoBehaviour
 
     private void ShowNameBg()
     {
-        if (string.IsNullOrEmpty(this.name))
+        if (string.IsNullOrEmpty(nameText.text))
         {
 
             image.gameObject.SetActive(false);

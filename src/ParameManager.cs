@@ -62,6 +62,11 @@ public class ParameManager : MonoBehaviour
     {
         JsonData parameData = new JsonData();
 
+        if (!ProgressManager.parameArray.ContainsKey(storyNum))
+        {
+            ProgressManager.parameArray.Add(storyNum, new Dictionary<string, string>());
+        }
+        ProgressManager.parameArray[storyNum][key] = value;
         if (ProgressManager.parameArray.Count != 0&&ProgressManager.parameArray.ContainsKey(storyNum))
         {
             Dictionary<string, string> parames = new Dictionary<string, string>();
