@@ -261,4 +261,217 @@ public class ChapterPlayTests : GameFixture
         Assert.True(panel.gameObject.activeSelf);
         Assert.True(engine.ScenarioPlayer.IsWaitingCommand);
     }
+
+    // The story UI's cost animation and "not enough diamonds" popup, both hidden until used.
+    ConsumeDiaTweenManager ConsumeDia()
+    {
+        At<RectTransform>("Root1").sizeDelta = new Vector2(750, 1334);
+        At<CanvasTool>("Root1");
+        Obj("Canvas-AdvUI/ConsumeDia", false);
+        At<CanvasGroup>("Canvas-AdvUI/ConsumeDia").alpha = 0;
+        ConsumeDiaTweenManager consume = At<ConsumeDiaTweenManager>("Canvas-AdvUI/ConsumeDia");
+        Set(consume, "consumeDiaNum", At<Text>("Canvas-AdvUI/ConsumeDia/Num"));
+        Set(consume, "icon", At<Image>("Canvas-AdvUI/ConsumeDia/Icon"));
+        Obj("Canvas-AdvUI/NotEnough", false);
+        At<RechangeCtr>("Canvas-AdvUI/NotEnough");
+        At<PopWindowAnimator>("Canvas-AdvUI/NotEnough").popWindow = At<CanvasGroup>("Canvas-AdvUI/NotEnough/Window").gameObject;
+        CaiDanAndDiaManager menus = At<CaiDanAndDiaManager>("Canvas-AdvUI/MainGame");
+        menus.dia = At<CanvasGroup>("Canvas-AdvUI/MainGame/Dia");
+        menus.setting = At<CanvasGroup>("Canvas-AdvUI/MainGame/Setting");
+        menus.maskFront = Obj("Canvas-AdvUI/MainGame/Mask");
+        return consume;
+    }
+
+    [Fact]
+    public void APaidChoiceChecksTheBalanceThenShowsItsCost()
+    {
+        PlayerPrefs.SetInt("Tutorials", 0);
+        ConsumeDiaTweenManager consume = ConsumeDia();
+        Text balance = At<Text>("Canvas-AdvUI/MainGame/Dia/Text");
+        balance.text = "20";
+        Obj("Content/Selection", false);
+        At<Button>("Content/Item2");
+        At<Image>("Content/Item2");
+        SelectionItem item = At<SelectionItem>("Content/Item2");
+        SelectionAndCaiDanManager choice = At<SelectionAndCaiDanManager>("Content/Item2");
+        Set(choice, "spentNumText", At<Text>("Content/Item2/Cost"));
+        At<Text>("Content/Item2/Cost").text = "150";
+        choice.GetComponent<Button>().onClick.AddListener(choice.OnConsumeClick);
+        EngineLoop.Step();
+        Assert.True(GameObject.Find("Content/Selection").activeSelf);
+        Assert.True(CaiDanAndDiaManager.instance.isLockCaidan);
+
+        Tap(choice.gameObject);
+        EngineLoop.Run(0.5f);
+        Assert.True(GameObject.Find("Canvas-AdvUI/NotEnough") != null);
+        Assert.False(choice.GetComponent<Button>().enabled);
+        Assert.False(consume.gameObject.activeSelf);
+
+        balance.text = "150";
+        Tap(choice.gameObject);
+        Tap(choice.gameObject);
+        Assert.True(consume.gameObject.activeSelf);
+        Assert.Equal("-150", At<Text>("Canvas-AdvUI/ConsumeDia/Num").text);
+        EngineLoop.Run(1);
+        Assert.Equal(1f, consume.GetComponent<CanvasGroup>().alpha);
+        Assert.True(EngineLoop.RunUntil(() => !consume.gameObject.activeSelf, 3));
+        Assert.False(CaiDanAndDiaManager.instance.isLockCaidan);
+
+        Object.Destroy(item.gameObject);
+        EngineLoop.Step();
+        Assert.False(objs["Content/Selection"].activeSelf);
+    }
+
+    // The outfit screen of the story scene, with the player's diamonds as the game last read them.
+    ClotheSelection Wardrobe(string diamonds)
+    {
+        Texts("LC_FASHION_1", "LC_FASHION_2", "LC_FASHION_3");
+        PlayerPrefs.SetInt("Tutorials", 0);
+        AvatorController.boughtList = new List<bool> { true, true, false };
+        ScrollRectManagerNew.isChanging = false;
+        ConsumeDiaTweenManager consume = ConsumeDia();
+        At<Text>("Canvas-AdvUI/MainGame/Dia/Text").text = diamonds;
+        At<CanvasGroup>("Canvas-AdvUI/MainGame/ClotheBtn").alpha = 0;
+        At<ClotheChangeBtn>("Canvas-AdvUI/MainGame/ClotheBtn");
+        At<ParameManager>("LevelManager");
+        At<AvatarImage>("Nvzhu/Avatar");
+        GetProperty property = At<GetProperty>("GetProperty");
+
+        const string w = "ClotheSelection/";
+        At<Canvas>("ClotheSelection");
+        At<CanvasGroup>("ClotheSelection");
+        ClotheSelection clothes = At<ClotheSelection>("ClotheSelection");
+        At<GraphicRaycaster>(w + "UIContent");
+        var roots = new List<GameObject>();
+        for (int i = 0; i < 3; i++)
+        {
+            string root = w + "UIContent/ScrollRect/Content/CharacterRoot" + i;
+            roots.Add(At<CanvasGroup>(root).gameObject);
+            At<Image>(root + "/Face");
+            At<Image>(root + "/Body");
+        }
+        ScrollRect scroll = At<ScrollRect>(w + "UIContent/ScrollRect");
+        scroll.content = At<CanvasGroup>(w + "UIContent/ScrollRect/Content").GetComponent<RectTransform>();
+        scroll.horizontalNormalizedPosition = 0.5f;
+        At<ScrollRectManagerNew>(w + "UIContent/ScrollRect");
+        foreach (string b in new[] { "UIContent/SelectBtn/Right", "UIContent/SelectBtn/Left", "UI-Btn/SureBtn", "UI-Btn/Close" })
+            At<Button>(w + b);
+        At<Image>(w + "UI-Btn/SureBtn");
+        At<CanvasGroup>(w + "UI-Btn/SureBtn");
+        At<Text>(w + "UI-Btn/SureBtn/Text");
+        Text cost = At<Text>(w + "UI-Btn/SureBtn/DiamondCost/Num");
+        cost.text = "150";
+        Obj(w + "UIContent/LeftPos");
+        Obj(w + "UIContent/RightPos");
+        At<CanvasGroup>(w + "UIContent/EffectBg");
+        Obj(w + "Effect/BgEffect");
+        At<CanvasGroup>(w + "UIContent/Instruct");
+        At<CompleteBg>(w + "UIContent/Instruct").combg = At<Image>(w + "UIContent/Instruct/Bg");
+        Text shown = At<Text>(w + "UI-Btn/Diamonds");
+        Set(clothes, "characterRootList", roots);
+        Set(clothes, "instructPanel", Obj(w + "UIContent/Instruct"));
+        Set(clothes, "moveSpeed", 0.3f);
+        Set(clothes, "toggleArray", Enumerable.Range(0, 3).Select(i => At<Toggle>(w + "UIContent/Toggles/T" + i)).ToArray());
+        Set(clothes, "paidEffectOne", At<ParticleSystem>(w + "Effect/PaidClotheEffect"));
+        Set(clothes, "paidEffectTwo", At<ParticleSystem>(w + "Effect/PaidClotheEffectTwo"));
+        Set(clothes, "changeClotheBtn", Obj("Canvas-AdvUI/MainGame/ClotheBtn"));
+        ButtonIsUse gate = At<ButtonIsUse>(w + "UI-Btn/SureBtn");
+        foreach (object target in new object[] { clothes, gate })
+        {
+            Set(target, "DiamondCost", cost);
+            Set(target, "DiamondInfo", shown);
+            Set(target, "notEnough", At<RechangeCtr>("Canvas-AdvUI/NotEnough"));
+            Set(target, "consumeDia", consume.transform);
+        }
+        EngineLoop.Step();
+        property.dianum = diamonds;
+        return clothes;
+    }
+
+    // A swipe to the next outfit on the carousel.
+    void SwipeForward()
+    {
+        ScrollRectManagerNew pager = objs["ClotheSelection/UIContent/ScrollRect"].GetComponent<ScrollRectManagerNew>();
+        var data = new PointerEventData(EventSystem.current);
+        pager.OnBeginDrag(data);
+        pager.GetComponent<ScrollRect>().horizontalNormalizedPosition = 0.3f;
+        pager.OnEndDrag(data);
+        EngineLoop.Run(1.5f);
+    }
+
+    GameObject SureButton { get { return objs["ClotheSelection/UI-Btn/SureBtn"]; } }
+
+    [Fact]
+    public void APaidOutfitIsChosenChargedOnTheServerAndSavedForTheStory()
+    {
+        string uid = Login();
+        Server.GetPlayer(uid).Cash = 200;
+        AdvEngine engine = StoryEngine("101");
+        ClotheSelection clothes = Wardrobe("200");
+        Assert.Equal(1, PlayerPrefs.GetInt("101InitCloth"));
+        Assert.Equal(1f, At<CanvasGroup>("ClotheSelection/UIContent/Instruct").alpha);
+        Assert.False(clothes.GetComponent<Canvas>().enabled);
+
+        engine.SendMessageByNameCommand("ClotheSelection", "ShowClotheSelection");
+        EngineLoop.Run(0.5f);
+        Assert.True(clothes.GetComponent<Canvas>().enabled);
+        Assert.Equal("200", At<Text>("ClotheSelection/UI-Btn/Diamonds").text);
+        Assert.Equal(1, PlayerPrefs.GetInt("101InitStoryClothe"));
+        Assert.Equal("LC_FASHION_1-TW", At<Text>("ClotheSelection/UI-Btn/SureBtn/Text").text);
+
+        SwipeForward();
+        SwipeForward();
+        Assert.Equal("LC_FASHION_3-TW", At<Text>("ClotheSelection/UI-Btn/SureBtn/Text").text);
+        Assert.Equal("outfit_paid_option", SureButton.GetComponent<Image>().sprite.name);
+        Assert.True(At<Toggle>("ClotheSelection/UIContent/Toggles/T2").isOn);
+
+        Tap(SureButton);
+        Assert.True(EngineLoop.RunUntil(() => GetProperty.instatce.dianum == "50", 5));
+        Assert.True(ParameManager.DiaCostCode);
+        Assert.Equal(50, Server.GetPlayer(uid).Cash);
+        Assert.Contains("101_ch2_dia_3", Server.GetPlayer(uid).Story("101").PaidChoices);
+        Assert.Equal("-150", At<Text>("Canvas-AdvUI/ConsumeDia/Num").text);
+        Assert.Equal(2, PlayerPrefs.GetInt("101clotheIndex"));
+        Assert.Equal("ChangeClotheOther/Actress/body/dress10103", PlayerPrefs.GetString("101clothePath"));
+        Assert.True(At<AvatarImage>("Nvzhu/Avatar").HasChanged);
+        Assert.Equal("outfit_options", SureButton.GetComponent<Image>().sprite.name);
+    }
+
+    [Fact]
+    public void APaidOutfitWithoutEnoughDiamondsOpensTheTopUpPopup()
+    {
+        StoryEngine("101");
+        Wardrobe("20");
+        TestRecieveMessage.instance.engine.SendMessageByNameCommand("ClotheSelection", "ShowClotheSelection");
+        EngineLoop.Step();
+        SwipeForward();
+        SwipeForward();
+
+        Tap(SureButton);
+        EngineLoop.Run(0.5f);
+        Assert.NotNull(GameObject.Find("Canvas-AdvUI/NotEnough"));
+        Assert.False(SureButton.GetComponent<Button>().enabled);
+        Assert.Equal(0, PlayerPrefs.GetInt("101clotheIndex"));
+        Assert.Empty(ProgressManager.isPass);
+    }
+
+    [Fact]
+    public void ARefusedChargeLeavesTheGamesBalanceAsItWas()
+    {
+        string uid = Login();
+        AdvEngine engine = StoryEngine("101");
+        Wardrobe("200");
+        engine.SendMessageByNameCommand("ClotheSelection", "ShowClotheSelection");
+        EngineLoop.Step();
+        SwipeForward();
+        SwipeForward();
+
+        Tap(SureButton);
+        Assert.True(EngineLoop.RunUntil(() => Server.Requests().Any(r => r.EndsWith("game/diamond")), 5));
+        EngineLoop.Run(0.5f);
+        Assert.False(ParameManager.DiaCostCode);
+        Assert.Equal("200", GetProperty.instatce.dianum);
+        Assert.Equal(20, Server.GetPlayer(uid).Cash);
+        Assert.Empty(Server.GetPlayer(uid).Story("101").PaidChoices);
+    }
 }
