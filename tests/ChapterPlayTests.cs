@@ -115,6 +115,11 @@ public class ChapterPlayTests : GameFixture
         GameObject nameBgImage = At<Image>("AdvUI/RootChildren/MessageWindowCanvas/NameBg").gameObject;
         UtageUguiSkipButtonState skip = At<UtageUguiSkipButtonState>("AdvUI/Skip");
         skip.target = At<Toggle>("AdvUI/Skip");
+        At<AdvSelectionTimeLimit>("SelectionItem Time_Limit(Clone)").limitTime = 10;
+        Obj("AdvUI/TimeLimit", false);
+        At<Slider>("AdvUI/TimeLimit");
+        At<Time_LimitCtr>("AdvUI/TimeLimit").TL = At<AdvSelectionTimeLimit>("SelectionItem Time_Limit(Clone)");
+        Obj("AdvUI/TimeLimit").SetActive(true);
         engine.StartGame("101_ch1");
         EngineLoop.Step();
 
@@ -124,6 +129,7 @@ public class ChapterPlayTests : GameFixture
         Assert.Equal(1f, At<CanvasGroup>("Canvas-AdvUI/Title").alpha);
         EngineLoop.Run(3.5f);
         Assert.Equal(0f, At<CanvasGroup>("Canvas-AdvUI/Title").alpha);
+        Assert.InRange(At<Slider>("AdvUI/TimeLimit").value, 0.5f, 0.6f);
 
         engine.SendMessageByNameCommand("Characters", "NeedChangeObject", "Hero", "Layer1", "Layer2");
         Assert.Equal("Layer2", hero.parent.name);
@@ -473,5 +479,143 @@ public class ChapterPlayTests : GameFixture
         Assert.Equal("200", GetProperty.instatce.dianum);
         Assert.Equal(20, Server.GetPlayer(uid).Cash);
         Assert.Empty(Server.GetPlayer(uid).Story("101").PaidChoices);
+    }
+
+    // A chat bubble prefab: the bubble, its inner part named like it (BG, text, name) and its layout.
+    GameObject ChatPrefab(string name)
+    {
+        string p = "Prefabs/" + name, inner = p + "/" + name;
+        Obj("Prefabs", false);
+        At<CanvasGroup>(p).alpha = 0;
+        At<LayoutElement>(p);
+        ChatItem item = At<ChatItem>(p);
+        item.text = At<UguiNovelText>(inner + "/BG/text");
+        item.characterName = At<Text>(inner + "/Name");
+        item.setHeight = At<OffSetHeight>(inner);
+        Set(item, "chatHeight", Obj(inner).transform);
+        At<VerticalLayoutGroup>(inner + "/BG");
+        At<Image>(inner + "/BG").GetComponent<RectTransform>().sizeDelta = new Vector2(600, 120);
+        return Obj(p);
+    }
+
+    [Fact]
+    public void ChatPagesBecomeRightLeftAndNarrationBubblesAtMostThreeAtATime()
+    {
+        AdvEngine engine = StoryEngine("102");
+        var prefabs = new List<GameObject> { ChatPrefab("RightChatItem"), ChatPrefab("LeftChatItem"), ChatPrefab("PangChatItem") };
+        string text = "Prefabs/RightChatItem/RightChatItem/BG/text";
+        At<LayoutElement>(text);
+        At<UguiNovelTextGenerator>(text).graphicObjectList.Add(Obj("Prefabs/Emoji"));
+        At<EmojiWidth>(text);
+        Obj("Chat/Content/MessageWindowManager");
+        At<LayoutElement>("Chat/Content/CtrPosition");
+        Obj("Chat/MaskUI");
+        Transform items = At<VerticalLayoutGroup>("Chat/Content/Items").transform;
+        Obj("Chat/Content/Items/Selection");
+        ChatManager chat = At<ChatManager>("Chat");
+        chat.targetRoot = items;
+        chat.itemPrefabs = prefabs;
+        engine.Page.OnEndPage.AddListener(chat.OnEndPage);
+        EngineLoop.Step();
+
+        engine.AddBacklogPage("你好，我是若嵐", "陳若嵐", "Right");
+        EngineLoop.Run(0.5f);
+        Assert.False(Obj("Chat/Content/MessageWindowManager").activeSelf);
+        ChatItem first = chat.logs[0].GetComponent<ChatItem>();
+        Assert.Equal("你好，我是若嵐", first.text.text);
+        Assert.Equal("陳若嵐", first.characterName.text);
+        Assert.Equal("RightRole", first.transform.Find("RightChatItem/BG").GetComponent<Image>().sprite.name);
+        Assert.Equal(140f, first.GetComponent<LayoutElement>().minHeight);
+        Assert.Equal(1f, first.GetComponent<CanvasGroup>().alpha);
+        Assert.Equal(first.text.preferredWidth - 162, first.text.GetComponent<LayoutElement>().preferredWidth);
+
+        engine.AddBacklogPage("嗨", "阿明", "Left");
+        engine.AddBacklogPage("你來了", "陳若嵐", "Right");
+        engine.AddBacklogPage("嗯", "", "Left");
+        EngineLoop.Run(1);
+        Assert.Equal(new[] { "LeftChatItem", "RightChatItem", "LeftChatItem" }, chat.logs.Select(l => l.name));
+        Assert.Equal(3, items.Cast<Transform>().Count(t => t.name.EndsWith("ChatItem")));
+        Assert.False(chat.logs[2].GetComponent<ChatItem>().characterName.gameObject.activeSelf);
+
+        engine.AddBacklogPage("夜深了。", "", "Pang");
+        EngineLoop.Run(2);
+        Assert.Equal(new[] { "PangChatItem" }, items.Cast<Transform>().Where(t => t.name.EndsWith("ChatItem")).Select(t => t.name));
+        Assert.Equal(130f, chat.logs[0].GetComponent<LayoutElement>().minHeight);
+
+        engine.AddBacklogPage("走吧", "陳若嵐", "Right");
+        EngineLoop.Run(1);
+        Assert.Equal(new[] { "RightChatItem" }, items.Cast<Transform>().Where(t => t.name.EndsWith("ChatItem")).Select(t => t.name));
+    }
+
+    // The in-story card popup, with the card tables and texts the startup has read.
+    GameCardCollection CardPopup()
+    {
+        Texts("LC_STORY_101_Title", "LC_CARD_Content_101_1", "LC_UI_Slow_network", "LC_UI_Relink");
+        LocalCardManager.ResetAll();
+        ChapterEventNew.isPrelude = false;
+        At<LoadAsset>("LoadAsset").rootPath = "http://assets.example/Stories/client/versions/";
+        At<CollectionDataManager>("LandStManager/Text").CardDataList = new List<CardData>
+            { new CardData("101_1", "101", 1, 1, "LC_CARD_Content_101_1", "LC_CARD_Type_1", "img_101_card_1") };
+        At<StoryContentManager>("Managers").storyContentList.Add(new StoryContent(2, "101", "p", "LC_STORY_101_Title", "k", 15, 15, "img"));
+        GameCardCollection cards = At<GameCardCollection>("CardCollection");
+        foreach (string f in new[] { "storyName", "cardTitle" }) Set(cards, f, At<Text>("CardCollection/Card/" + f));
+        Set(cards, "shareBtn", At<Button>("CardCollection/Card/Share"));
+        Set(cards, "closeBtn", At<Button>("CardCollection/Close"));
+        Set(cards, "cardItemGameObject", Obj("CardCollection/Card"));
+        Set(cards, "contentImg", At<Image>("CardCollection/Card/Image"));
+        At<ContentSizeFitter>("CardCollection/Card/Text");
+        Set(cards, "ci", At<ContentImmediate>("CardCollection/Card/Text"));
+        Obj("CardCollection/Card").SetActive(false);
+        Obj("CardCollection/Close").SetActive(false);
+        At<Button>("CardCollection/Close").onClick.AddListener(cards.HideCollectionCard);
+        EngineLoop.Step();
+        return cards;
+    }
+
+    [Fact]
+    public void AStoryCardIsCollectedOnTheServerShownAndShared()
+    {
+        string uid = Login();
+        AdvEngine engine = StoryEngine("101");
+        GameCardCollection cards = CardPopup();
+
+        engine.SendMessageByNameCommand("CardCollection", "ShowCollectionCard", "101_1");
+        Assert.True(engine.ScenarioPlayer.IsWaitingCommand);
+        Assert.True(EngineLoop.RunUntil(() => Obj("CardCollection/Card").activeSelf, 5));
+        Assert.True(EngineLoop.RunUntil(() => LocalCardManager.isCardLockedById("101", "101_1"), 5));
+        Assert.Contains("101_1", Server.GetPlayer(uid).Story("101").Cards);
+        Assert.Equal("《LC_STORY_101_Title-TW》", At<Text>("CardCollection/Card/storyName").text);
+        Assert.Equal("LC_CARD_Content_101_1-TW", At<Text>("CardCollection/Card/cardTitle").text);
+        Assert.Equal("img_101_card_1", At<Image>("CardCollection/Card/Image").sprite.texture.name);
+
+        string jpg = Path.Combine(DataDir, "img_101_card_1.jpg");
+        AndroidJavaObject.CallLog.Clear();
+        At<Button>("CardCollection/Card/Share").OnPointerClick(new PointerEventData(EventSystem.current));
+        Assert.True(File.Exists(jpg));
+        Assert.Contains(AndroidJavaObject.CallLog, c => c.className == "java.io.File" && (string)c.args[0] == jpg);
+        Assert.Contains(AndroidJavaObject.CallLog, c => c.method == "startActivity");
+
+        // The album's card popup shares the same card.
+        File.Delete(jpg);
+        CardItem album = At<CardItem>("Album/CardItem");
+        At<PopWindowAnimator>("Album/CardItem").popWindow = At<CanvasGroup>("Album/CardItem/Window").gameObject;
+        Set(album, "contentImg", At<Image>("Album/CardItem/Window/Image"));
+        Set(album, "shareBtn", At<Button>("Album/CardItem/Window/Share"));
+        At<ContentSizeFitter>("Album/CardItem/Window/Text");
+        Set(album, "ci", At<ContentImmediate>("Album/CardItem/Window/Text"));
+        album.InitCardItem(At<Image>("CardCollection/Card/Image").sprite.texture, "story", "card");
+        At<Button>("Album/CardItem/Window/Share").OnPointerClick(new PointerEventData(EventSystem.current));
+        Assert.True(File.Exists(jpg));
+        Assert.Equal(2, AndroidJavaObject.CallLog.Count(c => c.method == "startActivity"));
+
+        At<Button>("CardCollection/Close").OnPointerClick(new PointerEventData(EventSystem.current));
+        EngineLoop.Step();
+        Assert.False(engine.ScenarioPlayer.IsWaitingCommand);
+        Assert.False(Obj("CardCollection/Card").activeSelf);
+
+        engine.SendMessageByNameCommand("CardCollection", "ShowCollectionCard", "101_1");
+        EngineLoop.Step();
+        Assert.False(engine.ScenarioPlayer.IsWaitingCommand);
+        Assert.Equal(1, Server.Requests().Count(r => r.EndsWith("game/card_list")));
     }
 }
