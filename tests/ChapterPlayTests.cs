@@ -371,7 +371,7 @@ public class ChapterPlayTests : GameFixture
         Obj(w + "UIContent/RightPos");
         At<CanvasGroup>(w + "UIContent/EffectBg");
         Obj(w + "Effect/BgEffect");
-        At<CanvasGroup>(w + "UIContent/Instruct");
+        At<CanvasGroup>(w + "UIContent/Instruct").GetComponent<RectTransform>().sizeDelta = new Vector2(960, 400);
         At<CompleteBg>(w + "UIContent/Instruct").combg = At<Image>(w + "UIContent/Instruct/Bg");
         Text shown = At<Text>(w + "UI-Btn/Diamonds");
         Set(clothes, "characterRootList", roots);
@@ -416,6 +416,7 @@ public class ChapterPlayTests : GameFixture
         ClotheSelection clothes = Wardrobe("200");
         Assert.Equal(1, PlayerPrefs.GetInt("101InitCloth"));
         Assert.Equal(1f, At<CanvasGroup>("ClotheSelection/UIContent/Instruct").alpha);
+        Assert.Equal(new Vector2(960, 494), At<Image>("ClotheSelection/UIContent/Instruct/Bg").GetComponent<RectTransform>().sizeDelta);
         Assert.False(clothes.GetComponent<Canvas>().enabled);
 
         engine.SendMessageByNameCommand("ClotheSelection", "ShowClotheSelection");
@@ -441,6 +442,13 @@ public class ChapterPlayTests : GameFixture
         Assert.Equal("ChangeClotheOther/Actress/body/dress10103", PlayerPrefs.GetString("101clothePath"));
         Assert.True(At<AvatarImage>("Nvzhu/Avatar").HasChanged);
         Assert.Equal("outfit_options", SureButton.GetComponent<Image>().sprite.name);
+
+        // The story's next scene shows the outfit button from the start.
+        GameObject button = Obj("Canvas-AdvUI/MainGame/ClotheBtn");
+        button.SetActive(false);
+        button.GetComponent<CanvasGroup>().alpha = 0;
+        button.SetActive(true);
+        Assert.Equal(1f, button.GetComponent<CanvasGroup>().alpha);
     }
 
     [Fact]
