@@ -93,6 +93,7 @@ namespace Facebook.Unity
 			IsLoggedIn = false;
 			AccessToken.CurrentAccessToken = null;
 			s_Pending.Clear();
+			TestAppEvents.Clear();
 		}
 
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
@@ -107,6 +108,19 @@ namespace Facebook.Unity
 		public static void ActivateApp()
 		{
 			Debug.Log("FB.ActivateApp");
+		}
+
+		// App events (SWFacebookWrapper, by reflection), kept for tests to read as "name" or "purchase currency".
+		public static readonly List<string> TestAppEvents = new List<string>();
+
+		public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
+		{
+			TestAppEvents.Add(logEvent);
+		}
+
+		public static void LogPurchase(float logPurchase, string currency = null, Dictionary<string, object> parameters = null)
+		{
+			TestAppEvents.Add("purchase " + currency);
 		}
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback = null)
