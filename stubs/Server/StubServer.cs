@@ -411,7 +411,10 @@ namespace StandIn.Server
             uid = accountTokens[token];
             var r = new JsonData();
             r["result"] = "guest";
-            r["action"] = "none";
+            // A returning guest's entrance is sent on to the account page (to bind it); the game follows it only when binding.
+            r["action"] = known && action == "entrance" ? "redirect" : "none";
+            if (known && action == "entrance")
+                r["target"] = "https://account-api.cylefen.com/v1/" + appKey + "/bind?uid=" + uid;
             r["uid"] = uid;
             r["access_token"] = token;
             r["ingameurl"] = "https://account-api.cylefen.com/v1/" + appKey + "/ingame?uid=" + uid;
