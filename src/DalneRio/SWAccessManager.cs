@@ -142,6 +142,7 @@ namespace DalneRio
 			ClearUserInfo ();
 			PlayerPrefs.DeleteKey ("6wUserId");
 			PlayerPrefs.DeleteKey ("6wAccessToken");
+			PlayerPrefs.DeleteKey ("6wUserType");
 			PlayerPrefs.DeleteKey ("6wInGameUrl");
 			PlayerPrefs.DeleteKey ("6wCustomUserId");
 			PlayerPrefs.DeleteKey ("6wAutoGuest");
@@ -214,7 +215,7 @@ namespace DalneRio
 		}
 
 		void UpdateUserInfo(string userId, string accessToken, string inGameUrl, bool isVerified){
-			tempUserInfo = new SWUserInfo ();
+			tempUserInfo = new SWUserInfo (userInfo);
 			tempUserInfo.loginUserId = userId;
 			tempUserInfo.accessToken = accessToken;
 			tempUserInfo.ingameUrl = inGameUrl;
