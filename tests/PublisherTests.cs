@@ -1,0 +1,153 @@
+using System.Linq;
+using System.Reflection;
+using DalneRio;
+using Facebook.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Jobs 29 to 31: the publisher kit (LANRENO, src/DalneRio) against the server stand-in's publisher services.</summary>
+public class PublisherTests : GameFixture
+{
+    const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
+    // The kit's object of the first scene (as the start builds it, with its serialized token event) and the heartbeat.
+    static GameObject Kit()
+    {
+        var kit = Make<LANRENO>("LANRENO").gameObject;
+        kit.AddComponent<SWAccessManager>();
+        kit.AddComponent<SWNotificationManager>().onReceiveNotificationToken = new SWNotificationManager.UnityStringEvent();
+        kit.AddComponent<SWXSellManager>();
+        kit.AddComponent<HeartBeatManager>();
+        return kit;
+    }
+
+    // A returning player's device: the user that SWAccessManager saved.
+    static void SavedUser(string uid, SWUserInfo.UserType type)
+    {
+        PlayerPrefs.SetString("6wUserId", uid);
+        PlayerPrefs.SetString("6wAccessToken", "at" + uid);
+        PlayerPrefs.SetInt("6wUserType", (int)type);
+    }
+
+    // The demo screen as its scene wires it: each serialized field an object of its own.
+    static SampleUI SampleScreen()
+    {
+        var ui = Make<SampleUI>("SampleUI");
+        foreach (var f in typeof(SampleUI).GetFields(Private).Where(f => f.IsDefined(typeof(SerializeField), false)))
+        {
+            var child = new GameObject(f.Name);
+            child.transform.SetParent(ui.transform, false);
+            f.SetValue(ui, f.FieldType == typeof(GameObject) ? (object)child : child.AddComponent(f.FieldType));
+        }
+        Field<Text>(ui, "status").gameObject.AddComponent<ContentSizeFitter>();
+        return ui;
+    }
+
+    static T Field<T>(SampleUI ui, string name) { return (T)typeof(SampleUI).GetField(name, Private).GetValue(ui); }
+
+    static void Click(SampleUI ui, string button) { Field<Button>(ui, button).onClick.Invoke(); }
+
+    static string[] Events(string[] tracked) { return tracked.Select(q => q.Split('&').First(p => p.StartsWith("event=")).Substring(6)).ToArray(); }
+
+    [Fact]
+    public void KitStartsTheSdksAndSendsEveryTrackingEventAndTheHeartbeats()
+    {
+        StartServer();
+        SavedUser("900000007", SWUserInfo.UserType.Registered);
+        Kit();
+        EngineLoop.Run(0.5f);
+        Assert.Equal("adjust-token-0001", com.adjust.sdk.Adjust.TestConfig.AppToken);
+        Assert.Equal("appsflyer-devkey-0001", AppsFlyer.TestDevKey);
+        Assert.True(FB.IsInitialized);
+        Assert.Equal(2001, Cyz.Fox.TestConfig.androidAppId);
+        Assert.Equal(3001, Partytrack.TestAppId);
+
+        LANRENODebug.TestSDK();                     // the kit's debug run: ftue, tutorial, level, purchase, vi, fbconnect
+        EngineLoop.SendApplicationPause(true);
+        EngineLoop.SendApplicationPause(false);     // back from the background: access
+        EngineLoop.Run(121);                        // HeartBeatManager's and LANRENO's 120 s heartbeats
+
+        string[] tracked = Server.TrackedEvents();
+        Assert.Equal(new[] { "access", "fbconnect", "ftue", "heartbeat", "heartbeat", "heartbeat", "lvl", "purchase", "tutorial", "vi" },
+            Events(tracked).OrderBy(e => e));
+        Assert.All(tracked, q => Assert.Contains("appid=1001&t=android", q));
+        Assert.All(tracked, q => Assert.Contains("gudid=900000007", q));
+        Assert.Contains("6w_ftue", FB.TestAppEvents);
+        Assert.Contains("purchase USD", FB.TestAppEvents);
+        Assert.Equal("DEBUG_SKU", Partytrack.TestPayments.Single().itemName);
+        Assert.Equal("{\"DEBUG_TYPE\":120}", PlayerPrefs.GetString("6wLevelDurations"));
+    }
+
+    [Fact]
+    public void SampleScreenLogsInAGuestBindsItThroughTheAccountPageAndLogsOut()
+    {
+        StartServer();
+        AndroidJavaObject.CallLog.Clear();
+        GameObject kit = Kit();
+        SampleUI ui = SampleScreen();
+        EngineLoop.Run(0.5f);
+        Click(ui, "swAccessManagerButton");
+        Click(ui, "preRegGuestButton");
+        Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetString("6wUserId") != "", 10));
+        string uid = PlayerPrefs.GetString("6wUserId");
+        Assert.Equal("User Id: " + uid, Field<Text>(ui, "userIdText").text);
+        Assert.Equal(1, PlayerPrefs.GetInt("6wAutoGuest"));
+
+        // Binding: the returning guest's entrance redirects to the account page, where the player signs in.
+        Click(ui, "bindAccountButton");
+        Assert.True(EngineLoop.RunUntil(() => AndroidJavaObject.CallLog.Any(c => c.method == "startActivityWithUrl"), 10));
+        Assert.EndsWith("/bind?uid=" + uid, (string)AndroidJavaObject.CallLog.Single(c => c.method == "startActivityWithUrl").args[0]);
+        kit.SendMessage("OnHandleWebview", "stories://token#access_token=verified" + uid + "&uid=" + uid
+            + "&ingameurl=" + WWW.EscapeURL("https://account-api.cylefen.com/v1/lovestory-appkey/ingame?uid=" + uid) + "&type=verified");
+        kit.SendMessage("OnWebViewFinished");
+        Assert.Equal("UserType: Registered", Field<Text>(ui, "userTypeText").text);
+        Assert.Equal("verified" + uid, PlayerPrefs.GetString("6wAccessToken"));
+        Assert.Equal(0, PlayerPrefs.GetInt("6wAutoGuest"));
+
+        // Log out from the in-game account page.
+        Click(ui, "dranonexButton");
+        kit.SendMessage("OnHandleWebview", "stories://logout");
+        EngineLoop.Run(0.5f);
+        Assert.Equal(new[] { "Login Success!\nuserid:\n" + uid, "Webview Started", "Login Success!\nuserid:\n" + uid, "Webview Ended", "Webview Started", "Logged Out!" },
+            Field<Text>(ui, "status").text.Split(new[] { "\n\n" }, System.StringSplitOptions.None).Skip(1));
+        Assert.Equal("User Id: ", Field<Text>(ui, "userIdText").text);
+
+        // The next launch reads the saved user: nobody.
+        EngineLoop.Reset();
+        Kit();
+        Assert.False(SWAccessManager.Instance.isLogin());
+    }
+
+    [Fact]
+    public void PurchaseIsValidatedThePushTokenRegisteredAndTheCrossSellShownOnResume()
+    {
+        StartServer();
+        Server.AcceptPurchases = true;
+        AndroidJavaObject.CallLog.Clear();
+        SavedUser("900000007", SWUserInfo.UserType.Registered);
+        PlayerPrefs.SetString("6wXSellTimestamp", (LANRENOCore.GetCurrentTimeStamp() - 4 * 3600).ToString());
+        GameObject kit = Kit();
+        SampleUI ui = SampleScreen();
+        EngineLoop.Run(0.5f);
+
+        const string unityReceipt = "{\"Store\":\"GooglePlay\",\"Payload\":\"{\\\"json\\\":\\\"{\\\\\\\"orderId\\\\\\\":\\\\\\\"GPA.1\\\\\\\"}\\\",\\\"signature\\\":\\\"sig1\\\"}\"}";
+        bool? valid = null;
+        kit.GetComponent<LANRENO>().StartCoroutine(LANRENO.VerifyPurchase("com.dranonex.lovestory.gp.dia1",
+            SWIapManager.GetTransactionReceipt(unityReceipt), SWIapManager.GetTransactionSignature(unityReceipt), b => valid = b));
+        Click(ui, "requestAndRegisterNotificationButton");
+        Assert.Contains(AndroidJavaObject.CallLog, c => c.method == "RequestNotification");
+        kit.SendMessage("OnReceiveNotificationToken", "fcm-token-1");   // the device's answer
+        EngineLoop.SendApplicationPause(false);                         // back after four hours
+        Assert.True(EngineLoop.RunUntil(() => valid != null && Server.DeviceTokens().Length > 0
+            && AndroidJavaObject.CallLog.Any(c => c.method == "showXSellDialogPopup"), 20));
+
+        Assert.True(valid);
+        Assert.Equal("Token: fcm-token-1", Field<Text>(ui, "notificationTokenText").text);
+        Assert.Contains("gudid=900000007", Server.DeviceTokens().Single());
+        Assert.EndsWith("token=fcm-token-1", Server.DeviceTokens().Single());
+        Assert.Equal(new object[] { "Stories", "More stories for android", "https://mobile-xsell.example/store/1001", "stories://xsell/1001" },
+            AndroidJavaObject.CallLog.Single(c => c.method == "showXSellDialogPopup").args);
+        Assert.InRange(long.Parse(PlayerPrefs.GetString("6wXSellTimestamp")), LANRENOCore.GetCurrentTimeStamp() - 60, LANRENOCore.GetCurrentTimeStamp());
+    }
+}
