@@ -150,4 +150,72 @@ public class PublisherTests : GameFixture
             AndroidJavaObject.CallLog.Single(c => c.method == "showXSellDialogPopup").args);
         Assert.InRange(long.Parse(PlayerPrefs.GetString("6wXSellTimestamp")), LANRENOCore.GetCurrentTimeStamp() - 60, LANRENOCore.GetCurrentTimeStamp());
     }
+
+    [Fact]
+    public void TrackingWaitsForALoginOrTheGamesCustomIdAndTheKitsTimerForALogin()
+    {
+        StartServer();
+        Kit();
+        EngineLoop.Run(0.5f);                       // HeartBeatManager's first heartbeat: nobody to send it for
+        LANRENO.LogFtue(1);
+        SWAccessManager.Instance.setCustomUserId(LANRENOCore.GetVID());     // as startup does (SqliteDataManager)
+        LANRENO.LogFtue(2);
+        EngineLoop.Run(121);
+
+        string[] tracked = Server.TrackedEvents();
+        Assert.Equal(new[] { "ftue", "heartbeat" }, Events(tracked));
+        Assert.EndsWith("&event=ftue&step=2", tracked[0]);
+        Assert.Contains("gudid=" + LANRENOCore.GetVID() + "&", tracked[0]);
+    }
+
+    [Fact]
+    public void RedirectIsFollowedOnlyToBindAndAnAccountPageWithoutAUsableTokenLeavesTheGuest()
+    {
+        StartServer();
+        AndroidJavaObject.CallLog.Clear();
+        GameObject kit = Kit();
+        SampleUI ui = SampleScreen();
+        EngineLoop.Run(0.5f);
+        Click(ui, "loginButton");
+        Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetString("6wUserId") != "", 10));
+        string token = PlayerPrefs.GetString("6wAccessToken");
+        Click(ui, "loginButton");                   // redirected, but only logging in
+        Assert.True(EngineLoop.RunUntil(() => Server.Requests().Count(r => r.EndsWith(" entrance")) == 2, 10));
+        EngineLoop.Run(0.5f);
+        Assert.DoesNotContain(AndroidJavaObject.CallLog, c => c.method == "startActivityWithUrl");
+
+        Click(ui, "bindAccountButton");             // the account page is closed without signing in
+        Assert.True(EngineLoop.RunUntil(() => AndroidJavaObject.CallLog.Any(c => c.method == "startActivityWithUrl"), 10));
+        kit.SendMessage("OnWebViewFinished");
+        EngineLoop.Run(1.5f);
+        Click(ui, "bindAccountButton");             // the page answers a token without the account's uid
+        Assert.True(EngineLoop.RunUntil(() => AndroidJavaObject.CallLog.Count(c => c.method == "startActivityWithUrl") == 2, 10));
+        kit.SendMessage("OnHandleWebview", "stories://token#access_token=other&ingameurl=x&type=verified");
+
+        Assert.Equal(new[] { "Login Success!", "Login Success!", "Webview Started", "Login Cancelled", "Webview Ended", "Webview Started", "Login Error" },
+            Field<Text>(ui, "status").text.Split(new[] { "\n\n" }, System.StringSplitOptions.None).Skip(1).Select(l => l.Split('\n')[0]));
+        Assert.Equal(token, PlayerPrefs.GetString("6wAccessToken"));
+    }
+
+    [Fact]
+    public void RefusedValidationIsFalseAKnownTokenIsNotSentAgainAndNoCrossSellWithinThreeHours()
+    {
+        StartServer();
+        AndroidJavaObject.CallLog.Clear();
+        SavedUser("900000007", SWUserInfo.UserType.Registered);
+        PlayerPrefs.SetString("6wXSellTimestamp", (LANRENOCore.GetCurrentTimeStamp() - 3600).ToString());
+        GameObject kit = Kit();
+        EngineLoop.Run(0.5f);
+        bool? valid = null;
+        kit.GetComponent<LANRENO>().StartCoroutine(SWIapManager.VerifyPurchase("com.dranonex.lovestory.gp.dia1", "{\"orderId\":\"GPA.2\"}", "sig2", b => valid = b));
+        kit.SendMessage("OnReceiveNotificationToken", "fcm-token-1");
+        kit.SendMessage("OnReceiveNotificationToken", "fcm-token-1");
+        EngineLoop.SendApplicationPause(false);
+        Assert.True(EngineLoop.RunUntil(() => valid != null && Server.TrackedEvents().Any(q => q.EndsWith("event=access")), 20));
+        EngineLoop.Run(1);
+
+        Assert.False(valid);
+        Assert.Single(Server.DeviceTokens());
+        Assert.DoesNotContain(Server.Requests(), r => r.StartsWith("mobile-xsell.example"));
+    }
 }
