@@ -146,6 +146,7 @@ public class PublisherTests : GameFixture
         Assert.Equal("Token: fcm-token-1", Field<Text>(ui, "notificationTokenText").text);
         Assert.Contains("gudid=900000007", Server.DeviceTokens().Single());
         Assert.EndsWith("token=fcm-token-1", Server.DeviceTokens().Single());
+        Assert.Equal("fcm-token-1", com.adjust.sdk.Adjust.TestDeviceToken);
         Assert.Equal(new object[] { "Stories", "More stories for android", "https://mobile-xsell.example/store/1001", "stories://xsell/1001" },
             AndroidJavaObject.CallLog.Single(c => c.method == "showXSellDialogPopup").args);
         Assert.InRange(long.Parse(PlayerPrefs.GetString("6wXSellTimestamp")), LANRENOCore.GetCurrentTimeStamp() - 60, LANRENOCore.GetCurrentTimeStamp());
