@@ -1,8 +1,11 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using LitJson;
+using StandIn.Server;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -62,7 +65,7 @@ public class StoryProgressTests : GameFixture
             }
         }
         Set(panel, "storyBg", Make<Image>("Bg", card));
-        Set(panel, "bgBtn", Make<Button>("Bg", card));
+        Set(panel, "bgBtn", Make<Button>("BgBtn", card));
         ring.circle = Make<Image>("Circle", card);
         ring.handle = Make<Image>("Handle", card);
         ring.handleFix = Make<Image>("HandleFix", card);
@@ -71,6 +74,88 @@ public class StoryProgressTests : GameFixture
         Set(counter, "totalNum", Make<Text>("Total", card));
         Resources.Prefabs["StoryBaseItem"] = card;
         return card;
+    }
+
+    // A part of a component, named as its field, on a child of its object.
+    static T Part<T>(Component owner, string field) where T : Component
+    {
+        T part = Make<T>(field, owner.gameObject);
+        Set(owner, field, part);
+        return part;
+    }
+
+    // A popup prefab that WindowMgr opens by name, with its PopWindowAnimator wired, under an inactive holder.
+    static T Popup<T>(string name) where T : Component
+    {
+        GameObject holder = new GameObject("prefabs");
+        holder.SetActive(false);
+        CanvasGroup cg = Make<CanvasGroup>(name, holder);
+        PopWindowAnimator anim = cg.gameObject.AddComponent<PopWindowAnimator>();
+        anim.popWindow = cg.gameObject;
+        anim.MainBg = cg;
+        anim.Bg = cg.transform;
+        anim.Title = anim.Progress = Make<CanvasGroup>("Anim", cg.gameObject);
+        anim.BtnOne = anim.Title.transform;
+        Resources.Prefabs[name] = cg.gameObject;
+        return cg.gameObject.AddComponent<T>();
+    }
+
+    // The story popup with every button and label that ProgressType takes.
+    static ProgressType ProgressPopup(string name)
+    {
+        ProgressType popup = Popup<ProgressType>(name);
+        Set(popup, "storyTitleUT", Part<Text>(popup, "storyTitle").gameObject.AddComponent<UIText>());
+        foreach (string b in new[] { "startNew", "continueChapter", "nextChapter", "resetChapter", "resetStory" })
+            Part<Button>(popup, b);
+        foreach (string t in new[] { "curChapter", "totalChapter", "nextChapterCost" })
+            Part<Text>(popup, t);
+        return popup;
+    }
+
+    // What the popups and the end of a chapter reach: balances and their status bar, the level manager, the load screen,
+    // the waiting panel and the confirm boxes.
+    static void Services(string coffee)
+    {
+        RefreshCostUI.refreshAllCostUI = null;
+        WindowMgr.Instance = null;
+        StatusBarManager bar = Make<StatusBarManager>("StatusBar");
+        Make<Text>("Text", Make<Transform>("Add", Make<Transform>("Coffe", bar.gameObject).gameObject).gameObject);
+        Make<Text>("Text", Make<Transform>("Add", Make<Transform>("Diamond", bar.gameObject).gameObject).gameObject);
+        GetProperty balances = Make<GetProperty>("GetProperty");
+        balances.coffeNum = coffee;
+        balances.dianum = "20";
+        balances.status = bar;
+        Make<LevelManager>("LevelManager");
+        GameObject loadScreen = StartProgram.Go("Root1/LoadScreen");
+        ChapterLoad load = loadScreen.GetComponent<ChapterLoad>() ?? loadScreen.AddComponent<ChapterLoad>();
+        load.titleText = Make<Text>("Title", loadScreen);
+        load.textMain = Make<Text>("Main", loadScreen);
+        load.textCount = Make<Text>("Count", loadScreen);
+        load.prossesBar = Make<Slider>("Bar", loadScreen);
+        GameObject holder = new GameObject("prefabs");
+        holder.SetActive(false);
+        LoadWaitingPanel waiting = Make<LoadWaitingPanel>("LoadWaitingPanel", holder);
+        Set(waiting, "iconImage", Make<Image>("Icon", waiting.gameObject));
+        Resources.Prefabs["LoadWaitingPanel"] = waiting.gameObject;
+        InfoPanel info = Popup<InfoPanel>("InfoPanel");
+        foreach (string t in new[] { "infoContent", "confirmOneContent", "confirmTwoContent" })
+            Part<Text>(info, t);
+        foreach (string b in new[] { "confirmOne", "confirmTwo", "backBtn" })
+            Part<Button>(info, b);
+        foreach (string g in new[] { "btnTypeOne", "btnTypeTwo" })
+            Set(info, g, Make<Transform>(g, info.gameObject).gameObject);
+        MessageBox box = Popup<MessageBox>("MessageBox");
+        Part<Text>(box, "infoText");
+        Part<Button>(box, "confirmButton");
+        Part<Button>(box, "backButton");
+    }
+
+    // A guest player on the server stand-in, and the IDInfo file that the game keeps of its login.
+    Player Login()
+    {
+        string reply = Server.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" }, { "udid", "test" } });
+        File.WriteAllText(Path.Combine(DataDir, "IDInfo"), reply);
+        return Server.GetPlayer(JsonMapper.ToObject(reply)["uid"].ToString());
     }
 
     [Fact]
@@ -114,5 +199,52 @@ public class StoryProgressTests : GameFixture
         Assert.Equal(0.5f, scroll.verticalNormalizedPosition, 3);
         Assert.Equal("3", second.transform.Find("Label").GetComponent<Text>().text);
         Assert.Equal(0.6f, second.GetComponent<StoryProgress>().circle.fillAmount, 3);
+    }
+
+    // Home with its cards, the story popup's prefabs, and a player whose story 101 is at the end of chapter 1 (paid for, read).
+    Player HomeWithAFinishedFirstChapter(string coffee)
+    {
+        LoadHome();
+        CardPrefab();
+        Services(coffee);
+        Player player = Login();
+        StoryState s = player.Story("101");
+        s.MaxUnlocked = 1;
+        s.Unlock = s.Com = true;
+        foreach (string id in new[] { "101", "102", "103" })
+            LevelInfo.storyInfo[id] = new LevelInfo(1, id == "101", id == "101");
+        PlayerPrefs.SetInt("101ShowTypeOne", 0);
+        PlayerPrefs.SetInt("101OnReading", 0);
+        foreach (string name in new[] { "ProgressTypeOne", "ProgressTypeTwo", "ProgressTypeThree", "ProgressTypeFour" })
+            ProgressPopup(name);
+        MainScripts.Instance.InitMainPanel();
+        EngineLoop.Run(1);
+        return player;
+    }
+
+    static void Click(string path)
+    {
+        GameObject.Find(path).GetComponent<Button>().onClick.Invoke();
+        EngineLoop.Run(0.5f);
+    }
+
+    [Fact]
+    public void StoryPopupUnlocksTheNextChapterForCoffeeAndOpensIt()
+    {
+        Player player = HomeWithAFinishedFirstChapter("3");
+
+        Click("101/BgBtn");
+        Assert.Equal("1", GameObject.Find("ProgressTypeThree/curChapter").GetComponent<Text>().text);
+        Assert.Equal("1", GameObject.Find("ProgressTypeThree/nextChapterCost").GetComponent<Text>().text);
+        Assert.Equal("咖啡店的約定", GameObject.Find("ProgressTypeThree/storyTitle").GetComponent<Text>().text);
+        Click("ProgressTypeThree/nextChapter");
+
+        Assert.True(EngineLoop.RunUntil(() => GetProperty.instatce.coffeNum == "2", 5));
+        Assert.Equal(2, player.Energy);
+        Assert.Equal(2, player.Story("101").MaxUnlocked);
+        Assert.Equal(2, LevelInfo.storyInfo["101"].Id);
+        Assert.Equal("2", GameObject.Find("StatusBar/Coffe/Add/Text").GetComponent<Text>().text);
+        Assert.Equal(1, PlayerPrefs.GetInt("101OnReading"));
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "101", 5));
     }
 }
