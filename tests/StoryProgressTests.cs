@@ -247,4 +247,63 @@ public class StoryProgressTests : GameFixture
         Assert.Equal(1, PlayerPrefs.GetInt("101OnReading"));
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "101", 5));
     }
+
+    [Fact]
+    public void StoryPopupRefusesWithoutCoffeeAndRestartsTheChapterAfterTheConfirm()
+    {
+        Player player = HomeWithAFinishedFirstChapter("0");
+        player.Energy = 0;
+        Click("101/BgBtn");
+        Click("ProgressTypeThree/nextChapter");
+        Assert.Equal("咖啡不足", GameObject.Find("InfoPanelParent/InfoPanel(Clone)/infoContent").GetComponent<Text>().text);
+        Assert.DoesNotContain(Server.Requests(), r => r.EndsWith("game/unlock"));
+        Assert.Equal(1, LevelInfo.storyInfo["101"].Id);
+
+        player.Energy = 1;
+        GetProperty.instatce.coffeNum = "1";
+        Click("ProgressTypeThree/resetChapter");
+        Assert.Equal("確定要重新開始章節？", GameObject.Find("MessageBox/infoText").GetComponent<Text>().text);
+        Click("MessageBox/confirmButton");
+        Assert.True(EngineLoop.RunUntil(() => GetProperty.instatce.coffeNum == "0", 5));
+        Assert.Equal(0, player.Energy);
+        Assert.False(player.Story("101").Com);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "101", 5));
+    }
+
+    [Fact]
+    public void AtTheLastChapterTheEndPopupRestartsTheStoryAndClearsItsAutoSave()
+    {
+        Player player = HomeWithAFinishedFirstChapter("3");
+        StoryState s = player.Story("101");
+        s.MaxUnlocked = s.Id = LevelInfo.storyInfo["101"].Id = 3;
+        string autoSave = Path.Combine(StorySaveProgress.SaveDir("101"), StorySaveProgress.AutoSaveFile);
+        Directory.CreateDirectory(Path.GetDirectoryName(autoSave));
+        File.WriteAllText(autoSave, "label\tch3");
+
+        Click("101/BgBtn");
+        Click("ProgressTypeFour/resetStory");
+        Click("MessageBox/confirmButton");
+
+        Assert.True(EngineLoop.RunUntil(() => GetProperty.instatce.coffeNum == "2", 5));
+        Assert.Equal(1, s.Id);
+        Assert.Equal(3, s.MaxUnlocked);
+        Assert.Equal(1, LevelInfo.storyInfo["101"].Id);
+        Assert.Equal(1, PlayerPrefs.GetInt("101ShowTypeOne"));
+        Assert.False(File.Exists(autoSave));
+        Assert.True(GameObject.Find("101/Start").activeSelf);
+    }
+
+    [Fact]
+    public void ARefusedUnlockLeavesTheServersBalanceAndChapters()
+    {
+        Player player = HomeWithAFinishedFirstChapter("3");
+        player.Energy = 0;
+        Click("101/BgBtn");
+        Click("ProgressTypeThree/nextChapter");
+        Assert.True(EngineLoop.RunUntil(() => Server.Requests().Any(r => r.EndsWith("game/unlock")), 5));
+        EngineLoop.Run(1);
+        Assert.Equal("3", GetProperty.instatce.coffeNum);
+        Assert.Equal(0, player.Energy);
+        Assert.Equal(1, player.Story("101").MaxUnlocked);
+    }
 }
