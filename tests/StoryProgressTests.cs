@@ -7,6 +7,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Utage;
 using Xunit;
 
 // Jobs 8, 9, 15 and 28: the home carousel, the story popup and chapter progress, the end of a chapter, the first-story screens.
@@ -84,20 +85,27 @@ public class StoryProgressTests : GameFixture
         return part;
     }
 
-    // A popup prefab that WindowMgr opens by name, with its PopWindowAnimator wired, under an inactive holder.
+    // A window that PopWindowAnimator shows and hides.
+    static GameObject Window(GameObject go)
+    {
+        CanvasGroup cg = go.GetComponent<CanvasGroup>() ?? go.AddComponent<CanvasGroup>();
+        PopWindowAnimator anim = go.AddComponent<PopWindowAnimator>();
+        anim.popWindow = go;
+        anim.MainBg = cg;
+        anim.Bg = go.transform;
+        anim.Title = anim.Progress = Make<CanvasGroup>("Anim", go);
+        anim.BtnOne = anim.Title.transform;
+        return go;
+    }
+
+    // A popup prefab that WindowMgr opens by name, under an inactive holder.
     static T Popup<T>(string name) where T : Component
     {
         GameObject holder = new GameObject("prefabs");
         holder.SetActive(false);
-        CanvasGroup cg = Make<CanvasGroup>(name, holder);
-        PopWindowAnimator anim = cg.gameObject.AddComponent<PopWindowAnimator>();
-        anim.popWindow = cg.gameObject;
-        anim.MainBg = cg;
-        anim.Bg = cg.transform;
-        anim.Title = anim.Progress = Make<CanvasGroup>("Anim", cg.gameObject);
-        anim.BtnOne = anim.Title.transform;
-        Resources.Prefabs[name] = cg.gameObject;
-        return cg.gameObject.AddComponent<T>();
+        GameObject go = Window(Make<Transform>(name, holder).gameObject);
+        Resources.Prefabs[name] = go;
+        return go.AddComponent<T>();
     }
 
     // The story popup with every button and label that ProgressType takes.
@@ -305,5 +313,68 @@ public class StoryProgressTests : GameFixture
         Assert.Equal("3", GetProperty.instatce.coffeNum);
         Assert.Equal(0, player.Energy);
         Assert.Equal(1, player.Story("101").MaxUnlocked);
+    }
+
+    [Fact]
+    public void EndOfChapterPaysTheFirstClearAndRestartsTheStoryWithoutItsAutoSave()
+    {
+        LoadHome();
+        Services("3");
+        Player player = Login();
+        StoryState s = player.Story("103");
+        s.MaxUnlocked = s.Id = 2;
+        s.Unlock = true;
+        LevelInfo.storyInfo["103"] = new LevelInfo(2, true, false);
+        ChapterEventNew.CurStoryName = "103";
+        EndTitle.reward_flag = null;
+
+        // The chapter's scene: the engine with its automatic save, the story UI, the end-of-chapter panel and its confirm box.
+        AdvEngine engine = Make<AdvEngine>("AdvEngine");
+        engine.SaveManager.DirectoryName = "103";
+        engine.StartGame("ch2");
+        engine.SaveManager.SaveAutoSave();
+        Make<Transform>("SoundManager", Make<Transform>("Manageres").gameObject);
+        GameObject ui = Make<Transform>("Canvas-AdvUI").gameObject;
+        Make<Transform>("MainGame", ui);
+        NextLevelTest next = Make<NextLevelTest>("NextLevel", ui);
+        next.engine = engine;
+        next.nextLevel = Make<Button>("Button", next.gameObject);
+        next.config = Window(Make<Transform>("Config", ui).gameObject);
+        next.atlast = Make<Transform>("AtLast", ui).gameObject;
+        next.endtitle = Window(new GameObject("EndTitle"));
+        next.endtitle.SetActive(false);
+        next.endtitle.transform.SetParent(ui.transform, false);
+        EndTitle end = next.endtitle.AddComponent<EndTitle>();
+        Set(end, "storyTitleUT", Part<Text>(end, "storyTitle").gameObject.AddComponent<UIText>());
+        foreach (string b in new[] { "returnMainGame", "nextChapter", "resetChapter", "resetStory" })
+            Part<Button>(end, b);
+        foreach (string t in new[] { "curChapter", "totalChapter", "nextChapterCost" })
+            Part<Text>(end, t);
+        MessageTitle confirm = Popup<MessageTitle>("MessageTitle");
+        Part<Text>(confirm, "infoText");
+        Part<Button>(confirm, "confirmButton");
+        Part<Button>(confirm, "backButton");
+        confirm.BG = Make<Transform>("BG", confirm.gameObject).gameObject;
+        string autoSave = Path.Combine(StorySaveProgress.SaveDir("103"), StorySaveProgress.AutoSaveFile);
+        Assert.True(File.Exists(autoSave));
+        EngineLoop.Run(0.5f);
+
+        Click("NextLevel/Button");
+        Assert.True(EngineLoop.RunUntil(() => EndTitle.reward_flag == "first", 5));
+        Assert.True(engine.IsEndScenario);
+        Assert.Equal(21, player.Cash);
+        Assert.Equal("2", GameObject.Find("EndTitle/curChapter").GetComponent<Text>().text);
+        Assert.Equal("5", GameObject.Find("EndTitle/totalChapter").GetComponent<Text>().text);
+        Assert.Equal("1", GameObject.Find("EndTitle/nextChapterCost").GetComponent<Text>().text);
+
+        Click("EndTitle/resetStory");
+        Assert.Equal("確定要重新開始故事？", GameObject.Find("MessageTitle/infoText").GetComponent<Text>().text);
+        Click("MessageTitle/confirmButton");
+        Assert.True(EngineLoop.RunUntil(() => player.Story("103").Id == 1 && LevelInfo.storyInfo["103"].Id == 1, 5));
+        Assert.Equal(2, player.Energy);
+        Assert.Equal("2", GetProperty.instatce.coffeNum);
+        Assert.False(File.Exists(autoSave));
+        Assert.Equal(1, PlayerPrefs.GetInt("IsRestStory"));
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "101", 5));
     }
 }
