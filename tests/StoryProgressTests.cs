@@ -377,4 +377,53 @@ public class StoryProgressTests : GameFixture
         Assert.Equal(1, PlayerPrefs.GetInt("IsRestStory"));
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "101", 5));
     }
+
+    [Fact]
+    public void LocalChapterListOpensItsUnlockedChapterAndTheTestPanelJumpsWithGmUnlock()
+    {
+        LoadHome();
+        Services("25");
+        Player player = Login();
+        player.Story("101").MaxUnlocked = 1;
+        LevelInfo.storyInfo["101"] = new LevelInfo(1, true, false);
+        ChapterEventNew.CurStoryName = "101";
+        GameObject rootChild = StartProgram.Go("Root1/RootChild");
+        GameObject holder = new GameObject("prefabs");
+        holder.SetActive(false);
+        ChapterEvent item = Make<ChapterEvent>("ChapterItem", holder);
+        GameObject title = Make<Transform>("Title", item.gameObject).gameObject, down = Make<Transform>("Down", item.gameObject).gameObject;
+        Make<Text>("Text", title);
+        Make<Button>("CloseBtn_1", title);
+        Make<Text>("Cotent", down);
+        Make<Button>("BeginBtn_1", down).gameObject.AddComponent<Image>();
+        Resources.Prefabs["ChapterItem"] = item.gameObject;
+        GameObject first = Make<Chapter>("First", rootChild).gameObject;
+        Make<Transform>("Content", Make<Transform>("ViewPoint", first).gameObject);
+        // The test panel in a chapter's scene: a button labelled with the chapter to jump to.
+        AdvEngine engine = Make<AdvEngine>("AdvEngine");
+        GameObject ui = Make<Transform>("Canvas-AdvUI").gameObject;
+        Make<Transform>("Title", ui).gameObject.SetActive(false);
+        TestItem jump = Make<TestItem>("TestItem", ui);
+        Make<Text>("Text", Make<Button>("Button", jump.gameObject).gameObject).text = "3";
+        EngineLoop.Run(0.5f);
+
+        Assert.Equal("5", GetProperty.instatce.propertyArray[0].coffenum);
+        Assert.Equal("第三章", GetProperty.instatce.chapterName);
+        ChapterEvent[] items = first.GetComponentsInChildren<ChapterEvent>();
+        Assert.Equal(new[] { "第一章", "第二章", "第三章" }, items.Select(i => i.transform.Find("Title/Text").GetComponent<Text>().text));
+        Assert.Equal("咖啡:", items[0].transform.Find("Down/Cotent").GetComponent<Text>().text);
+
+        Click("TestItem/Button");
+        Assert.True(EngineLoop.RunUntil(() => player.Story("101").Id == 3, 5));
+        Assert.Equal(3, player.Story("101").MaxUnlocked);
+        Assert.Equal(3, player.Energy);
+        Assert.Equal(3, LevelInfo.storyInfo["101"].Id);
+
+        items[1].startBtn.onClick.Invoke();
+        Assert.True(rootChild.activeSelf);
+        items[0].startBtn.onClick.Invoke();
+        Assert.False(rootChild.activeSelf);
+        Assert.True(GameObject.Find("Root1/LoadScreen").activeSelf);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "101", 5));
+    }
 }
