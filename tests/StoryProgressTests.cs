@@ -28,6 +28,7 @@ public class StoryProgressTests : GameFixture
     {
         StartServer();
         SqliteDataManager.hasEnter = false;
+        Manager.LanguageManager.languageKind = 0;
         LevelInfo.storyInfo.Clear();
         ChapterEventNew.StoryDataList.Clear();
         ChapterEventNew.StoryNameIndexDict.Clear();
@@ -425,5 +426,72 @@ public class StoryProgressTests : GameFixture
         Assert.False(rootChild.activeSelf);
         Assert.True(GameObject.Find("Root1/LoadScreen").activeSelf);
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "101", 5));
+    }
+
+    [Fact]
+    public void FirstStoryScreensChangeTheOutfitPickFromTheListAndOpenTheStoryForCoffee()
+    {
+        LoadHome();
+        GameObject rootChild = StartProgram.Go("Root1/RootChild");
+        Make<Image>("ConversationImage", StartProgram.Go("Root1")).gameObject.SetActive(false);
+        Text coffee = Make<Text>("Text", Make<Transform>("Coffe", rootChild).gameObject);
+        coffee.text = "25";
+        FristStoryCtr intro = Make<FristStoryCtr>("First", rootChild);
+        Make<Button>("CloseBtn_1", Make<Transform>("Title", intro.gameObject).gameObject);
+        GameObject down = Make<Transform>("Down", intro.gameObject).gameObject;
+        Button open = Make<Button>("OpenBtn_1", down), begin = Make<Button>("BeginBtn_1", down);
+        // The heroine's outfit picker.
+        GameObject role = Make<SelectRoleCtr>("SelectRole", rootChild).gameObject;
+        Make<Button>("LeftBtn", role);
+        Make<Button>("RightBtn", role);
+        GameObject toggles = Make<Transform>("ToggleGroup", role).gameObject;
+        Toggle hair = Make<Toggle>("HairToggle", toggles), coat = Make<Toggle>("CoatToggle", toggles);
+        Image back = Make<Image>("BackHair", role);
+        GameObject body = Make<Transform>("Body", back.gameObject).gameObject;
+        Image cloth = Make<Image>("Cloth", body), front = Make<Image>("Hair", body);
+        // The home's drop-down list of story groups, its two items showing the groups not chosen.
+        Make<Animator>("Arrow", rootChild);
+        Button drop = Make<Button>("DropdownList", rootChild);
+        Text label = Make<Text>("Label", drop.gameObject);
+        DropDownListManager menu = drop.gameObject.AddComponent<DropDownListManager>();
+        GameObject list = Make<Transform>("List", rootChild).gameObject;
+        Image mask = Make<Image>("Mask", rootChild);
+        Text[] items = new[] { "LC_UI_NewIntroduction", "LC_UI_All" }.Select(key =>
+        {
+            Text t = Make<Text>(key, list);
+            t.gameObject.AddComponent<UIText>().key = key;
+            t.gameObject.AddComponent<Button>();
+            t.gameObject.AddComponent<DropListItem>();
+            return t;
+        }).ToArray();
+        Set(menu, "list", list);
+        Set(menu, "maskBg", mask);
+        Set(menu, "btnTextList", items);
+        EngineLoop.Run(0.5f);
+
+        coat.isOn = true;
+        Click("SelectRole/LeftBtn");
+        Assert.Equal("Ami_coat_2", cloth.overrideSprite.name);
+        Assert.Null(front.overrideSprite);
+        hair.isOn = true;
+        Click("SelectRole/RightBtn");
+        Assert.Equal("Ami_coat_1", cloth.overrideSprite.name);
+        Assert.Equal("Ami_hair_1_a", front.overrideSprite.name);
+        Assert.Equal("Ami_hair_1_b", back.overrideSprite.name);
+
+        Click("DropdownList");
+        Assert.True(mask.gameObject.activeSelf);
+        Click("List/LC_UI_NewIntroduction");
+        Assert.Equal("最新上架", label.text);
+        Assert.Equal(new[] { "最近遊玩", "全部" }, items.Select(t => t.text));
+        Assert.False(mask.gameObject.activeSelf);
+        Assert.Equal(118.66f, list.transform.localPosition.y, 2);
+
+        Click("First/Down/OpenBtn_1");
+        Assert.Equal("5", coffee.text);
+        Assert.False(open.gameObject.activeSelf);
+        Assert.True(begin.gameObject.activeSelf);
+        Assert.False(rootChild.activeSelf);
+        Assert.Equal("test", SceneManager.GetActiveScene().name);
     }
 }
