@@ -316,8 +316,9 @@ public class StoryProgressTests : GameFixture
         Assert.Equal(1, player.Story("101").MaxUnlocked);
     }
 
-    [Fact]
-    public void EndOfChapterPaysTheFirstClearAndRestartsTheStoryWithoutItsAutoSave()
+    // A player at the end of chapter 2 of story 103, in the chapter's scene: the engine with a started chapter, the story UI,
+    // the end-of-chapter panel and its confirm box.
+    Player ChapterScene(out AdvEngine engine)
     {
         LoadHome();
         Services("3");
@@ -325,15 +326,14 @@ public class StoryProgressTests : GameFixture
         StoryState s = player.Story("103");
         s.MaxUnlocked = s.Id = 2;
         s.Unlock = true;
-        LevelInfo.storyInfo["103"] = new LevelInfo(2, true, false);
+        foreach (string id in new[] { "101", "102", "103" })
+            LevelInfo.storyInfo[id] = id == "103" ? new LevelInfo(2, true, false) : new LevelInfo(1, false, false);
         ChapterEventNew.CurStoryName = "103";
         EndTitle.reward_flag = null;
 
-        // The chapter's scene: the engine with its automatic save, the story UI, the end-of-chapter panel and its confirm box.
-        AdvEngine engine = Make<AdvEngine>("AdvEngine");
+        engine = Make<AdvEngine>("AdvEngine");
         engine.SaveManager.DirectoryName = "103";
         engine.StartGame("ch2");
-        engine.SaveManager.SaveAutoSave();
         Make<Transform>("SoundManager", Make<Transform>("Manageres").gameObject);
         GameObject ui = Make<Transform>("Canvas-AdvUI").gameObject;
         Make<Transform>("MainGame", ui);
@@ -356,9 +356,18 @@ public class StoryProgressTests : GameFixture
         Part<Button>(confirm, "confirmButton");
         Part<Button>(confirm, "backButton");
         confirm.BG = Make<Transform>("BG", confirm.gameObject).gameObject;
+        EngineLoop.Run(0.5f);
+        return player;
+    }
+
+    [Fact]
+    public void EndOfChapterPaysTheFirstClearAndRestartsTheStoryWithoutItsAutoSave()
+    {
+        AdvEngine engine;
+        Player player = ChapterScene(out engine);
+        engine.SaveManager.SaveAutoSave();
         string autoSave = Path.Combine(StorySaveProgress.SaveDir("103"), StorySaveProgress.AutoSaveFile);
         Assert.True(File.Exists(autoSave));
-        EngineLoop.Run(0.5f);
 
         Click("NextLevel/Button");
         Assert.True(EngineLoop.RunUntil(() => EndTitle.reward_flag == "first", 5));
@@ -493,5 +502,37 @@ public class StoryProgressTests : GameFixture
         Assert.True(begin.gameObject.activeSelf);
         Assert.False(rootChild.activeSelf);
         Assert.Equal("test", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void EndOfChapterGoesHomeSavingTheChapterAndShowsTheFirstClearDiamonds()
+    {
+        AdvEngine engine;
+        Player player = ChapterScene(out engine);
+        CardPrefab();
+        MainScripts.Instance.InitMainPanel();
+        EngineLoop.Run(1);
+        GameObject home = GameObject.Find("Root1/MainCanvas");
+        home.SetActive(false);
+        StartProgram.Go("Root1", typeof(CanvasTool));
+        DiamondPanel.getDiaNum = 0;
+        Make<Transform>("DiamondPanelParent");
+        DiamondPanel diamonds = Popup<DiamondPanel>("DiamondPanel");
+        Part<Button>(diamonds, "confirmBtn");
+        Part<Text>(diamonds, "title");
+        diamonds.BG = Make<Transform>("BG", diamonds.gameObject).gameObject;
+
+        Click("NextLevel/Button");
+        Assert.True(EngineLoop.RunUntil(() => EndTitle.reward_flag == "first", 5));
+        Click("EndTitle/returnMainGame");
+        EngineLoop.Run(1);
+
+        Assert.True(File.Exists(Path.Combine(StorySaveProgress.SaveDir("103"), StorySaveProgress.AutoSaveFile)));
+        Assert.Equal(1, PlayerPrefs.GetInt("1032Award"));
+        Assert.Equal(0, PlayerPrefs.GetInt("103OnReading"));
+        Assert.False(engine.gameObject.activeSelf);
+        Assert.True(home.activeSelf);
+        Assert.Equal(3, Object.FindObjectsOfType<StoryItem>().Length);
+        Assert.Equal("獲得1鑽石", GameObject.Find("DiamondPanelParent/DiamondPanel(Clone)/title").GetComponent<Text>().text);
     }
 }
