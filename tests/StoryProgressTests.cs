@@ -504,6 +504,17 @@ public class StoryProgressTests : GameFixture
         Assert.Equal("test", SceneManager.GetActiveScene().name);
     }
 
+    // The panel that shows diamonds won, and where it opens.
+    static void DiamondPanelPrefab()
+    {
+        StartProgram.Go("Root1", typeof(CanvasTool));
+        Make<Transform>("DiamondPanelParent");
+        DiamondPanel diamonds = Popup<DiamondPanel>("DiamondPanel");
+        Part<Button>(diamonds, "confirmBtn");
+        Part<Text>(diamonds, "title");
+        diamonds.BG = Make<Transform>("BG", diamonds.gameObject).gameObject;
+    }
+
     [Fact]
     public void EndOfChapterGoesHomeSavingTheChapterAndShowsTheFirstClearDiamonds()
     {
@@ -514,13 +525,8 @@ public class StoryProgressTests : GameFixture
         EngineLoop.Run(1);
         GameObject home = GameObject.Find("Root1/MainCanvas");
         home.SetActive(false);
-        StartProgram.Go("Root1", typeof(CanvasTool));
+        DiamondPanelPrefab();
         DiamondPanel.getDiaNum = 0;
-        Make<Transform>("DiamondPanelParent");
-        DiamondPanel diamonds = Popup<DiamondPanel>("DiamondPanel");
-        Part<Button>(diamonds, "confirmBtn");
-        Part<Text>(diamonds, "title");
-        diamonds.BG = Make<Transform>("BG", diamonds.gameObject).gameObject;
 
         Click("NextLevel/Button");
         Assert.True(EngineLoop.RunUntil(() => EndTitle.reward_flag == "first", 5));
@@ -533,6 +539,33 @@ public class StoryProgressTests : GameFixture
         Assert.False(engine.gameObject.activeSelf);
         Assert.True(home.activeSelf);
         Assert.Equal(3, Object.FindObjectsOfType<StoryItem>().Length);
+        Assert.Equal("獲得1鑽石", GameObject.Find("DiamondPanelParent/DiamondPanel(Clone)/title").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void StoryMenuGoesHomeMidChapterAndShowsTheDiamondsOfTheChapterCleared()
+    {
+        AdvEngine engine;
+        ChapterScene(out engine);
+        DiamondPanelPrefab();
+        GameObject home = GameObject.Find("Root1/MainCanvas");
+        home.SetActive(false);
+        ReturnMainGame menu = Make<ReturnMainGame>("Menu", GameObject.Find("Canvas-AdvUI"));
+        Set(menu, "engine", engine);
+        menu.manager = GameObject.Find("Manageres");
+        menu.mainGame = Make<UtageUguiMainGame>("MainGameUI", menu.gameObject);
+        menu.config = Make<UtageUguiConfig>("Config", menu.gameObject);
+        EndTitle.reward_flag = "first";
+        DiamondPanel.getDiaNum = 1;
+        EngineLoop.Run(0.5f);
+
+        menu.ReturnMainScreen();
+        EngineLoop.Run(0.5f);
+        Assert.True(File.Exists(Path.Combine(StorySaveProgress.SaveDir("103"), StorySaveProgress.AutoSaveFile)));
+        Assert.True(home.activeSelf);
+        Assert.False(engine.gameObject.activeSelf);
+        Assert.False(menu.mainGame.gameObject.activeSelf);
+        Assert.Equal("unfirst", EndTitle.reward_flag);
         Assert.Equal("獲得1鑽石", GameObject.Find("DiamondPanelParent/DiamondPanel(Clone)/title").GetComponent<Text>().text);
     }
 }
