@@ -1,0 +1,413 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using DalneRio;
+using LitJson;
+using Manager;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Utage;
+using Xunit;
+
+/// <summary>Jobs 22 to 27 and 32: language, settings, reminders and push, support, status bar, dialogs, layout helpers.</summary>
+public class SettingsUiTests : GameFixture
+{
+    // A serialized field as the scene sets it.
+    static void Set(object target, string field, object value)
+    {
+        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new System.MissingFieldException(target.GetType().Name, field);
+    }
+
+    static void Click(IPointerClickHandler control)
+    {
+        control.OnPointerClick(new PointerEventData(EventSystem.current));
+    }
+
+    static GameObject Child(GameObject parent, string name, bool active = true)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        go.SetActive(active);
+        return go;
+    }
+
+    // The text table as startup reads it (index 0 zhTW, index 1 zhCN).
+    static LanguageManager Texts()
+    {
+        LanguageManager texts = Make<LanguageManager>("Managers");
+        texts.localLanguageDict["LC_UI_Free"] = new List<string> { "免費", "免费" };
+        texts.localLanguageDict["LC_UI_Load_scene"] = new List<string> { "場景載入中", "场景载入中" };
+        texts.localLanguageDict["LC_UI_Link_not"] = new List<string> { "網路未連線", "网络未连线" };
+        LanguageManager.languageKind = LanguageManager.Language.ChineseT;
+        return texts;
+    }
+
+    // A window as its prefab holds it: a CanvasGroup and a PopWindowAnimator animating itself.
+    static GameObject Window(GameObject parent, string name, bool active = true)
+    {
+        GameObject go = Child(parent, name, active);
+        go.AddComponent<CanvasGroup>();
+        go.AddComponent<PopWindowAnimator>().popWindow = go;
+        return go;
+    }
+
+    // ---- Job 22 ---------------------------------------------------------------------------------
+
+    [Fact]
+    public void FirstLaunchLanguageChoiceStoresItRelabelsTheUiAndLoadsTheTutorial()
+    {
+        LanguageManager texts = Texts();
+        GameObject root = new GameObject("Root1");
+        GameObject mainCanvas = Child(root, "MainCanvas");
+        UIText title = Child(mainCanvas, "Title").AddComponent<UIText>();
+        title.gameObject.AddComponent<Text>();
+        title.key = "LC_UI_Load_scene";
+        Text free = Child(mainCanvas, "Free").AddComponent<Text>();
+        free.gameObject.AddComponent<FreeDiamondUI>();
+        GameObject mbg = Child(root, "MBG");
+        GameObject loadScreen = Child(root, "LoadScreen", false);
+        ChapterLoad load = loadScreen.AddComponent<ChapterLoad>();
+        load.titleText = Child(loadScreen, "TitleText").AddComponent<Text>();
+        load.textMain = Child(loadScreen, "TextMain").AddComponent<Text>();
+        load.textCount = Child(loadScreen, "TextCount").AddComponent<Text>();
+        load.prossesBar = Child(loadScreen, "Bar").AddComponent<Slider>();
+        GameObject panel = Window(root, "LanguageSelectPanel", false);
+        panel.AddComponent<LanguageSelectPanel>().MBg = mbg;
+        GameObject buttons = Child(panel, "Buttons");
+        Button cn = Child(buttons, "BtnCN").AddComponent<Button>();
+        Child(buttons, "BtnTW").AddComponent<Button>();
+        EngineLoop.Step();
+        Assert.Equal("免費", free.text);
+
+        panel.SetActive(true);   // the intro shows the picker on a first run
+        EngineLoop.Step();
+        Click(cn);
+
+        Assert.Equal(1, PlayerPrefs.GetInt("LanguageKind"));
+        Assert.Equal(LanguageManager.Language.ChineseS, LanguageManager.languageKind);
+        Assert.Equal("场景载入中", title.GetComponent<Text>().text);
+        Assert.Equal("免费", free.text);
+        Assert.Equal("场景载入中", load.textMain.text);
+        Assert.False(mbg.activeSelf);
+        Assert.False(mainCanvas.activeSelf);
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "101", 5));
+        Assert.True(loadScreen.activeInHierarchy);   // Root1 is kept through the load
+        Assert.Equal("100%", load.textCount.text);
+    }
+
+    // ---- Job 23 ---------------------------------------------------------------------------------
+
+    // The settings window's prefab (ConfigMain): the three switches with their sliders, and the language toggles.
+    static GameObject ConfigMainPrefab()
+    {
+        GameObject holder = new GameObject("Prefabs");
+        holder.SetActive(false);
+        GameObject config = Window(holder, "ConfigMain");
+        MainConfig main = config.AddComponent<MainConfig>();
+        foreach (string name in new[] { "bgm", "sound", "notice" })
+        {
+            Set(main, name, Child(config, name).AddComponent<Toggle>());
+            Set(main, "slider_" + name, Child(config, "slider_" + name).AddComponent<Slider>());
+        }
+        GameObject language = Child(config, "LanguageToggle");
+        ToggleGroup group = language.AddComponent<ToggleGroup>();
+        Child(language, "Toggle-CN").AddComponent<Toggle>().group = group;
+        Child(language, "Toggle-TW").AddComponent<Toggle>().group = group;
+        return config;
+    }
+
+    static T Find<T>(GameObject window, string path) where T : Component
+    {
+        return window.transform.Find(path).GetComponent<T>();
+    }
+
+    // A popup with Confirm and Cancel buttons (NotificationNotice, NotificationPression).
+    static T Popup<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject popup = Window(parent, name, false);
+        T script = popup.AddComponent<T>();
+        Set(script, "Confirm", Child(popup, "Confirm").AddComponent<Button>());
+        Set(script, "Cancle", Child(popup, "Cancel").AddComponent<Button>());
+        return script;
+    }
+
+    [Fact]
+    public void SettingsSwitchMusicSoundNoticesAndLanguageAndKeepThemInPlayerPrefs()
+    {
+        Texts();
+        GameObject mainCanvas = new GameObject("MainCanvas");
+        NotificationNotice noticePopup = Popup<NotificationNotice>(mainCanvas, "NotificationNotice");
+        Resources.Prefabs["ConfigMain"] = ConfigMainPrefab();
+        WindowMgr.GetInstance().clearCache();
+
+        // The menu's settings button (StoriesWindowCtr.ShowSettingPanel).
+        GameObject config = WindowMgr.GetInstance().openWindow("MainCanvas", "ConfigMain");
+        config.GetComponent<PopWindowAnimator>().ShowWindow();
+        EngineLoop.Step();
+        Toggle bgm = Find<Toggle>(config, "bgm"), notice = Find<Toggle>(config, "notice");
+        Assert.False(bgm.isOn);
+        Assert.True(Find<Toggle>(config, "LanguageToggle/Toggle-TW").isOn);
+        Click(bgm);
+        Click(notice);
+        Click(Find<Toggle>(config, "LanguageToggle/Toggle-CN"));
+        Assert.Equal(new[] { 1, 0, 1, 1 }, new[] { "bgm", "sound", "notice", "LanguageKind" }.Select(k => PlayerPrefs.GetInt(k)));
+        Assert.Equal(1f, Find<Slider>(config, "slider_bgm").value);
+        Assert.False(Find<Toggle>(config, "LanguageToggle/Toggle-TW").isOn);
+        Assert.Equal(LanguageManager.Language.ChineseS, LanguageManager.languageKind);
+        WindowMgr.GetInstance().closeWindow("ConfigMain");
+
+        // In a story: the bottom panel's switches (ToggleManager) take the saved values into the engine and write back.
+        AdvEngine engine = Make<AdvEngine>("AdvEngine");
+        GameObject advUi = new GameObject("Canvas-AdvUI");
+        GameObject gameConfig = Window(advUi, "Config", false);
+        ToggleManager toggles = gameConfig.AddComponent<ToggleManager>();
+        Set(toggles, "engine", engine);
+        toggles.advConfig = engine.Config;
+        toggles.bgmToggle = Child(gameConfig, "Bgm").AddComponent<Toggle>();
+        toggles.soundEffectToggle = Child(gameConfig, "Sound").AddComponent<Toggle>();
+        toggles.noticeToggle = Child(gameConfig, "Notice").AddComponent<Toggle>();
+        toggles.noticeSlider = Child(gameConfig, "NoticeSlider").AddComponent<Slider>();
+        NotificationPression pression = Popup<NotificationPression>(advUi, "NotificationPanel");
+        gameConfig.SetActive(true);
+        toggles.Open();
+        EngineLoop.Step();
+        Assert.Equal(new[] { 1f, 0f }, new[] { engine.Config.BgmVolume, engine.Config.SeVolume });
+        Assert.True(toggles.noticeToggle.isOn);
+        Click(toggles.bgmToggle);
+        Assert.Equal(0f, engine.Config.BgmVolume);
+        Assert.Equal(0, PlayerPrefs.GetInt("bgm"));
+        gameConfig.SetActive(false);
+        pression.gameObject.SetActive(true);
+        EngineLoop.Step();
+        Click(pression.Cancle);
+        EngineLoop.Run(0.6f);
+        Assert.False(pression.gameObject.activeSelf);
+        Assert.True(gameConfig.activeSelf);
+
+        // Back home: the notice popup's Cancel returns to the settings window, which shows the saved values.
+        noticePopup.gameObject.SetActive(true);
+        EngineLoop.Step();
+        Click(noticePopup.Cancle);
+        EngineLoop.Run(0.6f);
+        Assert.False(noticePopup.gameObject.activeSelf);
+        Assert.True(config.activeSelf);
+        Assert.False(bgm.isOn);
+        Assert.True(notice.isOn);
+        Assert.True(Find<Toggle>(config, "LanguageToggle/Toggle-CN").isOn);
+    }
+
+    // ---- Job 24 ---------------------------------------------------------------------------------
+
+    static List<AndroidCall> DeviceCalls(string method)
+    {
+        return AndroidJavaObject.CallLog.Where(c => c.method == method).ToList();
+    }
+
+    [Fact]
+    public void PauseSchedulesThePushTableAndCoffeeFullResumeCancelsAndThePushTokenReachesTheServer()
+    {
+        StartServer();
+        SqliteDataManager.hasEnter = false;
+        SingleTon<NotificationCentre>.GetInstance().RemoveMessage(MessageContent.Message_Notification);
+        LanguageManager.languageKind = LanguageManager.Language.ChineseT;
+        StartProgram.LoadFirstScene();
+        Assert.True(EngineLoop.RunUntil(() => NotificationMessage.Instance.PushList.Count == 10, 10));
+        Dictionary<string, List<string>> texts = LanguageManager.Instance.localLanguageDict;
+
+        // The reminder on the scene, the player's notices switched on, and the coffee state that login hands on
+        // (GetProperty's count; GameStartData's Message_Notification with the coffee left and the recovery seconds).
+        PlayerPrefs.SetInt("notice", 1);
+        StartProgram.Go("Managers").AddComponent<Notification>();
+        GetProperty property = Make<GetProperty>("GetProperty");
+        property.coffeNum = "1";
+        SingleTon<NotificationCentre>.GetInstance().SendMessage(MessageContent.Message_Notification, "1", "100");
+        AndroidJavaObject.CallLog.Clear();
+
+        EngineLoop.SendApplicationPause(true);
+        List<AndroidCall> sent = DeviceCalls("SendLocalNotification");
+        Assert.Equal(new object[] { 1, 2, 3, 4, 5, 6 }, sent.Select(c => c.args[4]));
+        Assert.Equal(new object[] { 86400, 259200 }, sent.Take(2).Select(c => c.args[1]));
+        Assert.Equal(texts["LC_PUSH_2"][0], sent[1].args[3]);
+        Assert.Equal(86400, (int)sent[3].args[1] - (int)sent[2].args[1]);
+        Assert.InRange((int)sent[2].args[1], 1, 86400);
+        Assert.Equal(texts["LC_PUSH_14"][0], sent[5].args[3]);
+        Assert.InRange((int)sent[5].args[1], 819, 820);   // 100 s, then 2 more coffees at 360 s each
+        Assert.Empty(DeviceCalls("CancelAllLocalNotification"));
+
+        EngineLoop.SendApplicationPause(false);
+        Assert.Single(DeviceCalls("CancelAllLocalNotification"));
+
+        // GameStartData hands the login's tok, ttp and uid on to RemoteNotification, which sends the device's token.
+        JsonData login = JsonMapper.ToObject(Server.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" } }));
+        string uid = login["uid"].ToString();
+        StartProgram.Go("LoadAsset").GetComponent<RemoteNotification>().NotificationInfo(login["tok"].ToString(), login["ttp"].ToString(), uid);
+        Assert.True(EngineLoop.RunUntil(() => Server.GetPlayer(uid).PushTokens.Count > 0, 5));
+        Assert.Equal("standin-fcm-token-0001", Server.GetPlayer(uid).PushTokens["Google"]);
+    }
+
+    // ---- Job 25 ---------------------------------------------------------------------------------
+
+    [Fact]
+    public void SupportOpensTheHelpshiftConversationWithThePlayersDetails()
+    {
+        File.WriteAllText(Path.Combine(DataDir, "IDInfo"), "{\"cmd\":\"login\",\"uid\":\"1007\",\"tok\":\"t\",\"ttp\":\"guest\"}");
+        PlayerPrefs.SetString("6wUserId", "sw-42");
+        GameObject profile = new GameObject("PlayerInfo");
+        profile.SetActive(false);
+        PlayerInfoPanel panel = profile.AddComponent<PlayerInfoPanel>();
+        Set(panel, "PlayerHead", Child(profile, "Head").AddComponent<Image>());
+        Set(panel, "NickName", Child(profile, "Name").AddComponent<Text>());
+        Button service = Child(profile, "Service").AddComponent<Button>();
+        Set(panel, "ContractService", service);
+        profile.SetActive(true);
+        AndroidJavaObject.CallLog.Clear();
+
+        // The profile's customer-service button: HelpShiftHelper on the device's Helpshift SDK.
+        Click(service);
+        Assert.Single(AndroidJavaObject.CallLog, c => c.className == "com.helpshift.support.Support" && c.method == "showConversation");
+        Assert.Equal(7, DeviceCalls("put").Count);
+        Assert.Equal(2, AndroidJavaObject.CallLog.Count(c => c.className == "java.lang.String" && "1007".Equals(c.args[0])));
+
+        // The publisher kit: LANRENO installs Helpshift (SWHelpshiftWrapper); its conversation carries the account id.
+        Make<LANRENO>("LANRENO");
+        EngineLoop.Step();
+        Helpshift.HelpshiftSdk sdk = Helpshift.HelpshiftSdk.getInstance();
+        Assert.True(sdk.TestInstalled);
+        SWHelpshiftWrapper.ShowConversation(new SWHelpshiftWrapper.UserMeta { userId = "1007" });
+        Assert.Equal(new[] { "Conversation" }, sdk.TestScreensShown);
+        Assert.Equal("sw-42", sdk.TestMetaData["6w_account_id"]);
+        Assert.Equal("1007", sdk.TestMetaData["user_id"]);
+    }
+
+    // ---- Job 26 ---------------------------------------------------------------------------------
+
+    [Fact]
+    public void StatusBarShowsTheDevicesTimeBatteryAndNetwork()
+    {
+        Texts();
+        GameObject bar = new GameObject("StatusBar");
+        bar.SetActive(false);
+        BatteryEtcManager battery = bar.AddComponent<BatteryEtcManager>();
+        Text time = Child(bar, "CurTime").AddComponent<Text>();
+        Image inner = Child(bar, "BatteryInner").AddComponent<Image>();
+        Image wifi = Child(bar, "WifiIcon").AddComponent<Image>();
+        Text network = Child(bar, "NetworkStr").AddComponent<Text>();
+        Set(battery, "CurTime", time);
+        Set(battery, "BatteryInner", inner);
+        Set(battery, "WifiIcon", wifi);
+        Set(battery, "NetworkStr", network);
+        bar.AddComponent<StatusBar>();
+        GameObject phoneBar = new GameObject("PhoneInfo");
+        phoneBar.SetActive(false);
+        PhoneInfoManager phone = phoneBar.AddComponent<PhoneInfoManager>();
+        foreach (string field in new[] { "timeText", "batteryText", "netText" })
+            Set(phone, field, Child(phoneBar, field).AddComponent<Text>());
+        bar.SetActive(true);
+        phoneBar.SetActive(true);
+        EngineLoop.Step();
+
+        Assert.Matches(@"^\d\d:\d\d(AM|PM)$", time.text);
+        Assert.Equal(0.8f, inner.fillAmount, 3);
+        Assert.Equal("Wifi", wifi.sprite.name);
+        Assert.False(network.gameObject.activeSelf);
+        Assert.Equal("无线网络", phoneBar.transform.Find("netText").GetComponent<Text>().text);
+        Assert.Matches(@"\d:\d\d", phoneBar.transform.Find("timeText").GetComponent<Text>().text);
+        Assert.Equal(AndroidStatusBar.States.TranslucentOverContent, AndroidStatusBar.statusBarState);
+        Assert.Equal(AndroidStatusBar.States.Hidden, AndroidStatusBar.navigationBarState);
+
+        Application.internetReachability = NetworkReachability.NotReachable;
+        try
+        {
+            EngineLoop.Run(2.1f);
+            Assert.False(wifi.gameObject.activeSelf);
+            Assert.Equal("網路未連線", network.text);
+        }
+        finally
+        {
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        }
+    }
+
+    // ---- Job 27 ---------------------------------------------------------------------------------
+
+    // The dialog prefab (InfoPanel): text, a one-button row and a two-button row.
+    static GameObject InfoPanelPrefab()
+    {
+        GameObject holder = new GameObject("Prefabs");
+        holder.SetActive(false);
+        GameObject panel = Window(holder, "InfoPanel");
+        InfoPanel info = panel.AddComponent<InfoPanel>();
+        Set(info, "infoContent", Child(panel, "Content").AddComponent<Text>());
+        foreach (string row in new[] { "One", "Two" })
+        {
+            GameObject buttons = Child(panel, "BtnType" + row);
+            Set(info, "btnType" + row, buttons);
+            Button confirm = Child(buttons, "Confirm").AddComponent<Button>();
+            Set(info, "confirm" + row, confirm);
+            Set(info, "confirm" + row + "Content", Child(confirm.gameObject, "Text").AddComponent<Text>());
+        }
+        Set(info, "backBtn", Child(panel.transform.Find("BtnTypeTwo").gameObject, "Back").AddComponent<Button>());
+        return panel;
+    }
+
+    [Fact]
+    public void DialogsWaitingPanelAndPanelsOpenAnswerAndClose()
+    {
+        GameObject dialogs = new GameObject("InfoPanelParent");
+        Resources.Prefabs["InfoPanel"] = InfoPanelPrefab();
+        int confirmed = 0, cancelled = 0;
+        InfoPanel.ShowPanel("Reset the story?", 2, "Yes", () => confirmed++, null, () => cancelled++);
+        GameObject dialog = dialogs.transform.GetChild(0).gameObject;
+        EngineLoop.Run(0.6f);
+        Assert.Equal(1f, dialog.GetComponent<CanvasGroup>().alpha);
+        Assert.Equal("Reset the story?", Find<Text>(dialog, "Content").text);
+        Assert.Equal("Yes", Find<Text>(dialog, "BtnTypeTwo/Confirm/Text").text);
+        Assert.False(Find<Transform>(dialog, "BtnTypeOne").gameObject.activeSelf);
+        Click(Find<Button>(dialog, "BtnTypeTwo/Confirm"));
+        Click(Find<Button>(dialog, "BtnTypeTwo/Back"));
+        Assert.Equal(new[] { 1, 1 }, new[] { confirmed, cancelled });
+
+        // A one-button notice reuses the open dialog; without a callback its button closes it.
+        InfoPanel.ShowPanel("Saved", 1, "OK");
+        Assert.Equal(1, dialogs.transform.childCount);
+        Assert.True(Find<Transform>(dialog, "BtnTypeOne").gameObject.activeSelf);
+        Click(Find<Button>(dialog, "BtnTypeOne/Confirm"));
+        EngineLoop.Run(0.6f);
+        Assert.False(dialog.activeSelf);
+
+        // The waiting panel: one spinning copy under its parent, hidden and shown again.
+        GameObject waitParent = new GameObject("LoadWaitPanelParent");
+        GameObject holder = new GameObject("Prefabs");
+        holder.SetActive(false);
+        GameObject waitPrefab = Child(holder, "LoadWaitingPanel");
+        Set(waitPrefab.AddComponent<LoadWaitingPanel>(), "iconImage", Child(waitPrefab, "Icon").AddComponent<Image>());
+        Resources.Prefabs["LoadWaitingPanel"] = waitPrefab;
+        LoadWaitingPanel.ShowLoadWaitingPanel("LoadWaitPanelParent");
+        Transform icon = waitParent.transform.GetChild(0).Find("Icon");
+        EngineLoop.Run(0.5f);
+        Assert.InRange(icon.eulerAngles.z, 350f, 359.99f);
+        LoadWaitingPanel.HideLoadWaitingPanel("LoadWaitPanelParent");
+        Assert.False(icon.parent.gameObject.activeSelf);
+        LoadWaitingPanel.ShowLoadWaitingPanel("LoadWaitPanelParent");
+        Assert.True(icon.parent.gameObject.activeSelf);
+        Assert.Equal(1, waitParent.transform.childCount);
+
+        // PanelMgr opens the start panel (InitPanelCtr) from its skin, which fades in.
+        PanelMgr panels = Make<PanelMgr>("PanelMgr");
+        GameObject skin = Child(holder, "InitPanel");
+        skin.AddComponent<CanvasGroup>().alpha = 0f;
+        Resources.Prefabs["InitPanel"] = skin;
+        InitPanelCtr init = panels.OpenPanel<InitPanelCtr>("InitPanel");
+        EngineLoop.Run(2.1f);
+        Assert.Equal(1f, init.canvasInitPanel.alpha);
+    }
+}
