@@ -410,4 +410,107 @@ public class SettingsUiTests : GameFixture
         EngineLoop.Run(2.1f);
         Assert.Equal(1f, init.canvasInitPanel.alpha);
     }
+
+    // ---- Job 32 ---------------------------------------------------------------------------------
+
+    static UIVertex[] Quad(float x)
+    {
+        return new[] { new Vector3(x, 0), new Vector3(x, 10), new Vector3(x + 8, 10), new Vector3(x + 8, 0) }
+            .Select(p => new UIVertex { position = p }).ToArray();
+    }
+
+    [Fact]
+    public void TextHelpersSpaceTheCharactersAndSizeToTheContent()
+    {
+        // TextSpacing, as the label's mesh rebuild calls it: one quad a character (the line break too), 10 apart.
+        Text label = Make<Text>("Label");
+        label.text = "ab\ncd";
+        TextSpacing spacing = label.gameObject.AddComponent<TextSpacing>();
+        spacing._textSpacing = 5f;
+        VertexHelper mesh = new VertexHelper();
+        for (int k = 0; k < 5; k++)
+            mesh.AddUIVertexQuad(Quad(k * 10f));
+        spacing.ModifyMesh(mesh);
+        UIVertex v = new UIVertex();
+        float[] shifts = new float[20];
+        for (int i = 0; i < 20; i++)
+        {
+            mesh.PopulateUIVertex(ref v, i);
+            shifts[i] = v.position.x - Quad((i / 4) * 10f)[i % 4].position.x;
+        }
+        Assert.Equal(new float[] { 0, 5, 10, 0, 5 }.SelectMany(d => Enumerable.Repeat(d, 4)), shifts);
+
+        // test: a novel text line with two inline graphics is laid out 162 narrower for each.
+        GameObject line = new GameObject("Line");
+        line.SetActive(false);
+        UguiNovelText novel = line.AddComponent<UguiNovelText>();
+        novel.text = new string('x', 30);
+        novel.fontSize = 20;
+        line.AddComponent<UguiNovelTextGenerator>().graphicObjectList.AddRange(new[] { new GameObject("e1"), new GameObject("e2") });
+        LayoutElement element = line.AddComponent<LayoutElement>();
+        line.AddComponent<test>();
+        line.SetActive(true);
+        EngineLoop.Step();
+        Assert.Equal(600f - 324f, element.preferredWidth);
+
+        // ContentImmediate: the fitter's sizes now, minimum across and preferred down.
+        GameObject content = new GameObject("Content");
+        ContentImmediate immediate = content.AddComponent<ContentImmediate>();
+        ContentSizeFitter fitter = content.GetComponent<ContentSizeFitter>();
+        fitter.horizontalFit = ContentSizeFitter.FitMode.MinSize;
+        fitter.verticalFit = ContentSizeFitter.FitMode.PreferredSize;
+        content.AddComponent<VerticalLayoutGroup>().spacing = 10f;
+        Text first = Child(content, "First").AddComponent<Text>();
+        first.text = "abcdef";
+        first.fontSize = 20;
+        first.gameObject.AddComponent<LayoutElement>().minWidth = 50f;
+        Text second = Child(content, "Second").AddComponent<Text>();
+        second.text = "b\nc";
+        second.fontSize = 20;
+        Assert.Equal(new Vector2(50f, 70f), immediate.GetPreferredSize());
+    }
+
+    [Fact]
+    public void LayoutHelpersFitTheTutorialMaskTheImagesAndTheMergedSheet()
+    {
+        GameObject root = new GameObject("Root1");
+        root.GetComponent<RectTransform>().sizeDelta = new Vector2(720f, 1280f);
+        root.AddComponent<CanvasTool>();
+
+        // TutMaskSize: four panels around the hole (200 x 200, 100 above the centre) cover the rest of the canvas.
+        GameObject mask = Child(root, "TutMask", false);
+        TutMaskSize tut = mask.AddComponent<TutMaskSize>();
+        RectTransform[] parts = new[] { "up", "down", "left", "right", "middle" }.Select(n => Child(mask, n).GetComponent<RectTransform>()).ToArray();
+        tut.up = parts[0]; tut.down = parts[1]; tut.left = parts[2]; tut.right = parts[3]; tut.middle = parts[4];
+        tut.middle.sizeDelta = new Vector2(200f, 200f);
+        tut.middle.anchoredPosition = new Vector2(0f, 100f);
+        mask.SetActive(true);
+        Assert.Equal(new[] { new Vector2(0f, 420f), new Vector2(0f, -320f), new Vector2(-230f, 100f), new Vector2(230f, 100f) },
+            parts.Take(4).Select(p => p.anchoredPosition));
+        Assert.Equal(new[] { new Vector2(720f, 440f), new Vector2(720f, 640f), new Vector2(260f, 200f), new Vector2(260f, 200f) },
+            parts.Take(4).Select(p => p.sizeDelta));
+
+        // RectTool fills its anchors; test1 centres its image on Root1.
+        GameObject picture = Child(root, "Picture", false);
+        picture.GetComponent<RectTransform>().sizeDelta = new Vector2(30f, 40f);
+        picture.AddComponent<RectTool>();
+        test1 centre = picture.AddComponent<test1>();
+        centre.imgRT = Child(picture, "Image").GetComponent<RectTransform>();
+        picture.SetActive(true);
+        EngineLoop.Step();
+        Assert.Equal(Vector2.zero, picture.GetComponent<RectTransform>().sizeDelta);
+        Assert.Equal(new Vector2(0.5f, 0.5f), centre.imgRT.anchorMin);
+        Assert.Same(root.GetComponent<RectTransform>(), centre.canvasRT);
+
+        // MergeTexture: Resources/textures (a base picture and an overlay) merged into one 960 x 1560 sheet.
+        string resources = Path.Combine(DataDir, "Resources");
+        Directory.CreateDirectory(Path.Combine(resources, "textures"));
+        File.WriteAllBytes(Path.Combine(resources, "textures", "a_base.png"), new Texture2D(480, 720).EncodeToPNG());
+        File.WriteAllBytes(Path.Combine(resources, "textures", "b_overlay.png"), new Texture2D(100, 50).EncodeToPNG());
+        System.Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", resources);
+        Image sheet = Make<Image>("Sheet");
+        sheet.gameObject.AddComponent<MergeTexture>();
+        EngineLoop.Step();
+        Assert.Equal(new[] { 960, 1560 }, new[] { sheet.sprite.texture.width, sheet.sprite.texture.height });
+    }
 }
