@@ -513,4 +513,134 @@ public class SettingsUiTests : GameFixture
         EngineLoop.Step();
         Assert.Equal(new[] { 960, 1560 }, new[] { sheet.sprite.texture.width, sheet.sprite.texture.height });
     }
+
+    // ---- Rules the jobs rest on -----------------------------------------------------------------
+
+    [Fact]
+    public void RemindersFollowTheNoticeSwitchAndTheCoffeeCount()
+    {
+        LanguageManager texts = Texts();
+        texts.localLanguageDict["LC_PUSH_1"] = new List<string> { "回來玩", "回来玩" };
+        texts.localLanguageDict["LC_PUSH_14"] = new List<string> { "咖啡滿了", "咖啡满了" };
+        NotificationMessage pushes = Make<NotificationMessage>("Managers");
+        pushes.PushList.Add(new PushItem(1, 1, 0, 60, 0, "LC_PUSH_1"));
+        pushes.PushList.Add(new PushItem(14, 3, 4, 0, 0, "LC_PUSH_14"));
+        SingleTon<NotificationCentre>.GetInstance().RemoveMessage(MessageContent.Message_Notification);
+        pushes.gameObject.AddComponent<Notification>();
+        Make<GetProperty>("GetProperty").coffeNum = "4";
+        AndroidJavaObject.CallLog.Clear();
+
+        // Notices off (the fresh-install default): a pause only cancels.
+        EngineLoop.SendApplicationPause(true);
+        Assert.Empty(DeviceCalls("SendLocalNotification"));
+        Assert.Single(DeviceCalls("CancelAllLocalNotification"));
+
+        // Notices on with a full cup: the reminder, but no coffee-full notice.
+        PlayerPrefs.SetInt("notice", 1);
+        EngineLoop.SendApplicationPause(true);
+        Assert.Equal(new object[] { 60, "lovestory", "回來玩", 1 }, DeviceCalls("SendLocalNotification").Single().args.Skip(1));
+    }
+
+    [Fact]
+    public void PushTokenWaitsForTheDeviceAndIsNotSentWithoutPlayServices()
+    {
+        StartServer();
+        JsonData login = JsonMapper.ToObject(Server.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" } }));
+        string uid = login["uid"].ToString();
+        RemoteNotification remote = Make<RemoteNotification>("LoadAsset");
+        System.Func<object> token = AndroidJavaObject.Answers["GetToken"], play = AndroidJavaObject.Answers["isGooglePlayServicesAvailable"];
+        AndroidJavaObject.CallLog.Clear();
+        try
+        {
+            AndroidJavaObject.Answers["isGooglePlayServicesAvailable"] = () => 1;
+            remote.NotificationInfo(login["tok"].ToString(), login["ttp"].ToString(), uid);
+            Assert.Empty(DeviceCalls("GetToken"));
+
+            // No token yet: the device's refresh listener sends it once it comes.
+            AndroidJavaObject.Answers["isGooglePlayServicesAvailable"] = play;
+            AndroidJavaObject.Answers["GetToken"] = () => null;
+            remote.NotificationInfo(login["tok"].ToString(), login["ttp"].ToString(), uid);
+            AndroidJavaProxy listener = (AndroidJavaProxy)DeviceCalls("SetTokenListener").Single().args[0];
+            EngineLoop.Run(0.5f);
+            Assert.DoesNotContain(Server.Requests(), r => r.Contains("giveToken"));
+            AndroidJavaObject.Answers["GetToken"] = () => "late-token";
+            listener.Invoke("Refresh", null);
+            Assert.True(EngineLoop.RunUntil(() => Server.GetPlayer(uid).PushTokens.Count > 0, 5));
+            Assert.Equal("late-token", Server.GetPlayer(uid).PushTokens["Google"]);
+        }
+        finally
+        {
+            AndroidJavaObject.Answers["GetToken"] = token;
+            AndroidJavaObject.Answers["isGooglePlayServicesAvailable"] = play;
+        }
+    }
+
+    [Fact]
+    public void StatusBarShowsMobileDataAndAnEmptyBatteryWhenTheLevelIsUnknown()
+    {
+        Texts();
+        GameObject bar = new GameObject("StatusBar");
+        bar.SetActive(false);
+        BatteryEtcManager battery = bar.AddComponent<BatteryEtcManager>();
+        foreach (string field in new[] { "CurTime", "NetworkStr" })
+            Set(battery, field, Child(bar, field).AddComponent<Text>());
+        foreach (string field in new[] { "BatteryInner", "WifiIcon" })
+            Set(battery, field, Child(bar, field).AddComponent<Image>());
+        System.Func<object> scale = AndroidJavaObject.Answers["getIntExtra/scale"];
+        AndroidJavaObject.Answers["getIntExtra/scale"] = () => 0;
+        Application.internetReachability = NetworkReachability.ReachableViaCarrierDataNetwork;
+        try
+        {
+            bar.SetActive(true);
+            EngineLoop.Step();
+            Assert.Equal(0f, Find<Image>(bar, "BatteryInner").fillAmount);
+            Assert.Equal("4G", Find<Text>(bar, "NetworkStr").text);
+            Assert.False(Find<Image>(bar, "WifiIcon").gameObject.activeSelf);
+        }
+        finally
+        {
+            AndroidJavaObject.Answers["getIntExtra/scale"] = scale;
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        }
+    }
+
+    [Fact]
+    public void WindowsAreCachedUntilDeletedAndPopInWithTheirButtonsBackInPlace()
+    {
+        GameObject canvas = new GameObject("MainCanvas");
+        GameObject holder = new GameObject("Prefabs");
+        holder.SetActive(false);
+        GameObject prefab = Window(holder, "ProgressTypeOne");
+        PopWindowAnimator pop = prefab.GetComponent<PopWindowAnimator>();
+        pop.MainBg = Child(prefab, "MainBg").AddComponent<CanvasGroup>();
+        pop.Bg = Child(prefab, "Bg").transform;
+        pop.Title = Child(prefab, "Title").AddComponent<CanvasGroup>();
+        pop.Progress = Child(prefab, "Progress").AddComponent<CanvasGroup>();
+        pop.BtnOne = Child(prefab, "BtnOne").transform;
+        pop.BtnOne.gameObject.AddComponent<CanvasGroup>();
+        pop.Progress.transform.position = new Vector3(0f, 400f);
+        pop.BtnOne.position = new Vector3(0f, 100f);
+        Resources.Prefabs["ProgressTypeOne"] = prefab;
+        WindowMgr windows = WindowMgr.GetInstance();
+        windows.clearCache();
+
+        // As ChapterEventNew opens a chapter window: open, then the pop-in animation.
+        GameObject window = windows.openWindow("MainCanvas", "ProgressTypeOne");
+        window.GetComponent<PopWindowAnimator>().PopWindowInitAnimation();
+        Transform button = window.transform.Find("BtnOne");
+        Assert.Equal(0f, button.position.y, 3);
+        EngineLoop.Run(1f);
+        Assert.Equal(100f, button.position.y, 3);
+        Assert.Equal(new[] { 1f, 1f, 1f }, new[] { "MainBg", "Title", "BtnOne" }.Select(n => Find<CanvasGroup>(window, n).alpha));
+        Assert.Equal(1f, window.transform.Find("Bg").localScale.y);
+
+        windows.closeWindow("ProgressTypeOne");
+        Assert.Same(window, windows.openWindow("MainCanvas", "ProgressTypeOne"));
+        Assert.True(window.activeSelf);
+        windows.delete("ProgressTypeOne");
+        EngineLoop.Step();
+        Assert.True(window == null);
+        Assert.NotSame(window, windows.openWindow("MainCanvas", "ProgressTypeOne"));
+        Assert.Equal(1, canvas.transform.childCount);
+    }
 }

@@ -54,6 +54,7 @@ namespace UnityEngine
 			if ((first != null && Answers.TryGetValue(member + "/" + first, out f)) || Answers.TryGetValue(member, out f))
 			{
 				var v = f();
+				if (v == null) return default(T);   // a Java method answering null
 				if (v is T t) return t;
 				if (v != null && typeof(IConvertible).IsAssignableFrom(typeof(T))) return (T)Convert.ChangeType(v, typeof(T));
 			}
