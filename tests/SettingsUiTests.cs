@@ -65,43 +65,36 @@ public class SettingsUiTests : GameFixture
     [Fact]
     public void FirstLaunchLanguageChoiceStoresItRelabelsTheUiAndLoadsTheTutorial()
     {
-        LanguageManager texts = Texts();
-        GameObject root = new GameObject("Root1");
-        GameObject mainCanvas = Child(root, "MainCanvas");
+        StartServer();
+        SqliteDataManager.hasEnter = false;
+        LanguageManager.languageKind = LanguageManager.Language.ChineseT;
+        StartProgram.LoadFirstScene();
+        GameObject mainCanvas = StartProgram.Go("Root1/MainCanvas");
         UIText title = Child(mainCanvas, "Title").AddComponent<UIText>();
         title.gameObject.AddComponent<Text>();
         title.key = "LC_UI_Load_scene";
         Text free = Child(mainCanvas, "Free").AddComponent<Text>();
         free.gameObject.AddComponent<FreeDiamondUI>();
-        GameObject mbg = Child(root, "MBG");
-        GameObject loadScreen = Child(root, "LoadScreen", false);
-        ChapterLoad load = loadScreen.AddComponent<ChapterLoad>();
-        load.titleText = Child(loadScreen, "TitleText").AddComponent<Text>();
-        load.textMain = Child(loadScreen, "TextMain").AddComponent<Text>();
-        load.textCount = Child(loadScreen, "TextCount").AddComponent<Text>();
-        load.prossesBar = Child(loadScreen, "Bar").AddComponent<Slider>();
-        GameObject panel = Window(root, "LanguageSelectPanel", false);
-        panel.AddComponent<LanguageSelectPanel>().MBg = mbg;
-        GameObject buttons = Child(panel, "Buttons");
-        Button cn = Child(buttons, "BtnCN").AddComponent<Button>();
-        Child(buttons, "BtnTW").AddComponent<Button>();
-        EngineLoop.Step();
-        Assert.Equal("免費", free.text);
 
-        panel.SetActive(true);   // the intro shows the picker on a first run
+        // A first run: after the start check the intro shows the language picker.
+        GameObject panel = StartProgram.Go("Root1/LanguageSelectPanel");
+        Assert.True(EngineLoop.RunUntil(() => panel.activeInHierarchy, 10));
         EngineLoop.Step();
-        Click(cn);
+        Dictionary<string, List<string>> texts = LanguageManager.Instance.localLanguageDict;
+        Assert.Equal(texts["LC_UI_Free"][0], free.text);
+        Click(StartProgram.Go("Root1/LanguageSelectPanel/Buttons/BtnCN").GetComponent<Button>());
 
         Assert.Equal(1, PlayerPrefs.GetInt("LanguageKind"));
         Assert.Equal(LanguageManager.Language.ChineseS, LanguageManager.languageKind);
-        Assert.Equal("场景载入中", title.GetComponent<Text>().text);
-        Assert.Equal("免费", free.text);
-        Assert.Equal("场景载入中", load.textMain.text);
-        Assert.False(mbg.activeSelf);
+        Assert.Equal(texts["LC_UI_Load_scene"][1], title.GetComponent<Text>().text);
+        Assert.Equal(texts["LC_UI_Free"][1], free.text);
+        Assert.False(StartProgram.Go("Root1/MBG").activeSelf);
         Assert.False(mainCanvas.activeSelf);
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "101", 5));
-        Assert.True(loadScreen.activeInHierarchy);   // Root1 is kept through the load
-        Assert.Equal("100%", load.textCount.text);
+        Transform loadScreen = GameObject.Find("Root1").transform.Find("LoadScreen");   // Root1 is kept through the load
+        Assert.True(loadScreen.gameObject.activeInHierarchy);
+        Assert.Equal(texts["LC_UI_Load_scene"][1], loadScreen.Find("TextMain").GetComponent<Text>().text);
+        Assert.Equal("100%", loadScreen.Find("TextCount").GetComponent<Text>().text);
     }
 
     // ---- Job 23 ---------------------------------------------------------------------------------
@@ -223,10 +216,9 @@ public class SettingsUiTests : GameFixture
         Assert.True(EngineLoop.RunUntil(() => NotificationMessage.Instance.PushList.Count == 10, 10));
         Dictionary<string, List<string>> texts = LanguageManager.Instance.localLanguageDict;
 
-        // The reminder on the scene, the player's notices switched on, and the coffee state that login hands on
-        // (GetProperty's count; GameStartData's Message_Notification with the coffee left and the recovery seconds).
+        // The player's notices switched on, and the coffee state that login hands on (GetProperty's count;
+        // GameStartData's Message_Notification with the coffee left and the recovery seconds).
         PlayerPrefs.SetInt("notice", 1);
-        StartProgram.Go("Managers").AddComponent<Notification>();
         GetProperty property = Make<GetProperty>("GetProperty");
         property.coffeNum = "1";
         SingleTon<NotificationCentre>.GetInstance().SendMessage(MessageContent.Message_Notification, "1", "100");

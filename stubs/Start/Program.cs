@@ -74,6 +74,7 @@ public static class StartProgram
 		Go("LoadAsset", typeof(LoadAsset), typeof(SqliteHelper), typeof(Text), typeof(RemoteNotification), typeof(SqliteDataManager))
 			.GetComponent<LoadAsset>().rootPath = "http://assets.example/Stories/client/versions/";
 		Go("Managers", typeof(StoryContentManager), typeof(LanguageManager), typeof(NotificationMessage));
+		Go("Managers", typeof(Notification));   // the reminders scheduled when the game pauses
 		Go("LandStManager/Text", typeof(Text), typeof(ShopDataManager), typeof(CollectionDataManager), typeof(InviteDataManager),
 			typeof(ActivityManager), typeof(ProgressDataManager), typeof(PriceLvManager));
 		Go("LANRENO", typeof(LANRENO), typeof(SWAccessManager), typeof(SWNotificationManager), typeof(SWXSellManager));
@@ -121,6 +122,12 @@ public static class StartProgram
 		Add<LanguageSelectPanel>("Root1/LanguageSelectPanel").MBg = windows.MBG.gameObject;
 		Add<Button>("Root1/LanguageSelectPanel/Buttons/BtnCN");
 		Add<Button>("Root1/LanguageSelectPanel/Buttons/BtnTW");
+		// The load screen (ChapterLoad) that the language choice shows while the tutorial scene loads.
+		var load = Add<ChapterLoad>("Root1/LoadScreen");
+		load.titleText = Add<Text>("Root1/LoadScreen/TitleText");
+		load.textMain = Add<Text>("Root1/LoadScreen/TextMain");
+		load.textCount = Add<Text>("Root1/LoadScreen/TextCount");
+		load.prossesBar = Add<Slider>("Root1/LoadScreen/ProgressBar");
 		foreach (string hidden in new[] { "Root1/MBG", "Root1/LanguageSelectPanel", "Root1/LoadScreen" })
 			Go(hidden).SetActive(false);
 
