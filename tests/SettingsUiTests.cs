@@ -509,6 +509,26 @@ public class SettingsUiTests : GameFixture
     // ---- Rules the jobs rest on -----------------------------------------------------------------
 
     [Fact]
+    public void LabelsKeepTheirTextWhereATranslationIsEmptyAndDestroyedLabelsAreSkipped()
+    {
+        LanguageManager texts = Texts();
+        texts.localLanguageDict["LC_UI_Only_TW"] = new List<string> { "只有繁體", "" };
+        Text[] labels = new[] { "LC_UI_Only_TW", "LC_UI_Free", "LC_UI_Link_not" }.Select(key =>
+        {
+            Text label = Make<Text>(key);
+            label.gameObject.AddComponent<UIText>().key = key;
+            return label;
+        }).ToArray();
+        EngineLoop.Step();
+        Object.Destroy(labels[1].gameObject);
+        EngineLoop.Step();
+
+        texts.ChanageLanguage(LanguageManager.Language.ChineseS);
+        Assert.Equal("只有繁體", labels[0].text);
+        Assert.Equal("网络未连线", labels[2].text);
+    }
+
+    [Fact]
     public void RemindersFollowTheNoticeSwitchAndTheCoffeeCount()
     {
         LanguageManager texts = Texts();
