@@ -21,6 +21,7 @@ namespace UnityEngine
 		Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 		AssetBundle m_Bundle;
 		string m_CacheFile;
+		readonly int m_Frame = Time.frameCount;   // as in the engine, a coroutine waiting on a request resumes no earlier than the next frame
 
 		static WWW()
 		{
@@ -30,7 +31,7 @@ namespace UnityEngine
 
 		public string url { get; private set; }
 		public bool isDone { get { return m_Done; } }
-		public override bool keepWaiting { get { return !m_Done; } }
+		public override bool keepWaiting { get { return !m_Done || Time.frameCount == m_Frame; } }
 		public string error { get { return m_Done ? m_Error : null; } }
 		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
 		public int bytesDownloaded { get { return bytes.Length; } }
