@@ -57,6 +57,7 @@ public class WWWEX
             string infoText = Manager.LanguageManager.Instance.localLanguageDict["LC_UI_Slow_network"][Manager.LanguageManager.languageKind];
             string retryConnect = Manager.LanguageManager.Instance.localLanguageDict["LC_UI_Relink"][Manager.LanguageManager.languageKind];
             InfoPanel.ShowPanel(infoText, 1, retryConnect, test, "InfoPanelParent", null);
+            while (!retry) yield return null;
             Debug.LogError("isTimeOut: " + retry);
             if (retry)
             {
@@ -107,6 +108,7 @@ public class WWWEX
             string infoText = Manager.LanguageManager.Instance.localLanguageDict["LC_UI_Slow_network"][Manager.LanguageManager.languageKind];
             string retryConnect = Manager.LanguageManager.Instance.localLanguageDict["LC_UI_Relink"][Manager.LanguageManager.languageKind];
             InfoPanel.ShowPanel(infoText, 1, retryConnect, test, "InfoContainer", null);
+            while (!retry) yield return null;
             Debug.LogError("isTimeOut: " + retry);
             if (retry)
             {
