@@ -28,6 +28,7 @@ public class LoginTests : GameFixture
         RefreshCostUI.refreshMainUI = null;
         WindowMgr.Instance = null;
         FacebookLogin.needToBind = false;
+        ChapterEventNew.CurStoryName = null;
         StartServer();
         if (before != null)
             before(Server);
@@ -49,11 +50,14 @@ public class LoginTests : GameFixture
         Resources.Prefabs["InfoPanel"] = info.gameObject;
 
         StartProgram.LoadFirstScene();
-        statusBar = Make<StatusBarManager>("StatusBar");
-        coffeeBar = Make<Text>("Text", Make<Transform>("Add", Make<Transform>("Coffe", statusBar.gameObject).gameObject).gameObject);
-        diamondBar = Make<Text>("Text", Make<Transform>("Add", Make<Transform>("Diamond", statusBar.gameObject).gameObject).gameObject);
+        // The home screen's status bar and balances (job 7), as the first scene holds them.
+        statusBar = StartProgram.Go("Root1/MainCanvas/StatusBar", typeof(StatusBarManager)).GetComponent<StatusBarManager>();
+        coffeeBar = StartProgram.Go("Root1/MainCanvas/StatusBar/Coffe/Add/Text", typeof(Text)).GetComponent<Text>();
+        diamondBar = StartProgram.Go("Root1/MainCanvas/StatusBar/Diamond/Add/Text", typeof(Text)).GetComponent<Text>();
         property = Make<GetProperty>("GetProperty");
         property.status = statusBar;
+        Make<CofAndDia>("CofAndDia");
+        StartProgram.Go("Root1/MainCanvas", typeof(MainCanvasCtr));
         Assert.True(EngineLoop.RunUntil(() => SqliteDataManager.hasEnter, 10));
         EngineLoop.Run(2.5f);
     }
@@ -63,12 +67,13 @@ public class LoginTests : GameFixture
         target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
     }
 
-    // A guest the server already knows, saved on this device as the game saves its login reply.
+    // A guest the server already knows, saved on this device as the game's login saved it (IDInfo and "id").
     string SavedGuest()
     {
         string reply = Server.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" }, { "uid", "1" } });
         File.WriteAllText(Path.Combine(DataDir, "IDInfo"), reply);
-        return GameStartData.LoadJsonFromFile("IDInfo", "uid");
+        PlayerPrefs.SetString("id", JsonUtil(reply, "uid"));
+        return JsonUtil(reply, "uid");
     }
 
     // The login panel that the tutorial's scenario shows at its end (TestRecieveMessage.ShowLoginPanel), as its scene holds it.
@@ -81,6 +86,31 @@ public class LoginTests : GameFixture
             Set(panel, button, Make<Button>(char.ToUpper(button[0]) + button.Substring(1), panel.gameObject));
         return panel;
     }
+
+    // The profile window (its prefab "PlayerInfo", as the scene's assets hold it), opened from the home menu.
+    static PlayerInfoPanel OpenProfile()
+    {
+        GameObject holder = new GameObject("ProfilePrefab");
+        holder.SetActive(false);
+        PlayerInfoPanel panel = Make<PlayerInfoPanel>("PlayerInfo", holder);
+        panel.gameObject.AddComponent<CanvasGroup>();
+        panel.gameObject.AddComponent<PopWindowAnimator>().popWindow = panel.gameObject;
+        foreach (string image in new[] { "PlayerHead", "LogoutImage" })
+            Set(panel, image, Make<Image>(image, panel.gameObject));
+        foreach (string text in new[] { "NickName", "LogoutInfo", "playerId" })
+            Set(panel, text, Make<Text>(text, panel.gameObject));
+        foreach (string button in new[] { "ContractService", "LogoutBtn", "FBLogin", "WechatLogin" })
+            Set(panel, button, Make<Button>(button, panel.gameObject));
+        Resources.Prefabs["PlayerInfo"] = panel.gameObject;
+        Click("MainScreen/Mask/FunctionBtn/Button/menu_BG");
+        Click("MainScreen/Mask/FunctionBtn/FalseMenu/profile");
+        EngineLoop.Run(0.5f);
+        return GameObject.Find("MainCanvas/PlayerInfo").GetComponent<PlayerInfoPanel>();
+    }
+
+    static string TextOf(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
+
+    static string JsonUtil(string json, string key) { return new JSONObject(json).ToDictionary()[key]; }
 
     bool Sent(string cmd) { return Server.Requests().Any(r => r.EndsWith(" " + cmd)); }
 
@@ -167,5 +197,242 @@ public class LoginTests : GameFixture
         Assert.False(RewardData.hasBought);
         Assert.Equal(1, PlayerPrefs.GetInt("DefaultLogin"));
         Assert.Equal(1, PlayerPrefs.GetInt("IsFirstLoad"));
+    }
+
+    [Fact]
+    public void FacebookBindFromTheProfileBindsTheGuestAndShowsTheFacebookAccount()
+    {
+        string uid = null;
+        StartGame(s =>
+        {
+            uid = SavedGuest();
+            PlayerPrefs.SetInt("IsFirstLoad", 1);
+            PlayerPrefs.SetInt("DefaultLogin", 1);
+        });
+        OpenProfile();
+        FB.TestLogIn("fb-2001", "fb-token", "Mei", "Lin");
+        Click("MainCanvas/PlayerInfo/FBLogin");
+        Assert.True(EngineLoop.RunUntil(() => Sent("attribute/bind") && PlayerPrefs.GetInt("FacebookLogin") == 1, 5));
+        EngineLoop.Run(1);
+
+        Assert.Equal("fb-2001", Server.GetPlayer(uid).FacebookId);
+        Assert.Equal("70", diamondBar.text);
+        Assert.Equal("綁定成功", TextOf("InfoPanelParent/InfoPanel(Clone)/Content"));
+        Assert.Equal(0, PlayerPrefs.GetInt("DefaultLogin"));
+        Assert.Equal("MeiLin", TextOf("MainCanvas/PlayerInfo/NickName"));
+        Assert.Equal("ID : " + uid, TextOf("MainCanvas/PlayerInfo/playerId"));
+        Assert.True(GameObject.Find("MainCanvas/PlayerInfo/LogoutBtn").activeSelf);
+        Assert.Null(GameObject.Find("MainCanvas/PlayerInfo/FBLogin"));
+        Assert.True(File.Exists(FacebookLogin.FaceBookCachePath + FacebookLogin.headUrl.GetHashCode()));
+    }
+
+    [Fact]
+    public void FacebookAccountOfAnotherPlayerSwitchesToThatPlayerOnConfirm()
+    {
+        string other = null;
+        StartGame(s =>
+        {
+            other = JsonUtil(s.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" }, { "pid", "fb-3001" } }), "uid");
+            SavedGuest();
+            PlayerPrefs.SetInt("IsFirstLoad", 1);
+            PlayerPrefs.SetInt("DefaultLogin", 1);
+        });
+        OpenProfile();
+        FB.TestLogIn("fb-3001", "fb-token");
+        Click("MainCanvas/PlayerInfo/FBLogin");
+        Assert.True(EngineLoop.RunUntil(() => Sent("attribute/search"), 5));
+        EngineLoop.Run(1);
+        Assert.Equal("這個Facebook帳號已有遊戲紀錄，要切換過去嗎？", TextOf("InfoPanelParent/InfoPanel(Clone)/Content"));
+        Assert.False(Sent("attribute/bind"));
+
+        Click("InfoPanelParent/InfoPanel(Clone)/confirmTwo");
+        Assert.True(EngineLoop.RunUntil(() => GameStartData.LoadJsonFromFile("IDInfo", "uid") == other && Server.Requests().Count(r => r.EndsWith(" getInfos")) == 2, 5));
+        Assert.Equal("facebook", GameStartData.LoadJsonFromFile("IDInfo", "ttp"));
+        Assert.Equal(1, PlayerPrefs.GetInt("FacebookLogin"));
+        Assert.Equal(other, PlayerPrefs.GetString("id"));
+    }
+
+    [Fact]
+    public void FacebookLoginFromTheLoginPanelWaitsForTheSignInThenLogsInAsTheFacebookPlayer()
+    {
+        StartGame();
+        TutorialLoginPanel();
+        EngineLoop.Step();
+        Click("TutorialCanvas/LoginPanel/FacebookLoginBtn");
+        EngineLoop.Run(1);
+        Assert.False(Sent("login"));
+        Assert.Equal(0, PlayerPrefs.GetInt("FacebookLogin"));
+
+        FB.TestLogIn("fb-6001", "fb-token", "Ann", "Wu");
+        Click("TutorialCanvas/LoginPanel/FacebookLoginBtn");
+        Assert.True(EngineLoop.RunUntil(() => LevelInfo.storyInfo.Count == 3, 5));
+        EngineLoop.Run(0.5f);
+
+        Player p = Server.GetPlayer(GameStartData.LoadJsonFromFile("IDInfo", "uid"));
+        Assert.Equal("fb-6001", p.FacebookId);
+        Assert.Equal("facebook", p.Ttp);
+        Assert.Equal(1, PlayerPrefs.GetInt("FacebookLogin"));
+        Assert.Equal("AnnWu", PlayerPrefs.GetString("FacebookNickName"));
+        Assert.Equal(0f, GameObject.Find("TutorialCanvas/LoginPanel").GetComponent<CanvasGroup>().alpha);
+    }
+
+    [Fact]
+    public void LogOutFromTheProfileResetsTheGameAndLogsInAsANewGuest()
+    {
+        string uid = null;
+        StartGame(s =>
+        {
+            uid = JsonUtil(s.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" }, { "pid", "fb-4001" } }), "uid");
+            File.WriteAllText(Path.Combine(DataDir, "IDInfo"), s.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" }, { "pid", "fb-4001" } }));
+            s.GetPlayer(uid).Story("101").Id = 2;
+            Directory.CreateDirectory(StorySaveProgress.SaveDir("101"));
+            File.WriteAllText(StorySaveProgress.SaveDir("101") + "/" + StorySaveProgress.AutoSaveFile, "save");
+            PlayerPrefs.SetInt("IsFirstLoad", 1);
+            PlayerPrefs.SetInt("FacebookLogin", 1);
+            PlayerPrefs.SetString("FacebookUserId", "fb-4001");
+            PlayerPrefs.SetInt("bgm", 0);
+        });
+        Assert.Equal(2, LevelInfo.storyInfo["101"].Id);
+        OpenProfile();
+        Click("MainCanvas/PlayerInfo/LogoutBtn");
+        Assert.True(EngineLoop.RunUntil(() => Server.Requests().Count(r => r.EndsWith(" getInfos")) == 2, 5));
+        EngineLoop.Run(1);
+
+        string guest = GameStartData.LoadJsonFromFile("IDInfo", "uid");
+        Assert.NotEqual(uid, guest);
+        Assert.Equal("guest", GameStartData.LoadJsonFromFile("IDInfo", "ttp"));
+        Assert.False(Directory.Exists(Path.Combine(DataDir, StorySaveProgress.SaveRoot)));
+        Assert.Equal(1, PlayerPrefs.GetInt("bgm"));
+        Assert.Equal(0, PlayerPrefs.GetInt("FacebookLogin"));
+        Assert.Equal(1, PlayerPrefs.GetInt("IsRestStory"));
+        Assert.Equal(1, LevelInfo.storyInfo["101"].Id);
+        Assert.Equal("fb-4001", Server.GetPlayer(uid).FacebookId);
+    }
+
+    [Fact]
+    public void ProfileShowsTheGuestAndOpensSupportWithItsId()
+    {
+        string uid = null;
+        StartGame(s =>
+        {
+            uid = SavedGuest();
+            PlayerPrefs.SetInt("IsFirstLoad", 1);
+            PlayerPrefs.SetInt("DefaultLogin", 1);
+        });
+        OpenProfile();
+        AndroidJavaObject.CallLog.Clear();
+        Click("MainCanvas/PlayerInfo/ContractService");
+
+        Assert.Equal("訪客ID：" + uid, TextOf("MainCanvas/PlayerInfo/NickName"));
+        Assert.Null(GameObject.Find("MainCanvas/PlayerInfo/playerId"));
+        Assert.Null(GameObject.Find("MainCanvas/PlayerInfo/LogoutImage"));
+        Assert.True(GameObject.Find("MainCanvas/PlayerInfo/FBLogin").activeSelf);
+        Assert.Contains(AndroidJavaObject.CallLog, c => c.className == "java.lang.String" && uid.Equals(c.args[0]));
+        Assert.Contains(AndroidJavaObject.CallLog, c => c.method == "showConversation");
+    }
+
+    [Fact]
+    public void CoffeeBelowTheCapCountsDownThenTheUpdateCallRefreshesTheBalances()
+    {
+        string uid = null;
+        StartGame(s =>
+        {
+            s.CoffeeRecoverSeconds = 10;
+            uid = SavedGuest();
+            s.GetPlayer(uid).Energy = 1;
+            s.GetPlayer(uid).Cash = 45;
+            PlayerPrefs.SetInt("IsFirstLoad", 1);
+            PlayerPrefs.SetInt("DefaultLogin", 1);
+        });
+        // A chapter's diamond counter (DiaNumCtr), with the scenario's message receiver beside it.
+        ChapterEventNew.CurStoryName = "101";
+        Make<TestRecieveMessage>("ResieveMessage");
+        DiaNumCtr chapterDiamonds = Make<DiaNumCtr>("DiaNum");
+        chapterDiamonds.diaText = Make<Text>("Text", chapterDiamonds.gameObject);
+        EngineLoop.Step();
+        Text countdown = GameObject.Find("Coffe/TimeCounter/TimeContent").GetComponent<Text>();
+
+        Assert.Equal("1", coffeeBar.text);
+        Assert.Equal("45", chapterDiamonds.diaText.text);
+        Assert.StartsWith("00:00:", countdown.text);
+        Server.AdvanceClock(TimeSpan.FromSeconds(10));
+        Assert.True(EngineLoop.RunUntil(() => Sent("attribute/update"), 12));
+        EngineLoop.Run(0.5f);
+
+        Assert.Equal(2, Server.GetPlayer(uid).Energy);
+        Assert.Equal("2", coffeeBar.text);
+        Assert.Equal("02:00:00", countdown.text);
+        Assert.True(FreeCoffeeManager.Instance.isCounting);
+        GameObject.Find("Root1/MainCanvas").SetActive(false);
+        GameObject.Find("Root1").transform.Find("MainCanvas").gameObject.SetActive(true);
+        Assert.Equal("45", diamondBar.text);
+        Assert.Equal("2", coffeeBar.text);
+    }
+
+    [Fact]
+    public void RepliesWithAnErrorCodeLoadNothingAndBindNothing()
+    {
+        string uid = null;
+        StartGame(s =>
+        {
+            uid = SavedGuest();
+            // The same account logged in elsewhere since: the saved token is no longer the server's.
+            s.GetPlayer(uid).Tok = "a-newer-token";
+            PlayerPrefs.SetInt("IsFirstLoad", 1);
+            PlayerPrefs.SetInt("DefaultLogin", 1);
+        });
+        OpenProfile();
+        FB.TestLogIn("fb-5001", "fb-token");
+        Click("MainCanvas/PlayerInfo/FBLogin");
+        Assert.True(EngineLoop.RunUntil(() => Sent("attribute/search"), 5));
+        EngineLoop.Run(1);
+
+        Assert.True(Sent("getInfos"));
+        Assert.Empty(LevelInfo.storyInfo);
+        Assert.Null(property.coffeNum);
+        Assert.True(GameObject.Find("Root1/TeachingCanvas").activeSelf);
+        Assert.False(Sent("attribute/bind"));
+        Assert.Null(Server.GetPlayer(uid).FacebookId);
+        Assert.Equal(0, PlayerPrefs.GetInt("FacebookLogin"));
+        Assert.Equal(1, PlayerPrefs.GetInt("DefaultLogin"));
+    }
+
+    [Fact]
+    public void AReturningPlayerWithoutAnIdInfoFileIsRefusedAndKeepsNothing()
+    {
+        StartGame(s =>
+        {
+            PlayerPrefs.SetInt("IsFirstLoad", 1);
+            PlayerPrefs.SetInt("DefaultLogin", 1);
+        });
+        EngineLoop.Run(1);
+
+        Assert.True(Sent("getInfos"));
+        Assert.Empty(LevelInfo.storyInfo);
+        Assert.Null(property.coffeNum);
+        Assert.Empty(Server.Gateway.Players);
+        Assert.False(File.Exists(Path.Combine(DataDir, "IDInfo")));
+    }
+
+    [Fact]
+    public void AServerThatDoesNotAnswerShowsTheSlowNetworkNoticeAndRelinkSendsAgain()
+    {
+        StartGame();
+        TutorialLoginPanel();
+        EngineLoop.Step();
+        int port = Server.Port;
+        Server.Stop();
+        Click("TutorialCanvas/LoginPanel/Login");
+        EngineLoop.Run(6);
+
+        Assert.Equal("網路連線不穩定", TextOf("InfoPanelParent/InfoPanel(Clone)/Content"));
+        Assert.Equal("重新連線", TextOf("InfoPanelParent/InfoPanel(Clone)/confirmOne/Label"));
+        Assert.False(GameObject.Find("LoadWaitPanelParent/LoadWaitingPanel(Clone)") != null);
+        Assert.False(File.Exists(Path.Combine(DataDir, "IDInfo")));
+
+        Server = StubServer.Start(port);
+        Click("InfoPanelParent/InfoPanel(Clone)/confirmOne");
+        Assert.True(EngineLoop.RunUntil(() => LevelInfo.storyInfo.Count == 3, 5));
+        Assert.NotNull(Server.GetPlayer(GameStartData.LoadJsonFromFile("IDInfo", "uid")));
     }
 }
