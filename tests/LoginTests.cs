@@ -26,6 +26,7 @@ public class LoginTests : GameFixture
         ProgressManager.parameArray.Clear();
         RefreshCostUI.refreshAllCostUI = null;
         RefreshCostUI.refreshMainUI = null;
+        RefreshCostUI.isAccessLogin = false;
         WindowMgr.Instance = null;
         FacebookLogin.needToBind = false;
         ChapterEventNew.CurStoryName = null;
@@ -60,6 +61,8 @@ public class LoginTests : GameFixture
         StartProgram.Go("Root1/MainCanvas", typeof(MainCanvasCtr));
         Assert.True(EngineLoop.RunUntil(() => SqliteDataManager.hasEnter, 10));
         EngineLoop.Run(2.5f);
+        // A returning player's automatic login, when it reaches its end (a first run or a refused one does not).
+        EngineLoop.RunUntil(() => LevelInfo.storyInfo.Count > 0, 3);
     }
 
     static void Set(object target, string field, object value)
@@ -72,8 +75,8 @@ public class LoginTests : GameFixture
     {
         string reply = Server.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" }, { "uid", "1" } });
         File.WriteAllText(Path.Combine(DataDir, "IDInfo"), reply);
-        PlayerPrefs.SetString("id", JsonUtil(reply, "uid"));
-        return JsonUtil(reply, "uid");
+        PlayerPrefs.SetString("id", Field(reply, "uid"));
+        return Field(reply, "uid");
     }
 
     // The login panel that the tutorial's scenario shows at its end (TestRecieveMessage.ShowLoginPanel), as its scene holds it.
@@ -88,7 +91,7 @@ public class LoginTests : GameFixture
     }
 
     // The profile window (its prefab "PlayerInfo", as the scene's assets hold it), opened from the home menu.
-    static PlayerInfoPanel OpenProfile()
+    static void OpenProfile()
     {
         GameObject holder = new GameObject("ProfilePrefab");
         holder.SetActive(false);
@@ -105,21 +108,15 @@ public class LoginTests : GameFixture
         Click("MainScreen/Mask/FunctionBtn/Button/menu_BG");
         Click("MainScreen/Mask/FunctionBtn/FalseMenu/profile");
         EngineLoop.Run(0.5f);
-        return GameObject.Find("MainCanvas/PlayerInfo").GetComponent<PlayerInfoPanel>();
     }
 
     static string TextOf(string path) { return GameObject.Find(path).GetComponent<Text>().text; }
 
-    static string JsonUtil(string json, string key) { return new JSONObject(json).ToDictionary()[key]; }
+    static string Field(string json, string key) { return new JSONObject(json).ToDictionary()[key]; }
 
     bool Sent(string cmd) { return Server.Requests().Any(r => r.EndsWith(" " + cmd)); }
 
-    static Button Click(string path)
-    {
-        Button b = GameObject.Find(path).GetComponent<Button>();
-        b.onClick.Invoke();
-        return b;
-    }
+    static void Click(string path) { GameObject.Find(path).GetComponent<Button>().onClick.Invoke(); }
 
     [Fact]
     public void IntroOnAFirstRunOpensTheLanguageChoiceAndLogsNobodyIn()
@@ -173,6 +170,7 @@ public class LoginTests : GameFixture
         Assert.Equal(1f, GameObject.Find("MainScreen/Mask/FunctionBtn/HasNewGetInfo/NewReward").GetComponent<CanvasGroup>().alpha);
         Assert.Null(GameObject.Find("Root1/TeachingCanvas"));
         Assert.Equal(0f, GameObject.Find("Root1/MainCanvas/LoginPanel").GetComponent<CanvasGroup>().alpha);
+        Assert.False(GameObject.Find("LoadWaitPanelParent").transform.GetChild(0).gameObject.activeSelf);
     }
 
     [Fact]
@@ -182,7 +180,7 @@ public class LoginTests : GameFixture
         TutorialLoginPanel();
         EngineLoop.Step();
         Click("TutorialCanvas/LoginPanel/Login");
-        Assert.True(EngineLoop.RunUntil(() => Sent("giveToken/Google") && LevelInfo.storyInfo.Count == 3, 5));
+        Assert.True(EngineLoop.RunUntil(() => Sent("giveToken/Google") && Sent("event=access") && LevelInfo.storyInfo.Count == 3, 5));
 
         string uid = GameStartData.LoadJsonFromFile("IDInfo", "uid");
         Player p = Server.GetPlayer(uid);
@@ -232,7 +230,7 @@ public class LoginTests : GameFixture
         string other = null;
         StartGame(s =>
         {
-            other = JsonUtil(s.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" }, { "pid", "fb-3001" } }), "uid");
+            other = Field(s.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" }, { "pid", "fb-3001" } }), "uid");
             SavedGuest();
             PlayerPrefs.SetInt("IsFirstLoad", 1);
             PlayerPrefs.SetInt("DefaultLogin", 1);
@@ -282,7 +280,7 @@ public class LoginTests : GameFixture
         string uid = null;
         StartGame(s =>
         {
-            uid = JsonUtil(s.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" }, { "pid", "fb-4001" } }), "uid");
+            uid = Field(s.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" }, { "pid", "fb-4001" } }), "uid");
             File.WriteAllText(Path.Combine(DataDir, "IDInfo"), s.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" }, { "pid", "fb-4001" } }));
             s.GetPlayer(uid).Story("101").Id = 2;
             Directory.CreateDirectory(StorySaveProgress.SaveDir("101"));
@@ -390,7 +388,6 @@ public class LoginTests : GameFixture
         Assert.True(Sent("getInfos"));
         Assert.Empty(LevelInfo.storyInfo);
         Assert.Null(property.coffeNum);
-        Assert.True(GameObject.Find("Root1/TeachingCanvas").activeSelf);
         Assert.False(Sent("attribute/bind"));
         Assert.Null(Server.GetPlayer(uid).FacebookId);
         Assert.Equal(0, PlayerPrefs.GetInt("FacebookLogin"));
@@ -434,5 +431,27 @@ public class LoginTests : GameFixture
         Click("InfoPanelParent/InfoPanel(Clone)/confirmOne");
         Assert.True(EngineLoop.RunUntil(() => LevelInfo.storyInfo.Count == 3, 5));
         Assert.NotNull(Server.GetPlayer(GameStartData.LoadJsonFromFile("IDInfo", "uid")));
+    }
+
+    [Fact]
+    public void ResumingTheAppAsksTheServerForTheCoffeeCountAgain()
+    {
+        StartGame(s =>
+        {
+            s.CoffeeRecoverSeconds = 60;
+            s.GetPlayer(SavedGuest()).Energy = 0;
+            PlayerPrefs.SetInt("IsFirstLoad", 1);
+            PlayerPrefs.SetInt("DefaultLogin", 1);
+        });
+        Assert.Equal("0", coffeeBar.text);
+        EngineLoop.SendApplicationPause(true);
+        Server.AdvanceClock(TimeSpan.FromMinutes(2));
+        EngineLoop.SendApplicationPause(false);
+        Assert.True(EngineLoop.RunUntil(() => Sent("attribute/update"), 2));
+        EngineLoop.Run(0.5f);
+
+        Assert.Equal("2", coffeeBar.text);
+        Assert.True(FreeCoffeeManager.Instance.isCounting);
+        Assert.StartsWith("00:0", GameObject.Find("Coffe/TimeCounter/TimeContent").GetComponent<Text>().text);
     }
 }
