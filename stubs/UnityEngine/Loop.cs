@@ -27,6 +27,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> s_DelayedDestroy = new List<KeyValuePair<Object, float>>();
 		static bool s_QuitSent;
 		static int s_PendingAsync;
+		static readonly TimeSpan RealWaitLimit = TimeSpan.FromSeconds(5);
 		static readonly AutoResetEvent s_AsyncSignal = new AutoResetEvent(false);
 
 		class InvokeTimer { public MonoBehaviour owner; public string method; public float at; public float rate; public bool dead; }
@@ -39,15 +40,18 @@ namespace UnityEngine
 		internal static void QueueDestroy(Object o) { s_DestroyQueue.Add(o); }
 		internal static void DestroyLater(Object o, float t) { s_DelayedDestroy.Add(new KeyValuePair<Object, float>(o, Time.time + t)); }
 
-		// Real work running off the loop (WWW requests): while any is pending, a frame waits up to
-		// one frame time of real time for it, so that simulated time doesn't race ahead of the network.
+		// Real work running off the loop (WWW requests): while any is pending, a frame waits for it (up
+		// to RealWaitLimit of real time), so that simulated time doesn't race ahead of the network and a
+		// reply comes on the next frame however busy the machine is.
 		internal static void BeginAsyncWork() { Interlocked.Increment(ref s_PendingAsync); }
 		internal static void EndAsyncWork() { Interlocked.Decrement(ref s_PendingAsync); s_AsyncSignal.Set(); }
 
 		// ---- Running ---------------------------------------------------------------------------
 		public static void Step()
 		{
-			if (Volatile.Read(ref s_PendingAsync) > 0) s_AsyncSignal.WaitOne(TimeSpan.FromSeconds(FrameTime));
+			DateTime until = DateTime.UtcNow + RealWaitLimit;
+			while (Volatile.Read(ref s_PendingAsync) > 0 && DateTime.UtcNow < until)
+				s_AsyncSignal.WaitOne(TimeSpan.FromMilliseconds(50));
 			Time.Advance();
 			RunStarts();
 			foreach (var mb in s_Behaviours.ToArray())
@@ -107,6 +111,7 @@ namespace UnityEngine
 			Time.ResetClock();
 			PlayerPrefs.DropCache();
 			Resources.DropCache();
+			AndroidJavaObject.CallLog.Clear();
 			SceneManagement.SceneManager.ResetScenes();
 			var r = OnReset;
 			if (r != null)
