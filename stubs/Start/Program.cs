@@ -19,7 +19,9 @@ public static class StartProgram
 
 	static int Main(string[] args)
 	{
-		Console.OutputEncoding = System.Text.Encoding.UTF8;
+		var utf8 = new System.Text.UTF8Encoding(false);
+		Console.SetOut(new StreamWriter(Console.OpenStandardOutput(), utf8) { AutoFlush = true });
+		Console.SetError(new StreamWriter(Console.OpenStandardError(), utf8) { AutoFlush = true });
 		float seconds = 40f;
 		string data = null;
 		for (int i = 0; i + 1 < args.Length; i++)
