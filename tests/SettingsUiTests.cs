@@ -332,7 +332,7 @@ public class SettingsUiTests : GameFixture
     // ---- Job 27 ---------------------------------------------------------------------------------
 
     // The dialog prefab (InfoPanel): text, a one-button row and a two-button row.
-    static GameObject InfoPanelPrefab()
+    internal static GameObject InfoPanelPrefab()
     {
         GameObject holder = new GameObject("Prefabs");
         holder.SetActive(false);

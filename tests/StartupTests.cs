@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using Manager;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class StartupTests : GameFixture
@@ -28,5 +29,45 @@ public class StartupTests : GameFixture
         int checks = Server.Requests().Count(r => r.EndsWith(" start"));
         EngineLoop.Run(30);
         Assert.True(Server.Requests().Count(r => r.EndsWith(" start")) > checks);
+    }
+
+    // The two-button prompt (InfoPanelSub) that startup puts under "ClosePanel".
+    InfoPanel StartWithPrompt()
+    {
+        Resources.Prefabs["InfoPanelSub"] = SettingsUiTests.InfoPanelPrefab();
+        SqliteDataManager.hasEnter = false;
+        StartProgram.LoadFirstScene();
+        Assert.True(EngineLoop.RunUntil(() => GameObject.Find("ClosePanel").GetComponentInChildren<InfoPanel>() != null, 5));
+        EngineLoop.Run(1);
+        return GameObject.Find("ClosePanel").GetComponentInChildren<InfoPanel>();
+    }
+
+    static string Text(InfoPanel panel, string path) { return panel.transform.Find(path).GetComponent<Text>().text; }
+
+    static string Lc(string key) { return LanguageManager.Instance.localLanguageDict[key][LanguageManager.languageKind]; }
+
+    [Fact]
+    public void AnotherGameVersionOnTheServerPromptsTheUpdateWhichOpensTheStoreOrQuits()
+    {
+        StartServer().GameVersionOverride = "2";
+        InfoPanel prompt = StartWithPrompt();
+
+        Assert.Equal(Lc("LC_UI_DownTips_gp"), Text(prompt, "Content"));
+        prompt.transform.Find("BtnTypeTwo/Confirm").GetComponent<Button>().onClick.Invoke();
+        Assert.Contains(AndroidJavaObject.CallLog, c => c.method == "startActivity");
+        prompt.transform.Find("BtnTypeTwo/Back").GetComponent<Button>().onClick.Invoke();
+        Assert.True(EngineLoop.QuitRequested);
+    }
+
+    [Fact]
+    public void AStartCheckOtherThanOnePromptsMaintenanceAndOpensTheFanPage()
+    {
+        StartServer().Maintenance = true;
+        InfoPanel prompt = StartWithPrompt();
+
+        Assert.Equal(Lc("LC_UI_Maintain"), Text(prompt, "Content"));
+        Assert.False(SqliteDataManager.hasEnter);
+        prompt.transform.Find("BtnTypeTwo/Confirm").GetComponent<Button>().onClick.Invoke();
+        Assert.Contains("https://fanpage.example/", Application.OpenedURLs);
     }
 }
