@@ -67,11 +67,9 @@ namespace Facebook.Unity
 		class Account { public string userId, token, firstName, lastName; }
 
 		static Account s_Account;   // the account the "Facebook app" signs in with; set only by TestLogIn
-		static readonly List<Action> s_Pending = new List<Action>();
 
 		static FB()
 		{
-			EngineLoop.OnFrame += Deliver;
 			EngineLoop.OnReset += TestReset;
 		}
 
@@ -92,13 +90,12 @@ namespace Facebook.Unity
 			IsInitialized = false;
 			IsLoggedIn = false;
 			AccessToken.CurrentAccessToken = null;
-			s_Pending.Clear();
 			TestAppEvents.Clear();
 		}
 
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
 		{
-			Later(() =>
+			EngineLoop.NextFrame(() =>
 			{
 				IsInitialized = true;
 				if (onInitComplete != null) onInitComplete();
@@ -126,7 +123,7 @@ namespace Facebook.Unity
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback = null)
 		{
 			var perms = permissions == null ? new List<string>() : new List<string>(permissions);
-			Later(() =>
+			EngineLoop.NextFrame(() =>
 			{
 				Result result;
 				if (!IsInitialized)
@@ -161,7 +158,7 @@ namespace Facebook.Unity
 		// "/me/picture" (a blank picture of the asked width and height). Anything else, or no login, is an error.
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null)
 		{
-			Later(() =>
+			EngineLoop.NextFrame(() =>
 			{
 				Result result = Graph(query ?? "");
 				if (callback != null) callback(result);
@@ -216,24 +213,6 @@ namespace Facebook.Unity
 		{
 			var error = new Dictionary<string, object> { { "message", message } };
 			return new Result(new Dictionary<string, object> { { "error", error } }) { Error = message };
-		}
-
-		// Replies are delivered on the next frame; an exception in a callback is logged and the rest still run.
-		static void Later(Action reply)
-		{
-			s_Pending.Add(reply);
-		}
-
-		static void Deliver()
-		{
-			if (s_Pending.Count == 0) return;
-			Action[] now = s_Pending.ToArray();
-			s_Pending.Clear();
-			foreach (Action reply in now)
-			{
-				try { reply(); }
-				catch (Exception e) { Debug.LogException(e); }
-			}
 		}
 	}
 }

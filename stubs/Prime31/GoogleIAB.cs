@@ -71,12 +71,10 @@ namespace Prime31
 		static readonly List<GoogleSkuInfo> s_Catalog = new List<GoogleSkuInfo>();
 		static readonly List<GooglePurchase> s_Owned = new List<GooglePurchase>();
 		static readonly Queue<string[]> s_NextSuccesses = new Queue<string[]>();   // {orderId, signature}
-		static readonly List<Action> s_Pending = new List<Action>();
 		static int s_OrderCount;
 
 		static GoogleIAB()
 		{
-			EngineLoop.OnFrame += Deliver;
 			EngineLoop.OnReset += TestReset;
 		}
 
@@ -107,7 +105,6 @@ namespace Prime31
 			s_Catalog.Clear();
 			s_Owned.Clear();
 			s_NextSuccesses.Clear();
-			s_Pending.Clear();
 			GoogleIABManager.ClearHandlers();
 		}
 
@@ -120,7 +117,7 @@ namespace Prime31
 		public static void queryInventory(string[] skus)
 		{
 			var asked = new List<string>(skus ?? new string[0]);
-			Later(() =>
+			EngineLoop.NextFrame(() =>
 			{
 				if (!s_Initialized) { GoogleIABManager.RaiseQueryInventoryFailed("Billing service is not initialized"); return; }
 				List<GoogleSkuInfo> found = s_Catalog.FindAll(s => asked.Contains(s.productId));
@@ -131,7 +128,7 @@ namespace Prime31
 		public static void purchaseProduct(string sku, string developerPayload)
 		{
 			string[] success = s_NextSuccesses.Count > 0 ? s_NextSuccesses.Dequeue() : null;
-			Later(() =>
+			EngineLoop.NextFrame(() =>
 			{
 				if (!s_Initialized) { GoogleIABManager.RaisePurchaseFailed("Billing service is not initialized", ResponseBillingUnavailable); return; }
 				if (success == null) { GoogleIABManager.RaisePurchaseFailed("User canceled", ResponseUserCanceled); return; }
@@ -163,31 +160,13 @@ namespace Prime31
 
 		public static void consumeProduct(string sku)
 		{
-			Later(() =>
+			EngineLoop.NextFrame(() =>
 			{
 				GooglePurchase owned = s_Owned.Find(p => p.productId == sku);
 				if (owned == null) { GoogleIABManager.RaiseConsumePurchaseFailed("Item not owned: " + sku); return; }
 				s_Owned.Remove(owned);
 				GoogleIABManager.RaiseConsumePurchaseSucceeded(owned);
 			});
-		}
-
-		static void Later(Action reply)
-		{
-			s_Pending.Add(reply);
-		}
-
-		// Delivered on the next frame; an exception in a handler is logged and the rest still run.
-		static void Deliver()
-		{
-			if (s_Pending.Count == 0) return;
-			Action[] now = s_Pending.ToArray();
-			s_Pending.Clear();
-			foreach (Action reply in now)
-			{
-				try { reply(); }
-				catch (Exception e) { Debug.LogException(e); }
-			}
 		}
 	}
 }

@@ -27,6 +27,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> s_DelayedDestroy = new List<KeyValuePair<Object, float>>();
 		static bool s_QuitSent;
 		static int s_PendingAsync;
+		static readonly List<Action> s_NextFrame = new List<Action>();
 		static readonly TimeSpan RealWaitLimit = TimeSpan.FromSeconds(5);
 		static readonly AutoResetEvent s_AsyncSignal = new AutoResetEvent(false);
 
@@ -46,6 +47,10 @@ namespace UnityEngine
 		internal static void BeginAsyncWork() { Interlocked.Increment(ref s_PendingAsync); }
 		internal static void EndAsyncWork() { Interlocked.Decrement(ref s_PendingAsync); s_AsyncSignal.Set(); }
 
+		// A reply that a device or service stand-in gives on the next frame; run before OnFrame, an
+		// exception in one logged and the rest still run.
+		internal static void NextFrame(Action reply) { s_NextFrame.Add(reply); }
+
 		// ---- Running ---------------------------------------------------------------------------
 		public static void Step()
 		{
@@ -61,6 +66,10 @@ namespace UnityEngine
 			RunInvokes();
 			foreach (var mb in s_Behaviours.ToArray())
 				if (mb.m_Started && IsRunning(mb)) CallMessage(mb, "LateUpdate");
+			Action[] replies = s_NextFrame.ToArray();
+			s_NextFrame.Clear();
+			foreach (Action reply in replies)
+				try { reply(); } catch (Exception e) { Debug.LogException(e); }
 			var onFrame = OnFrame;
 			if (onFrame != null)
 				foreach (Action a in onFrame.GetInvocationList())
@@ -106,7 +115,7 @@ namespace UnityEngine
 			foreach (var go in s_GameObjects.ToArray())
 				try { go.DestroyNow(); } catch (Exception e) { Debug.LogException(e); }
 			s_GameObjects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear();
-			s_DestroyQueue.Clear(); s_DelayedDestroy.Clear();
+			s_DestroyQueue.Clear(); s_DelayedDestroy.Clear(); s_NextFrame.Clear();
 			QuitRequested = false; s_QuitSent = false;
 			Time.ResetClock();
 			PlayerPrefs.DropCache();
