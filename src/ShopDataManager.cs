@@ -73,12 +73,10 @@ public class ShopItem
     public string ItemName;
     public int GetDiamonds;
     public int GetCoffee;
-    public string Description;
     public string GplayId;
     public int IsShowFlag;
     public string FlagContent;
     public string Discount;
-    public int MoreDiamond;
 
     public ShopItem(int priceLv, int itemKind, string iconImgPath, string itemName, int getDiamonds, int getCoffee, string description, string gplayId, int isShowFlag, string flagContent, string discount, int moreDiamond)
     {
@@ -88,12 +86,10 @@ public class ShopItem
         ItemName = itemName;
         GetDiamonds = getDiamonds;
         GetCoffee = getCoffee;
-        Description = description;
         GplayId = gplayId;
         IsShowFlag = isShowFlag;
         FlagContent = flagContent;
         Discount = discount;
-        MoreDiamond = moreDiamond;
     }
 }
 
@@ -104,24 +100,14 @@ public class ActivityItem
 {
     public string ActId;
     public int PriceLv;
-    public int ItemKind;
-    public string IconImgPath;
-    public string ItemName;
     public int GetDiamonds;
-    public int GetCoffee;
     public string GplayId;
-    public int MoreDiamond;
 
     public ActivityItem(string actId, int priceLv, int itemKind, string iconImgPath, string itemName, int getDiamonds, int getCoffee, string gplayId, int moreDiamond)
     {
         ActId = actId;
         PriceLv = priceLv;
-        ItemKind = itemKind;
-        IconImgPath = iconImgPath;
-        ItemName = itemName;
         GetDiamonds = getDiamonds;
-        GetCoffee = getCoffee;
         GplayId = gplayId;
-        MoreDiamond = moreDiamond;
     }
 }
