@@ -33,12 +33,6 @@ public class ChapterPlayTests : GameFixture
         return go.GetComponent<T>() ?? go.AddComponent<T>();
     }
 
-    // A serialized field as the scene sets it.
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
     static void Tap(GameObject go)
     {
         var data = new PointerEventData(EventSystem.current);

@@ -65,8 +65,6 @@ public class CollectionInviteTests : GameFixture
 
     static string Lc(string key) { return LanguageManager.Instance.localLanguageDict[key][LanguageManager.languageKind]; }
 
-    static T Get<T>(object o, string field) { return (T)o.GetType().GetField(field, Fields).GetValue(o); }
-
     // A prefab as the project holds it, under an inactive holder: the component on its root and a child for each
     // serialized reference it is wired to (named after the field).
     static T Prefab<T>(string name) where T : Component

@@ -65,17 +65,15 @@ public class LoginTests : GameFixture
         EngineLoop.RunUntil(() => LevelInfo.storyInfo.Count > 0, 3);
     }
 
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    // A guest the server already knows, saved on this device as the game's login saved it (IDInfo and "id").
+    // A guest the server already knows, saved on this device as the game's login saved it (IDInfo, "id", and the
+    // prefs that make the next start log in by itself).
     string SavedGuest()
     {
         string reply = Server.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" }, { "uid", "1" } });
         File.WriteAllText(Path.Combine(DataDir, "IDInfo"), reply);
         PlayerPrefs.SetString("id", Field(reply, "uid"));
+        PlayerPrefs.SetInt("IsFirstLoad", 1);
+        PlayerPrefs.SetInt("DefaultLogin", 1);
         return Field(reply, "uid");
     }
 
@@ -147,8 +145,6 @@ public class LoginTests : GameFixture
             p.InvitedCount = 12;
             p.ClaimedTiers.Add(5);
             p.InvitedBy = "10099";
-            PlayerPrefs.SetInt("IsFirstLoad", 1);
-            PlayerPrefs.SetInt("DefaultLogin", 1);
         });
         EngineLoop.Run(1);
 
@@ -204,8 +200,6 @@ public class LoginTests : GameFixture
         StartGame(s =>
         {
             uid = SavedGuest();
-            PlayerPrefs.SetInt("IsFirstLoad", 1);
-            PlayerPrefs.SetInt("DefaultLogin", 1);
         });
         OpenProfile();
         FB.TestLogIn("fb-2001", "fb-token", "Mei", "Lin");
@@ -232,8 +226,6 @@ public class LoginTests : GameFixture
         {
             other = Field(s.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" }, { "pid", "fb-3001" } }), "uid");
             SavedGuest();
-            PlayerPrefs.SetInt("IsFirstLoad", 1);
-            PlayerPrefs.SetInt("DefaultLogin", 1);
         });
         OpenProfile();
         FB.TestLogIn("fb-3001", "fb-token");
@@ -314,8 +306,6 @@ public class LoginTests : GameFixture
         StartGame(s =>
         {
             uid = SavedGuest();
-            PlayerPrefs.SetInt("IsFirstLoad", 1);
-            PlayerPrefs.SetInt("DefaultLogin", 1);
         });
         OpenProfile();
         AndroidJavaObject.CallLog.Clear();
@@ -339,8 +329,6 @@ public class LoginTests : GameFixture
             uid = SavedGuest();
             s.GetPlayer(uid).Energy = 1;
             s.GetPlayer(uid).Cash = 45;
-            PlayerPrefs.SetInt("IsFirstLoad", 1);
-            PlayerPrefs.SetInt("DefaultLogin", 1);
         });
         // A chapter's diamond counter (DiaNumCtr), with the scenario's message receiver beside it.
         ChapterEventNew.CurStoryName = "101";
@@ -376,8 +364,6 @@ public class LoginTests : GameFixture
             uid = SavedGuest();
             // The same account logged in elsewhere since: the saved token is no longer the server's.
             s.GetPlayer(uid).Tok = "a-newer-token";
-            PlayerPrefs.SetInt("IsFirstLoad", 1);
-            PlayerPrefs.SetInt("DefaultLogin", 1);
         });
         OpenProfile();
         FB.TestLogIn("fb-5001", "fb-token");
@@ -440,8 +426,6 @@ public class LoginTests : GameFixture
         {
             s.CoffeeRecoverSeconds = 60;
             s.GetPlayer(SavedGuest()).Energy = 0;
-            PlayerPrefs.SetInt("IsFirstLoad", 1);
-            PlayerPrefs.SetInt("DefaultLogin", 1);
         });
         Assert.Equal("0", coffeeBar.text);
         EngineLoop.SendApplicationPause(true);

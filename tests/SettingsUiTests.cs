@@ -16,17 +16,6 @@ using Xunit;
 /// <summary>Jobs 22 to 27 and 32: language, settings, reminders and push, support, status bar, dialogs, layout helpers.</summary>
 public class SettingsUiTests : GameFixture
 {
-    // A serialized field as the scene sets it.
-    static void Set(object target, string field, object value)
-    {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new System.MissingFieldException(target.GetType().Name, field);
-    }
-
     static void Click(IPointerClickHandler control)
     {
         control.OnPointerClick(new PointerEventData(EventSystem.current));

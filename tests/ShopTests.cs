@@ -91,16 +91,6 @@ public class ShopTests : GameFixture
         return panel;
     }
 
-    static T Get<T>(object target, string field)
-    {
-        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-    }
-
     static ChargeItem[] Cards()
     {
         return GameObject.Find("SliderContent/Mask/GoodsContent/ItemContent").GetComponentsInChildren<ChargeItem>();

@@ -13,16 +13,6 @@ using Xunit;
 // Jobs 8, 9, 15 and 28: the home carousel, the story popup and chapter progress, the end of a chapter, the first-story screens.
 public class StoryProgressTests : GameFixture
 {
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    static T Get<T>(object target, string field)
-    {
-        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-    }
-
     // The first scene against the server stand-in, until the database's tables are in their managers and the main canvas shows.
     void LoadHome()
     {
