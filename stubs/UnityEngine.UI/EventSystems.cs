@@ -24,17 +24,6 @@ namespace UnityEngine.EventSystems
 			set { s_Current = value; }
 		}
 
-		public GameObject currentSelectedGameObject { get; private set; }
-
-		public void SetSelectedGameObject(GameObject selected)
-		{
-			currentSelectedGameObject = selected;
-		}
-
-		public bool IsPointerOverGameObject()
-		{
-			return false;
-		}
 
 		protected virtual void OnEnable()
 		{
@@ -62,11 +51,7 @@ namespace UnityEngine.EventSystems
 
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
-		public Vector2 pressPosition { get; set; }
 		public InputButton button { get; set; }
-		public int clickCount { get; set; }
-		public GameObject pointerEnter { get; set; }
-		public GameObject pointerPress { get; set; }
 	}
 
 	public interface IEventSystemHandler { }

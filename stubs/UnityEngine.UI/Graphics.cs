@@ -21,10 +21,6 @@ namespace UnityEngine.UI
 		{
 			get { return GetComponent<RectTransform>(); }
 		}
-
-		// Nothing is drawn, so there is no mesh to rebuild.
-		public virtual void SetAllDirty() { }
-		public virtual void SetVerticesDirty() { }
 	}
 
 	public abstract class MaskableGraphic : Graphic { }

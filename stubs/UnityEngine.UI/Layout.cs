@@ -18,11 +18,6 @@ namespace UnityEngine.UI
 		public RectTransform content { get; set; }
 		public Vector2 velocity { get; set; }
 
-		public void StopMovement()
-		{
-			velocity = Vector2.zero;
-		}
-
 		// Starts at the top left, as content laid out from the top does.
 		Vector2 m_Position = new Vector2(0f, 1f);
 		public Vector2 normalizedPosition
@@ -75,7 +70,6 @@ namespace UnityEngine.UI
 		public FitMode horizontalFit { get; set; }
 		public FitMode verticalFit { get; set; }
 
-		public virtual void SetLayoutHorizontal() { Fit(0, horizontalFit); }
 		public virtual void SetLayoutVertical() { Fit(1, verticalFit); }
 
 		void Fit(int axis, FitMode mode)

@@ -160,10 +160,6 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public bool AnyTogglesOn()
-		{
-			return m_Toggles.Exists(t => t.isOn);
-		}
 	}
 
 	public class Slider : Selectable

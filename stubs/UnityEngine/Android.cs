@@ -75,9 +75,6 @@ namespace UnityEngine
 		public T Get<T>(string fieldName) { return Answer<T>(fieldName, null); }
 		public void Set<T>(string fieldName, T val) { Log("set " + fieldName, new object[] { val }); }
 		public T GetStatic<T>(string fieldName) { return Answer<T>(fieldName, null); }
-		public void SetStatic<T>(string fieldName, T val) { Log("set " + fieldName, new object[] { val }); }
-		public IntPtr GetRawObject() { return IntPtr.Zero; }
-		public IntPtr GetRawClass() { return IntPtr.Zero; }
 		public void Dispose() { }
 		public override string ToString() { return m_ClassName; }
 	}

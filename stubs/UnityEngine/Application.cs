@@ -11,7 +11,6 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
 	public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-	public enum SystemLanguage { ChineseSimplified = 40, ChineseTraditional = 41, English = 10, Unknown = 43 }
 
 	public static class Application
 	{
@@ -26,22 +25,14 @@ namespace UnityEngine
 		public static string persistentDataPath { get { return Setting("UNITY_PERSISTENT_DATA_PATH", "persistent"); } }
 		public static string streamingAssetsPath { get { return Setting("UNITY_STREAMING_ASSETS_PATH", "StreamingAssets"); } }
 		public static string dataPath { get { return Setting("UNITY_DATA_PATH", "Data"); } }
-		public static string temporaryCachePath { get { return Setting("UNITY_TEMPORARY_CACHE_PATH", "cache"); } }
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static bool isPlaying { get { return true; } }
 		public static string version { get; set; } = "1.0";
 		public static string identifier { get; set; } = "com.dranonex.lovestory.gp";
 		public static string productName { get; set; } = "Stories";
-		public static string companyName { get; set; } = "dranonex";
-		public static string unityVersion { get { return "2017.4.0f1"; } }
-		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.ChineseTraditional;
 		// The device's network state; tests may set it.
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 
 		// URLs handed to the device's browser, in order (kept so callers' effects can be read back).
 		public static readonly List<string> OpenedURLs = new List<string>();
@@ -153,37 +144,20 @@ namespace UnityEngine
 	{
 		public static int width { get; set; } = 1080;
 		public static int height { get; set; } = 1920;
-		public static float dpi { get; set; } = 420f;
-		public static int sleepTimeout { get; set; } = -2;
-		public static bool fullScreen { get; set; } = true;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
 	}
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
-	public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
 	public static class Input
 	{
-		// The device's touch screen: nothing pressed unless a test sets these.
-		public static Vector3 mousePosition { get; set; }
-		public static bool[] mouseButtons = new bool[3], mouseButtonsDown = new bool[3], mouseButtonsUp = new bool[3];
-		public static bool GetMouseButton(int button) { return mouseButtons[button]; }
+		// The device's touch screen: nothing pressed unless a test sets it.
+		public static bool[] mouseButtonsDown = new bool[3];
 		public static bool GetMouseButtonDown(int button) { return mouseButtonsDown[button]; }
-		public static bool GetMouseButtonUp(int button) { return mouseButtonsUp[button]; }
-		public static int touchCount { get { return 0; } }
-		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKey(KeyCode key) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
 	}
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Menu = 319 }
 
 	public static class SystemInfo
 	{
 		public static string deviceUniqueIdentifier { get; set; } = "standin-device-0001";
 		public static string deviceModel { get; set; } = "Google Pixel 3";
-		public static string deviceName { get; set; } = "Pixel 3";
 		public static string operatingSystem { get; set; } = "Android OS 9 / API-28";
-		public static int systemMemorySize { get { return 4096; } }
-		public static float batteryLevel { get; set; } = 0.8f;
 	}
 
 	public struct NetworkPlayer
@@ -197,11 +171,9 @@ namespace UnityEngine
 
 	public static class Handheld
 	{
-		public static void Vibrate() { }
 	}
 
 	public static class GUIUtility
 	{
-		public static string systemCopyBuffer { get; set; } = "";
 	}
 }

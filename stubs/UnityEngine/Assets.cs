@@ -37,16 +37,12 @@ namespace UnityEngine
 	}
 
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
 	public class Texture : Object
 	{
 		internal int m_Width, m_Height;
 		public virtual int width { get { return m_Width; } set { m_Width = value; } }
 		public virtual int height { get { return m_Height; } set { m_Height = value; } }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
 	}
 
 	public sealed class Texture2D : Texture
@@ -116,7 +112,6 @@ namespace UnityEngine
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-		public bool Resize(int width, int height) { m_Width = width; m_Height = height; m_Pixels = null; m_Encoded = null; return true; }
 
 		public Color32[] GetPixels32() { return (Color32[])Pixels.Clone(); }
 		public Color32[] GetPixels32(int miplevel) { return GetPixels32(); }
@@ -131,19 +126,8 @@ namespace UnityEngine
 				Array.Copy(colors, j * blockWidth, p, (y + j) * m_Width + x, blockWidth);
 			m_Encoded = null;
 		}
-		public Color[] GetPixels() { return Pixels.Select(c => (Color)c).ToArray(); }
 		public void SetPixels(Color[] colors) { SetPixels32(colors.Select(c => (Color32)c).ToArray()); }
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors) { SetPixels32(x, y, blockWidth, blockHeight, colors.Select(c => (Color32)c).ToArray()); }
-		public Color GetPixel(int x, int y)
-		{
-			x = Mathf.Clamp(x, 0, m_Width - 1); y = Mathf.Clamp(y, 0, m_Height - 1);
-			return Pixels[y * m_Width + x];
-		}
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
-			Pixels[y * m_Width + x] = color; m_Encoded = null;
-		}
 		public void ReadPixels(Rect source, int destX, int destY) { m_Encoded = null; }
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { m_Encoded = null; }
 
@@ -203,7 +187,6 @@ namespace UnityEngine
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Rect textureRect { get { return rect; } }
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; } = 100f;
 		public Vector4 border { get; private set; }
@@ -240,9 +223,6 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		public float length { get; internal set; }
-		public int samples { get { return 0; } }
-		public int channels { get { return 1; } }
-		public int frequency { get { return 44100; } }
 	}
 
 	public class ScriptableObject : Object
@@ -424,8 +404,6 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		public static void UnloadAsset(Object assetToUnload) { }
-		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { m_Done = true }; }
 	}
 
 	// A downloaded "bundle": it holds the bytes it came from. LoadAsset of a texture/sprite gives a
@@ -443,18 +421,8 @@ namespace UnityEngine
 			s_Loaded.Add(ab);
 			return ab;
 		}
-		public static AssetBundle LoadFromMemory(byte[] binary) { return binary == null ? null : FromBytes(binary, ""); }
-		public static AssetBundle LoadFromFile(string path)
-		{
-			if (!File.Exists(path)) { Debug.LogError("Unable to open archive file: " + path); return null; }
-			return FromBytes(File.ReadAllBytes(path), Path.GetFileName(path));
-		}
-		public static AssetBundle[] GetAllLoadedAssetBundles() { return s_Loaded.ToArray(); }
 
-		public Object mainAsset { get { return LoadAsset(Path.GetFileNameWithoutExtension(name)); } }
-		public bool isStreamedSceneAssetBundle { get { return false; } }
 		public bool Contains(string assetName) { return !m_Unloaded; }
-		public string[] GetAllAssetNames() { return new[] { Path.GetFileNameWithoutExtension(name).ToLowerInvariant() }; }
 
 		public Object LoadAsset(string assetName) { return LoadAsset(assetName, typeof(Object)); }
 		public T LoadAsset<T>(string assetName) where T : Object { return LoadAsset(assetName, typeof(T)) as T; }
@@ -493,15 +461,9 @@ namespace UnityEngine
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime) { currentState = stateName; }
 		public void SetTrigger(string name) { m_Params[name] = true; }
-		public void ResetTrigger(string name) { m_Params.Remove(name); }
-		public void SetBool(string name, bool value) { m_Params[name] = value; }
-		public bool GetBool(string name) { object v; return m_Params.TryGetValue(name, out v) && v is bool b && b; }
-		public void SetInteger(string name, int value) { m_Params[name] = value; }
-		public int GetInteger(string name) { object v; return m_Params.TryGetValue(name, out v) && v is int i ? i : 0; }
 		public void SetFloat(string name, float value) { m_Params[name] = value; }
 		public float GetFloat(string name) { object v; return m_Params.TryGetValue(name, out v) && v is float f ? f : 0f; }
 		public void Update(float deltaTime) { }
-		public void Rebind() { m_Params.Clear(); currentState = null; }
 	}
 
 	public sealed class ParticleSystem : Component
@@ -509,7 +471,6 @@ namespace UnityEngine
 		public bool loop { get; set; }
 		public float startLifetime { get; set; } = 5f;
 		public bool isPlaying { get; private set; }
-		public bool isStopped { get { return !isPlaying; } }
 		public void Play() { Play(true); }
 		public void Play(bool withChildren) { isPlaying = true; }
 		public void Stop() { Stop(true); }
@@ -523,15 +484,12 @@ namespace UnityEngine
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
-		public bool mute { get; set; }
 		public bool loop { get; set; }
-		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying { get; private set; }
 		public float time { get; set; }
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
 		public void Pause() { isPlaying = false; }
-		public void UnPause() { isPlaying = clip != null; }
 		public void PlayOneShot(AudioClip c) { }
 		public void PlayOneShot(AudioClip c, float volumeScale) { }
 	}

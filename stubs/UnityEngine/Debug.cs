@@ -8,7 +8,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		static readonly object s_Lock = new object();
-		public static bool isDebugBuild { get { return true; } }
 
 		internal static void Write(LogType type, string message, string stackTrace)
 		{
@@ -31,7 +30,6 @@ namespace UnityEngine
 		public static void LogFormat(Object context, string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Write(LogType.Warning, Str(message), null); }
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 		public static void LogError(object message) { Write(LogType.Error, Str(message), null); }
 		public static void LogError(object message, Object context) { LogError(message); }
 		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }

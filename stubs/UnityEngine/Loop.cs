@@ -128,9 +128,8 @@ namespace UnityEngine
 					try { a(); } catch (Exception e) { Debug.LogException(e); }
 		}
 
-		// Sends OnApplicationPause(bool) / OnApplicationFocus(bool) to every live behaviour, as the device would.
+		// Sends OnApplicationPause(bool) to every live behaviour, as the device would.
 		public static void SendApplicationPause(bool paused) { Broadcast("OnApplicationPause", paused); }
-		public static void SendApplicationFocus(bool focused) { Broadcast("OnApplicationFocus", focused); }
 		static void Broadcast(string msg, object arg)
 		{
 			foreach (var mb in s_Behaviours.ToArray())
@@ -341,13 +340,8 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float deltaTime { get { return EngineLoop.FrameTime * s_TimeScale; } }
-		public static float unscaledDeltaTime { get { return EngineLoop.FrameTime; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
 		public static int frameCount { get; private set; }
-		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
 		static float s_LevelLoadTime;
 
 		internal static void Advance()
@@ -387,7 +381,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -433,23 +426,14 @@ namespace UnityEngine
 		internal Func<bool> m_IsDone;
 		internal Func<float> m_Progress;
 		internal bool m_Done;
-		Action<AsyncOperation> m_Completed;
 		public bool isDone { get { if (!m_Done && m_IsDone != null && m_IsDone()) Complete(); return m_Done; } }
 		public float progress { get { return isDone ? 1f : m_Progress != null ? m_Progress() : 0f; } }
-		public int priority { get; set; }
 		public bool allowSceneActivation { get; set; } = true;
 		public override bool KeepWaiting { get { return !isDone; } }
-		public event Action<AsyncOperation> completed
-		{
-			add { if (isDone) value(this); else m_Completed += value; }
-			remove { m_Completed -= value; }
-		}
 		internal void Complete()
 		{
 			if (m_Done) return;
 			m_Done = true;
-			var c = m_Completed; m_Completed = null;
-			if (c != null) try { c(this); } catch (Exception e) { Debug.LogException(e); }
 		}
 	}
 

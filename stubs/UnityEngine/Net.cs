@@ -34,7 +34,6 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return !m_Done || Time.frameCount == m_Frame; } }
 		public string error { get { return m_Done ? m_Error : null; } }
 		public byte[] bytes { get { return m_Done ? m_Bytes : new byte[0]; } }
-		public int bytesDownloaded { get { return bytes.Length; } }
 		public string text
 		{
 			get
@@ -47,7 +46,6 @@ namespace UnityEngine
 		}
 		public Dictionary<string, string> responseHeaders { get { return m_Done ? m_ResponseHeaders : new Dictionary<string, string>(); } }
 		public float progress { get { return m_Done ? 1f : 0f; } }
-		public float uploadProgress { get { return m_Done ? 1f : 0f; } }
 		public Texture2D texture
 		{
 			get
@@ -57,7 +55,6 @@ namespace UnityEngine
 				return t;
 			}
 		}
-		public Texture2D textureNonReadable { get { return texture; } }
 		public AssetBundle assetBundle
 		{
 			get
@@ -297,7 +294,6 @@ namespace UnityEngine
 	{
 		uint m_U32_0, m_U32_1, m_U32_2, m_U32_3;
 		public Hash128(uint u32_0, uint u32_1, uint u32_2, uint u32_3) { m_U32_0 = u32_0; m_U32_1 = u32_1; m_U32_2 = u32_2; m_U32_3 = u32_3; }
-		public bool isValid { get { return (m_U32_0 | m_U32_1 | m_U32_2 | m_U32_3) != 0; } }
 		public static Hash128 Parse(string hashString)
 		{
 			var s = (hashString ?? "").Trim().PadRight(32, '0');

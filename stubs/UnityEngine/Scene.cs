@@ -14,10 +14,6 @@ namespace UnityEngine.SceneManagement
 		internal int m_Handle;
 		public string name { get { return m_Name; } }
 		public string path { get { return "Assets/Scenes/" + m_Name + ".unity"; } }
-		public int buildIndex { get { return -1; } }
-		public bool isLoaded { get { return m_Handle != 0; } }
-		public bool IsValid() { return m_Handle != 0; }
-		public int rootCount { get { return 0; } }
 		public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
 		public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
 		public override bool Equals(object o) { return o is Scene s && s.m_Handle == m_Handle; }
@@ -33,10 +29,6 @@ namespace UnityEngine.SceneManagement
 		static readonly List<Scene> s_Loaded = new List<Scene>();
 		static readonly List<SceneLoad> s_Pending = new List<SceneLoad>();
 
-		public static event Action<Scene, LoadSceneMode> sceneLoaded;
-		public static event Action<Scene> sceneUnloaded;
-		public static event Action<Scene, Scene> activeSceneChanged;
-
 		sealed class SceneLoad
 		{
 			public string name; public LoadSceneMode mode; public AsyncOperation op; public int frame;
@@ -49,17 +41,7 @@ namespace UnityEngine.SceneManagement
 			s_Loaded.Add(s_Active);
 		}
 
-		public static int sceneCount { get { EnsureFirst(); return s_Loaded.Count; } }
 		public static Scene GetActiveScene() { EnsureFirst(); return s_Active; }
-		public static Scene GetSceneAt(int index) { EnsureFirst(); return s_Loaded[index]; }
-		public static Scene GetSceneByName(string name) { EnsureFirst(); return s_Loaded.Find(s => s.m_Name == name); }
-		public static bool SetActiveScene(Scene scene)
-		{
-			if (!s_Loaded.Contains(scene)) return false;
-			var old = s_Active; s_Active = scene;
-			activeSceneChanged?.Invoke(old, scene);
-			return true;
-		}
 
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(sceneName, mode); }
@@ -67,13 +49,6 @@ namespace UnityEngine.SceneManagement
 		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Queue(sceneName, mode); }
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Queue(sceneBuildIndex.ToString(), LoadSceneMode.Single); }
-		public static AsyncOperation UnloadSceneAsync(string sceneName)
-		{
-			EnsureFirst();
-			int i = s_Loaded.FindIndex(s => s.m_Name == sceneName);
-			if (i >= 0 && s_Loaded[i] != s_Active) { var s = s_Loaded[i]; s_Loaded.RemoveAt(i); sceneUnloaded?.Invoke(s); }
-			return new AsyncOperation { m_Done = true };
-		}
 
 		static AsyncOperation Queue(string name, LoadSceneMode mode)
 		{
@@ -111,12 +86,10 @@ namespace UnityEngine.SceneManagement
 		static void Activate(SceneLoad l)
 		{
 			var scene = new Scene { m_Name = l.name, m_Handle = s_NextHandle++ };
-			var old = s_Active;
 			if (l.mode == LoadSceneMode.Single)
 			{
 				foreach (var go in EngineLoop.AllGameObjects())
 					if (!go.m_Destroyed && go.transform.m_Parent == null && !go.m_DontDestroyOnLoad) go.DestroyNow();
-				foreach (var s in s_Loaded.ToArray()) sceneUnloaded?.Invoke(s);
 				s_Loaded.Clear();
 				s_Loaded.Add(scene);
 				s_Active = scene;
@@ -124,9 +97,6 @@ namespace UnityEngine.SceneManagement
 			}
 			else s_Loaded.Add(scene);
 			Debug.Log("SceneManager: loaded scene '" + l.name + "' (" + l.mode + ")");
-			try { sceneLoaded?.Invoke(scene, l.mode); } catch (Exception e) { Debug.LogException(e); }
-			if (l.mode == LoadSceneMode.Single)
-				try { activeSceneChanged?.Invoke(old, scene); } catch (Exception e) { Debug.LogException(e); }
 		}
 
 		internal static void ResetScenes()

@@ -52,19 +52,6 @@ namespace UnityEngine
 			}
 		}
 		static float Div(float a, float b) { return b == 0f ? a : a / b; }
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null, true); }
-
-		public int GetSiblingIndex() { return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : 0; }
-		public void SetSiblingIndex(int index)
-		{
-			if (m_Parent == null) return;
-			var list = m_Parent.m_Children;
-			list.Remove(this);
-			list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		public Transform Find(string n)
 		{
@@ -84,9 +71,7 @@ namespace UnityEngine
 
 		// ---- Position / rotation / scale ---------------------------------------------------
 		public virtual Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
-		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-		public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 		public Vector3 position
 		{
 			get { return m_Parent != null ? m_Parent.TransformPoint(localPosition) : localPosition; }
@@ -111,7 +96,6 @@ namespace UnityEngine
 			return new Vector3(Div(v.x, s.x), Div(v.y, s.y), Div(v.z, s.z));
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		public void Translate(Vector3 t) { Translate(t, Space.Self); }
 		public void Translate(Vector3 t, Space relativeTo) { position += relativeTo == Space.Self ? TransformDirection(t) : t; }
@@ -140,8 +124,6 @@ namespace UnityEngine
 
 	public sealed class RectTransform : Transform
 	{
-		public enum Edge { Left = 0, Right = 1, Top = 2, Bottom = 3 }
-		public enum Axis { Horizontal = 0, Vertical = 1 }
 
 		Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f), m_AnchorMax = new Vector2(0.5f, 0.5f), m_Pivot = new Vector2(0.5f, 0.5f);
 		Vector2 m_SizeDelta = new Vector2(100f, 100f);
@@ -175,11 +157,6 @@ namespace UnityEngine
 			get { var r = AnchorReference(); return new Vector2(m_LocalPosition.x - r.x, m_LocalPosition.y - r.y); }
 			set { var r = AnchorReference(); m_LocalPosition = new Vector3(value.x + r.x, value.y + r.y, m_LocalPosition.z); }
 		}
-		public Vector3 anchoredPosition3D
-		{
-			get { var a = anchoredPosition; return new Vector3(a.x, a.y, m_LocalPosition.z); }
-			set { anchoredPosition = value; m_LocalPosition.z = value.z; }
-		}
 		public Rect rect
 		{
 			get
@@ -210,38 +187,5 @@ namespace UnityEngine
 				anchoredPosition += Vector2.Scale(d, m_Pivot);
 			}
 		}
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			var pr = ParentRect();
-			int i = (int)axis;
-			float parentSize = i == 0 ? pr.width : pr.height;
-			var s = m_SizeDelta;
-			s[i] = size - parentSize * (m_AnchorMax[i] - m_AnchorMin[i]);
-			m_SizeDelta = s;
-		}
-		public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-		{
-			int axis = (edge == Edge.Top || edge == Edge.Bottom) ? 1 : 0;
-			bool end = edge == Edge.Top || edge == Edge.Right;
-			float anchor = end ? 1f : 0f;
-			var min = m_AnchorMin; min[axis] = anchor; var max = m_AnchorMax; max[axis] = anchor;
-			m_AnchorMin = min; m_AnchorMax = max;
-			var s = m_SizeDelta; s[axis] = size; m_SizeDelta = s;
-			var a = anchoredPosition;
-			a[axis] = end ? -inset - size * (1f - m_Pivot[axis]) : inset + size * m_Pivot[axis];
-			anchoredPosition = a;
-		}
-		public void GetLocalCorners(Vector3[] corners)
-		{
-			var r = rect;
-			corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax);
-			corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
-		}
-		public void GetWorldCorners(Vector3[] corners)
-		{
-			GetLocalCorners(corners);
-			for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
-		}
-		public void ForceUpdateRectTransforms() { }
 	}
 }

@@ -29,7 +29,6 @@ namespace Utage
 		int maxLog = 100;
 
 		readonly List<AdvBacklog> backlogs = new List<AdvBacklog>();
-		public List<AdvBacklog> Backlogs { get { return backlogs; } }
 		public AdvBacklog LastLog { get { return backlogs.Count > 0 ? backlogs[backlogs.Count - 1] : null; } }
 
 		public AdvBacklog AddLog(string text, string characterName, string nameShow, string windowShow)

@@ -21,7 +21,6 @@ namespace Utage
 		AdvMessageWindowManager messageWindowManager;
 
 		public AdvParamManager Param { get { return param; } }
-		public AdvSettingDataManager DataManager { get { return dataManager; } }
 		public AdvScenarioPlayer ScenarioPlayer { get { return Part(ref scenarioPlayer); } }
 		public AdvPage Page { get { return Part(ref page); } }
 		public AdvConfig Config { get { return Part(ref config); } }
@@ -31,7 +30,6 @@ namespace Utage
 		public AdvMessageWindowManager MessageWindowManager { get { return Part(ref messageWindowManager); } }
 
 		public bool IsStarted { get; private set; }
-		public bool IsLoading { get; set; }
 		public bool IsEndScenario { get { return ScenarioPlayer.IsEndScenario; } }
 
 		// The engine's parts are components on its GameObject, as src/ finds them there (GetComponent<AdvSaveManager>()).
@@ -62,22 +60,6 @@ namespace Utage
 			BacklogManager.Clear();
 			SelectionManager.Clear();
 			JumpScenario(scenarioLabel);
-		}
-
-		// Continues from the automatic save (its parameters and label); without one, starts from the top.
-		public void ResumeGame()
-		{
-			AdvSaveData auto = SaveManager.AutoSaveData;
-			if (auto == null || !auto.IsSaved)
-			{
-				StartGame("");
-				return;
-			}
-			IsStarted = true;
-			BacklogManager.Clear();
-			SelectionManager.Clear();
-			auto.LoadTo(this);
-			JumpScenario(auto.ScenarioLabel);
 		}
 
 		public void JumpScenario(string label)
@@ -113,15 +95,6 @@ namespace Utage
 			return log;
 		}
 
-		// Stand-in only: presents a selection as a scenario would (each text with an optional jump label
-		// at the same index); a test then picks one with SelectionManager.Select(index).
-		public void ShowSelection(string[] texts, string[] jumpLabels = null)
-		{
-			SelectionManager.Clear();
-			for (int i = 0; i < texts.Length; ++i)
-				SelectionManager.AddSelection(texts[i], jumpLabels != null && i < jumpLabels.Length ? jumpLabels[i] : "");
-			SelectionManager.Show();
-		}
 	}
 
 	// Scenario variables, typed string / int / float / bool.
@@ -137,12 +110,6 @@ namespace Utage
 		{
 			object value;
 			return name != null && values.TryGetValue(name, out value) ? value : null;
-		}
-
-		public bool TryGetParameter(string name, out object value)
-		{
-			value = GetParameter(name);
-			return value != null;
 		}
 
 		// Defines the parameter, or sets it (converted to its type) when it exists.
@@ -310,10 +277,7 @@ namespace Utage
 		public float BgmVolume { get; set; } = 1f;
 		public float SeVolume { get; set; } = 1f;
 		public float AmbienceVolume { get; set; } = 1f;
-		public float VoiceVolume { get; set; } = 1f;
-		public bool IsSkip { get; set; }
 
-		public void ToggleSkip() { IsSkip = !IsSkip; }
 	}
 
 	[Serializable]

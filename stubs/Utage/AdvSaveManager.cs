@@ -41,11 +41,6 @@ namespace Utage
 			ParamData = engine.Param.Snapshot();
 		}
 
-		public void LoadTo(AdvEngine engine)
-		{
-			engine.Param.Restore(ParamData);
-		}
-
 		// One line per entry: "date<TAB>ticks", "label<TAB>label", "param<TAB>name<TAB>type<TAB>value" (escaped).
 		public void Write()
 		{
@@ -114,7 +109,6 @@ namespace Utage
 		AdvSaveData autoSaveData;
 		List<AdvSaveData> saveDataList;
 
-		public bool IsAutoSave { get { return isAutoSave; } set { isAutoSave = value; } }
 		// Changing the directory reads the saves found there.
 		public string DirectoryName { get { return directoryName; } set { directoryName = value; Init(); } }
 		public string SaveDirPath { get { return FilePathUtil.Combine(Application.persistentDataPath, SaveRoot, directoryName); } }

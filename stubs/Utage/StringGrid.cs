@@ -78,11 +78,6 @@ namespace Utage
 			Strings = strings ?? new string[0];
 		}
 
-		public bool IsEmptyCell(string columnName)
-		{
-			return string.IsNullOrEmpty(GetCell(columnName));
-		}
-
 		// The cell's text, or null when the grid has no such column or the row is shorter.
 		public string GetCell(string columnName)
 		{

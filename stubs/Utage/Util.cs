@@ -78,7 +78,6 @@ namespace Utage
 
 		[SerializeField]
 		List<Data> dataList = new List<Data>();
-		public List<Data> DataList { get { return dataList; } }
 
 		public bool TryParse(StringGridRow row, int index)
 		{
