@@ -6,7 +6,9 @@ using System.Reflection;
 using Facebook.Unity;
 using StandIn.Server;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Utage;
 using Xunit;
 
 /// <summary>Jobs 2 to 7: intro, login and player data, Facebook, reset, profile panel, balances.</summary>
@@ -35,6 +37,7 @@ public class LoginTests : GameFixture
             before(Server);
         GameObject prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
+        UnityEngine.Object.DontDestroyOnLoad(prefabs);     // assets, not scene objects: a scene load keeps them
         LoadWaitingPanel wait = Make<LoadWaitingPanel>("LoadWaitingPanel", prefabs);
         Set(wait, "iconImage", Make<Image>("Icon", wait.gameObject));
         Resources.Prefabs["LoadWaitingPanel"] = wait.gameObject;
@@ -55,9 +58,9 @@ public class LoginTests : GameFixture
         statusBar = StartProgram.Go("Root1/MainCanvas/StatusBar", typeof(StatusBarManager)).GetComponent<StatusBarManager>();
         coffeeBar = StartProgram.Go("Root1/MainCanvas/StatusBar/Coffe/Add/Text", typeof(Text)).GetComponent<Text>();
         diamondBar = StartProgram.Go("Root1/MainCanvas/StatusBar/Diamond/Add/Text", typeof(Text)).GetComponent<Text>();
-        property = Make<GetProperty>("GetProperty");
+        property = StartProgram.Go("Root1/GetProperty", typeof(GetProperty)).GetComponent<GetProperty>();
         property.status = statusBar;
-        Make<CofAndDia>("CofAndDia");
+        StartProgram.Go("Root1/CofAndDia", typeof(CofAndDia));
         StartProgram.Go("Root1/MainCanvas", typeof(MainCanvasCtr));
         Assert.True(EngineLoop.RunUntil(() => SqliteDataManager.hasEnter, 10));
         EngineLoop.Run(2.5f);
@@ -77,15 +80,25 @@ public class LoginTests : GameFixture
         return Field(reply, "uid");
     }
 
-    // The login panel that the tutorial's scenario shows at its end (TestRecieveMessage.ShowLoginPanel), as its scene holds it.
-    static GameStartData TutorialLoginPanel()
+    // A first run to the tutorial's end: the language tap loads the tutorial's scene, whose scenario shows its login panel
+    // at its end (the "LoginPanel" command to TestRecieveMessage). That scene's objects are engine content, built here.
+    static void PlayTheTutorialToItsLoginPanel()
     {
+        Click("Root1/LanguageSelectPanel/Buttons/BtnCN");
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "101", 5));
         GameStartData panel = Make<GameStartData>("LoginPanel", new GameObject("TutorialCanvas"));
         panel.gameObject.AddComponent<CanvasGroup>();
         Set(panel, "title", Make<Text>("Title", panel.gameObject));
         foreach (string button in new[] { "login", "reset", "FacebookLoginBtn" })
             Set(panel, button, Make<Button>(char.ToUpper(button[0]) + button.Substring(1), panel.gameObject));
-        return panel;
+        AdvEngine engine = Make<AdvEngine>("AdvEngine");
+        TestRecieveMessage receiver = Make<TestRecieveMessage>("ResieveMessage");
+        receiver.engine = engine;
+        receiver.LoginPanel = panel.gameObject;
+        engine.ScenarioPlayer.SendMessageTarget = receiver.gameObject;
+        EngineLoop.Step();
+        engine.SendMessageCommand("LoginPanel");
+        Assert.Equal(1f, panel.GetComponent<CanvasGroup>().alpha);
     }
 
     // The profile window (its prefab "PlayerInfo", as the scene's assets hold it), opened from the home menu.
@@ -173,8 +186,7 @@ public class LoginTests : GameFixture
     public void GuestLoginSavesIdInfoLoadsTheNewPlayerAndSendsThePushToken()
     {
         StartGame();
-        TutorialLoginPanel();
-        EngineLoop.Step();
+        PlayTheTutorialToItsLoginPanel();
         Click("TutorialCanvas/LoginPanel/Login");
         Assert.True(EngineLoop.RunUntil(() => Sent("giveToken/Google") && Sent("event=access") && LevelInfo.storyInfo.Count == 3, 5));
 
@@ -246,8 +258,7 @@ public class LoginTests : GameFixture
     public void FacebookLoginFromTheLoginPanelWaitsForTheSignInThenLogsInAsTheFacebookPlayer()
     {
         StartGame();
-        TutorialLoginPanel();
-        EngineLoop.Step();
+        PlayTheTutorialToItsLoginPanel();
         Click("TutorialCanvas/LoginPanel/FacebookLoginBtn");
         EngineLoop.Run(1);
         Assert.False(Sent("login"));
@@ -401,15 +412,14 @@ public class LoginTests : GameFixture
     public void AServerThatDoesNotAnswerShowsTheSlowNetworkNoticeAndRelinkSendsAgain()
     {
         StartGame();
-        TutorialLoginPanel();
-        EngineLoop.Step();
+        PlayTheTutorialToItsLoginPanel();
         int port = Server.Port;
         Server.Stop();
         Click("TutorialCanvas/LoginPanel/Login");
         EngineLoop.Run(6);
 
-        Assert.Equal("網路連線不穩定", TextOf("InfoPanelParent/InfoPanel(Clone)/Content"));
-        Assert.Equal("重新連線", TextOf("InfoPanelParent/InfoPanel(Clone)/confirmOne/Label"));
+        Assert.Equal("网络连接不稳定", TextOf("InfoPanelParent/InfoPanel(Clone)/Content"));   // zh-CN, as chosen
+        Assert.Equal("重新连线", TextOf("InfoPanelParent/InfoPanel(Clone)/confirmOne/Label"));
         Assert.False(GameObject.Find("LoadWaitPanelParent/LoadWaitingPanel(Clone)") != null);
         Assert.False(File.Exists(Path.Combine(DataDir, "IDInfo")));
 

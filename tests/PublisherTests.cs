@@ -11,15 +11,11 @@ public class PublisherTests : GameFixture
 {
     const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
 
-    // The kit's object of the first scene (as the start builds it, with its serialized token event) and the heartbeat.
+    // The kit's object (LANRENO, its managers and the heartbeat) in the start's first scene, the game starting up around it.
     static GameObject Kit()
     {
-        var kit = Make<LANRENO>("LANRENO").gameObject;
-        kit.AddComponent<SWAccessManager>();
-        kit.AddComponent<SWNotificationManager>().onReceiveNotificationToken = new SWNotificationManager.UnityStringEvent();
-        kit.AddComponent<SWXSellManager>();
-        kit.AddComponent<HeartBeatManager>();
-        return kit;
+        StartProgram.LoadFirstScene();
+        return GameObject.Find("LANRENO");
     }
 
     // A returning player's device: the user that SWAccessManager saved.
@@ -157,9 +153,9 @@ public class PublisherTests : GameFixture
     {
         StartServer();
         Kit();
-        EngineLoop.Run(0.5f);                       // HeartBeatManager's first heartbeat: nobody to send it for
+        EngineLoop.Step();                          // HeartBeatManager's first heartbeat: nobody to send it for
         LANRENO.LogFtue(1);
-        SWAccessManager.Instance.setCustomUserId(LANRENOCore.GetVID());     // as startup does (SqliteDataManager)
+        Assert.True(EngineLoop.RunUntil(() => SWAccessManager.Instance.isProvidedCustomUserId(), 5));    // startup gives the device's id
         LANRENO.LogFtue(2);
         EngineLoop.Run(121);
 

@@ -230,7 +230,7 @@ public class SettingsUiTests : GameFixture
         // GameStartData hands the login's tok, ttp and uid on to RemoteNotification, which sends the device's token.
         JsonData login = JsonMapper.ToObject(Server.Gateway.Handle(new Dictionary<string, string> { { "cmd", "login" } }));
         string uid = login["uid"].ToString();
-        StartProgram.Go("LoadAsset").GetComponent<RemoteNotification>().NotificationInfo(login["tok"].ToString(), login["ttp"].ToString(), uid);
+        StartProgram.Go("Root1/LoadAsset").GetComponent<RemoteNotification>().NotificationInfo(login["tok"].ToString(), login["ttp"].ToString(), uid);
         Assert.True(EngineLoop.RunUntil(() => Server.GetPlayer(uid).PushTokens.Count > 0, 5));
         Assert.Equal("standin-fcm-token-0001", Server.GetPlayer(uid).PushTokens["Google"]);
     }

@@ -27,11 +27,19 @@ public class StoryProgressTests : GameFixture
         StartProgram.Go("Root1/MainCanvas/ProgressItem", typeof(ChapterEventNew));
     }
 
-    // The "StoryBaseItem" prefab: a card with its animators, buttons, texts, progress ring and counter.
-    static GameObject CardPrefab()
+    // An inactive holder of prefabs: assets, which a scene load keeps.
+    static GameObject Prefabs()
     {
         GameObject holder = new GameObject("prefabs");
         holder.SetActive(false);
+        Object.DontDestroyOnLoad(holder);
+        return holder;
+    }
+
+    // The "StoryBaseItem" prefab: a card with its animators, buttons, texts, progress ring and counter.
+    static GameObject CardPrefab()
+    {
+        GameObject holder = Prefabs();
         GameObject card = Make<CanvasGroup>("StoryBaseItem", holder).gameObject;
         StoryItem item = card.AddComponent<StoryItem>();
         StoryItemPanel panel = card.AddComponent<StoryItemPanel>();
@@ -92,8 +100,7 @@ public class StoryProgressTests : GameFixture
     // A popup prefab that WindowMgr opens by name, under an inactive holder.
     static T Popup<T>(string name) where T : Component
     {
-        GameObject holder = new GameObject("prefabs");
-        holder.SetActive(false);
+        GameObject holder = Prefabs();
         GameObject go = Window(Make<Transform>(name, holder).gameObject);
         Resources.Prefabs[name] = go;
         return go.AddComponent<T>();
@@ -111,28 +118,27 @@ public class StoryProgressTests : GameFixture
         return popup;
     }
 
-    // What the popups and the end of a chapter reach: balances and their status bar, the level manager, the load screen,
-    // the waiting panel and the confirm boxes.
+    // What the popups and the end of a chapter reach: balances and their status bar, the level manager (kept under Root1
+    // through a chapter's load), the load screen, the waiting panel and the confirm boxes.
     static void Services(string coffee)
     {
         RefreshCostUI.refreshAllCostUI = null;
         WindowMgr.Instance = null;
-        StatusBarManager bar = Make<StatusBarManager>("StatusBar");
+        StatusBarManager bar = Make<StatusBarManager>("StatusBar", StartProgram.Go("Root1/MainCanvas"));
         Make<Text>("Text", Make<Transform>("Add", Make<Transform>("Coffe", bar.gameObject).gameObject).gameObject);
         Make<Text>("Text", Make<Transform>("Add", Make<Transform>("Diamond", bar.gameObject).gameObject).gameObject);
-        GetProperty balances = Make<GetProperty>("GetProperty");
+        GetProperty balances = Make<GetProperty>("GetProperty", StartProgram.Go("Root1"));
         balances.coffeNum = coffee;
         balances.dianum = "20";
         balances.status = bar;
-        Make<LevelManager>("LevelManager");
+        Make<LevelManager>("LevelManager", StartProgram.Go("Root1"));
         GameObject loadScreen = StartProgram.Go("Root1/LoadScreen");
         ChapterLoad load = loadScreen.GetComponent<ChapterLoad>() ?? loadScreen.AddComponent<ChapterLoad>();
         load.titleText = Make<Text>("Title", loadScreen);
         load.textMain = Make<Text>("Main", loadScreen);
         load.textCount = Make<Text>("Count", loadScreen);
         load.prossesBar = Make<Slider>("Bar", loadScreen);
-        GameObject holder = new GameObject("prefabs");
-        holder.SetActive(false);
+        GameObject holder = Prefabs();
         LoadWaitingPanel waiting = Make<LoadWaitingPanel>("LoadWaitingPanel", holder);
         Set(waiting, "iconImage", Make<Image>("Icon", waiting.gameObject));
         Resources.Prefabs["LoadWaitingPanel"] = waiting.gameObject;
@@ -242,7 +248,7 @@ public class StoryProgressTests : GameFixture
         Assert.Equal(2, player.Energy);
         Assert.Equal(2, player.Story("101").MaxUnlocked);
         Assert.Equal(2, LevelInfo.storyInfo["101"].Id);
-        Assert.Equal("2", GameObject.Find("StatusBar/Coffe/Add/Text").GetComponent<Text>().text);
+        Assert.Equal("2", GetProperty.instatce.status.transform.Find("Coffe/Add/Text").GetComponent<Text>().text);
         Assert.Equal(1, PlayerPrefs.GetInt("101OnReading"));
         Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "101", 5));
     }
@@ -306,11 +312,12 @@ public class StoryProgressTests : GameFixture
         Assert.Equal(1, player.Story("101").MaxUnlocked);
     }
 
-    // A player at the end of chapter 2 of story 103, in the chapter's scene: the engine with a started chapter, the story UI,
-    // the end-of-chapter panel and its confirm box.
+    // A player reading chapter 2 of story 103 continues it from the home's story popup: the chapter's scene loads (the game
+    // keeps Root1) and holds the engine with the chapter started, the story UI, the end-of-chapter panel and its confirm box.
     Player ChapterScene(out AdvEngine engine)
     {
         LoadHome();
+        CardPrefab();
         Services("3");
         Player player = Login();
         StoryState s = player.Story("103");
@@ -318,8 +325,15 @@ public class StoryProgressTests : GameFixture
         s.Unlock = true;
         foreach (string id in new[] { "101", "102", "103" })
             LevelInfo.storyInfo[id] = id == "103" ? new LevelInfo(2, true, false) : new LevelInfo(1, false, false);
-        ChapterEventNew.CurStoryName = "103";
+        PlayerPrefs.SetInt("103OnReading", 1);
+        ProgressPopup("ProgressTypeTwo");
+        MainScripts.Instance.InitMainPanel();
+        EngineLoop.Run(1);
         EndTitle.reward_flag = null;
+        Click("103/BgBtn");
+        Click("ProgressTypeTwo/continueChapter");
+        Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().name == "101", 5));
+        Assert.Equal("103", ChapterEventNew.CurStoryName);
 
         engine = Make<AdvEngine>("AdvEngine");
         engine.SaveManager.DirectoryName = "103";
@@ -388,8 +402,7 @@ public class StoryProgressTests : GameFixture
         LevelInfo.storyInfo["101"] = new LevelInfo(1, true, false);
         ChapterEventNew.CurStoryName = "101";
         GameObject rootChild = StartProgram.Go("Root1/RootChild");
-        GameObject holder = new GameObject("prefabs");
-        holder.SetActive(false);
+        GameObject holder = Prefabs();
         ChapterEvent item = Make<ChapterEvent>("ChapterItem", holder);
         GameObject title = Make<Transform>("Title", item.gameObject).gameObject, down = Make<Transform>("Down", item.gameObject).gameObject;
         Make<Text>("Text", title);
@@ -498,7 +511,7 @@ public class StoryProgressTests : GameFixture
     static void DiamondPanelPrefab()
     {
         StartProgram.Go("Root1", typeof(CanvasTool));
-        Make<Transform>("DiamondPanelParent");
+        Make<Transform>("DiamondPanelParent", StartProgram.Go("Root1/MainCanvas"));
         DiamondPanel diamonds = Popup<DiamondPanel>("DiamondPanel");
         Part<Button>(diamonds, "confirmBtn");
         Part<Text>(diamonds, "title");
@@ -510,11 +523,8 @@ public class StoryProgressTests : GameFixture
     {
         AdvEngine engine;
         Player player = ChapterScene(out engine);
-        CardPrefab();
-        MainScripts.Instance.InitMainPanel();
-        EngineLoop.Run(1);
-        GameObject home = GameObject.Find("Root1/MainCanvas");
-        home.SetActive(false);
+        GameObject home = StartProgram.Go("Root1/MainCanvas");
+        Assert.False(home.activeSelf);
         DiamondPanelPrefab();
         DiamondPanel.getDiaNum = 0;
 
@@ -538,8 +548,7 @@ public class StoryProgressTests : GameFixture
         AdvEngine engine;
         ChapterScene(out engine);
         DiamondPanelPrefab();
-        GameObject home = GameObject.Find("Root1/MainCanvas");
-        home.SetActive(false);
+        GameObject home = StartProgram.Go("Root1/MainCanvas");
         ReturnMainGame menu = Make<ReturnMainGame>("Menu", GameObject.Find("Canvas-AdvUI"));
         Set(menu, "engine", engine);
         menu.manager = GameObject.Find("Manageres");

@@ -73,16 +73,17 @@ public static class StartProgram
 		scene.Clear();
 		roots.Clear();
 		// 2. The first scene: the loader and database reader (job 1), the managers that their Instance getters find...
-		Go("LoadAsset", typeof(LoadAsset), typeof(SqliteHelper), typeof(Text), typeof(RemoteNotification), typeof(SqliteDataManager))
+		// (under Root1, which the game keeps through the tutorial's and the chapters' scene loads, as the tables are read once)
+		Go("Root1/LoadAsset", typeof(LoadAsset), typeof(SqliteHelper), typeof(Text), typeof(RemoteNotification), typeof(SqliteDataManager))
 			.GetComponent<LoadAsset>().rootPath = "http://assets.example/Stories/client/versions/";
-		Go("Managers", typeof(StoryContentManager), typeof(LanguageManager), typeof(NotificationMessage));
-		Go("Managers", typeof(Notification));   // the reminders scheduled when the game pauses
-		Go("LandStManager/Text", typeof(Text), typeof(ShopDataManager), typeof(CollectionDataManager), typeof(InviteDataManager),
+		Go("Root1/Managers", typeof(StoryContentManager), typeof(LanguageManager), typeof(NotificationMessage));
+		Go("Root1/Managers", typeof(Notification));   // the reminders scheduled when the game pauses
+		Go("Root1/LandStManager/Text", typeof(Text), typeof(ShopDataManager), typeof(CollectionDataManager), typeof(InviteDataManager),
 			typeof(ActivityManager), typeof(ProgressDataManager), typeof(PriceLvManager));
-		Go("LANRENO", typeof(LANRENO), typeof(SWAccessManager), typeof(SWNotificationManager), typeof(SWXSellManager));
+		Go("LANRENO", typeof(LANRENO), typeof(SWAccessManager), typeof(SWNotificationManager), typeof(SWXSellManager), typeof(HeartBeatManager));
 		// ...the parents that dialogs and the waiting panel are put under (their prefabs are engine content)...
 		foreach (string parent in new[] { "InfoPanelParent", "InfoContainer", "ClosePanel", "LoadWaitPanelParent" })
-			Go(parent);
+			Go("Root1/" + parent);
 
 		// ...and the intro (teaching) and main canvases that the start check's reply opens (StoriesWindowCtr, job 2).
 		var windows = Add<StoriesWindowCtr>("Root1/TeachingCanvas");

@@ -350,6 +350,7 @@ namespace UnityEngine
 				foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
 					if (req != null && req != type && GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
 			var comp = (Component)Activator.CreateInstance(type, true);
+			CreateSerializedEvents(comp);
 			comp.m_GameObject = this;
 			m_Components.Add(comp);
 			var mb = comp as MonoBehaviour;
@@ -363,6 +364,16 @@ namespace UnityEngine
 				}
 			}
 			return comp;
+		}
+
+		// The engine's serializer leaves no serialized UnityEvent field of a component null (public, or [SerializeField]).
+		static void CreateSerializedEvents(Component comp)
+		{
+			for (var t = comp.GetType(); t != typeof(Component); t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.GetValue(comp) == null
+						&& (f.IsPublic ? !f.IsNotSerialized : f.IsDefined(typeof(SerializeField), false)))
+						f.SetValue(comp, Activator.CreateInstance(f.FieldType));
 		}
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
