@@ -21,13 +21,14 @@ DB = os.path.join(HERE, "stories_sqlite.db")
 DB_VERSION = "1"   # what the asset server serves as Android/Sqlite/Sqlite_Version.txt
 
 # ---------------------------------------------------------------- stories
-# (INT_ID, story id, chapters, zh-TW title, zh-CN title, zh-TW intro, zh-CN intro)
+# (INT_ID, story id, chapters, zh-TW title, zh-CN title, zh-TW intro, zh-CN intro). Fourteen chapters a story, as the code
+# counts on (NextLevelTest and EndTitle end a story after chapter 14).
 STORIES = [
-    (1, 101, 3, "咖啡店的約定", "咖啡店的约定",
+    (1, 101, 14, "咖啡店的約定", "咖啡店的约定",
      "街角的咖啡店裡，妳遇見了一個特別的人。", "街角的咖啡店里，你遇见了一个特别的人。"),
-    (2, 102, 4, "星空下的秘密", "星空下的秘密",
+    (2, 102, 14, "星空下的秘密", "星空下的秘密",
      "畢業前的夏天，一封信改變了一切。", "毕业前的夏天，一封信改变了一切。"),
-    (3, 103, 5, "雨天的車站", "雨天的车站",
+    (3, 103, 14, "雨天的車站", "雨天的车站",
      "一場大雨，讓兩個陌生人困在同一個車站。", "一场大雨，让两个陌生人困在同一个车站。"),
 ]
 PRELUDE = (100, "序章", "序章", "一切從這裡開始。", "一切从这里开始。")

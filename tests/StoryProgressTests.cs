@@ -106,15 +106,17 @@ public class StoryProgressTests : GameFixture
         return go.AddComponent<T>();
     }
 
-    // The story popup with every button and label that ProgressType takes.
+    // A story popup with the buttons and labels that ProgressType takes; only the next chapter's popup (Three) has that
+    // chapter's button and cost (the others open at the last chapter too, which has no next price).
     static ProgressType ProgressPopup(string name)
     {
         ProgressType popup = Popup<ProgressType>(name);
+        bool hasNext = name == "ProgressTypeThree";
         Set(popup, "storyTitleUT", Part<Text>(popup, "storyTitle").gameObject.AddComponent<UIText>());
         foreach (string b in new[] { "startNew", "continueChapter", "nextChapter", "resetChapter", "resetStory" })
-            Part<Button>(popup, b);
+            if (hasNext || b != "nextChapter") Part<Button>(popup, b);
         foreach (string t in new[] { "curChapter", "totalChapter", "nextChapterCost" })
-            Part<Text>(popup, t);
+            if (hasNext || t != "nextChapterCost") Part<Text>(popup, t);
         return popup;
     }
 
@@ -187,8 +189,8 @@ public class StoryProgressTests : GameFixture
         StoryItem first = cards.First(c => c.name == "101");
         Assert.Equal("咖啡店的約定", first.transform.Find("Title").GetComponent<Text>().text);
         Assert.Equal("2", first.transform.Find("Label").GetComponent<Text>().text);
-        Assert.Equal("3", first.transform.Find("Total").GetComponent<Text>().text);
-        Assert.Equal(0.5f, first.GetComponent<StoryProgress>().circle.fillAmount, 3);
+        Assert.Equal("14", first.transform.Find("Total").GetComponent<Text>().text);
+        Assert.Equal(2f / 15, first.GetComponent<StoryProgress>().circle.fillAmount, 3);
         Assert.True(first.transform.Find("Process").gameObject.activeSelf);
         Assert.Equal(-3 * 1016 - 50, bottom.anchoredPosition.y, 1);
 
@@ -203,7 +205,7 @@ public class StoryProgressTests : GameFixture
         Assert.Equal(1, MainScripts.Instance.CurPageIndex);
         Assert.Equal(0.5f, scroll.verticalNormalizedPosition, 3);
         Assert.Equal("3", second.transform.Find("Label").GetComponent<Text>().text);
-        Assert.Equal(0.6f, second.GetComponent<StoryProgress>().circle.fillAmount, 3);
+        Assert.Equal(3f / 15, second.GetComponent<StoryProgress>().circle.fillAmount, 3);
     }
 
     // Home with its cards, the story popup's prefabs, and a player whose story 101 is at the end of chapter 1 (paid for, read).
@@ -280,10 +282,10 @@ public class StoryProgressTests : GameFixture
     {
         Player player = HomeWithAFinishedFirstChapter("3");
         StoryState s = player.Story("101");
-        s.MaxUnlocked = s.Id = LevelInfo.storyInfo["101"].Id = 3;
+        s.MaxUnlocked = s.Id = LevelInfo.storyInfo["101"].Id = 14;
         string autoSave = Path.Combine(StorySaveProgress.SaveDir("101"), StorySaveProgress.AutoSaveFile);
         Directory.CreateDirectory(Path.GetDirectoryName(autoSave));
-        File.WriteAllText(autoSave, "label\tch3");
+        File.WriteAllText(autoSave, "label\tch14");
 
         Click("101/BgBtn");
         Click("ProgressTypeFour/resetStory");
@@ -291,7 +293,7 @@ public class StoryProgressTests : GameFixture
 
         Assert.True(EngineLoop.RunUntil(() => GetProperty.instatce.coffeNum == "2", 5));
         Assert.Equal(1, s.Id);
-        Assert.Equal(3, s.MaxUnlocked);
+        Assert.Equal(14, s.MaxUnlocked);
         Assert.Equal(1, LevelInfo.storyInfo["101"].Id);
         Assert.Equal(1, PlayerPrefs.GetInt("101ShowTypeOne"));
         Assert.False(File.Exists(autoSave));
@@ -312,19 +314,19 @@ public class StoryProgressTests : GameFixture
         Assert.Equal(1, player.Story("101").MaxUnlocked);
     }
 
-    // A player reading chapter 2 of story 103 continues it from the home's story popup: the chapter's scene loads (the game
-    // keeps Root1) and holds the engine with the chapter started, the story UI, the end-of-chapter panel and its confirm box.
-    Player ChapterScene(out AdvEngine engine)
+    // A player reading a chapter of story 103 continues it from the home's story popup: the chapter's scene loads (the game
+    // keeps Root1) and holds the engine with the chapter started, the story UI, the end panels and their confirm box.
+    Player ChapterScene(int chapter, out AdvEngine engine)
     {
         LoadHome();
         CardPrefab();
         Services("3");
         Player player = Login();
         StoryState s = player.Story("103");
-        s.MaxUnlocked = s.Id = 2;
+        s.MaxUnlocked = s.Id = chapter;
         s.Unlock = true;
         foreach (string id in new[] { "101", "102", "103" })
-            LevelInfo.storyInfo[id] = id == "103" ? new LevelInfo(2, true, false) : new LevelInfo(1, false, false);
+            LevelInfo.storyInfo[id] = id == "103" ? new LevelInfo(chapter, true, false) : new LevelInfo(1, false, false);
         PlayerPrefs.SetInt("103OnReading", 1);
         ProgressPopup("ProgressTypeTwo");
         MainScripts.Instance.InitMainPanel();
@@ -337,7 +339,7 @@ public class StoryProgressTests : GameFixture
 
         engine = Make<AdvEngine>("AdvEngine");
         engine.SaveManager.DirectoryName = "103";
-        engine.StartGame("ch2");
+        engine.StartGame("ch" + chapter);
         Make<Transform>("SoundManager", Make<Transform>("Manageres").gameObject);
         GameObject ui = Make<Transform>("Canvas-AdvUI").gameObject;
         Make<Transform>("MainGame", ui);
@@ -345,16 +347,8 @@ public class StoryProgressTests : GameFixture
         next.engine = engine;
         next.nextLevel = Make<Button>("Button", next.gameObject);
         next.config = Window(Make<Transform>("Config", ui).gameObject);
-        next.atlast = Make<Transform>("AtLast", ui).gameObject;
-        next.endtitle = Window(new GameObject("EndTitle"));
-        next.endtitle.SetActive(false);
-        next.endtitle.transform.SetParent(ui.transform, false);
-        EndTitle end = next.endtitle.AddComponent<EndTitle>();
-        Set(end, "storyTitleUT", Part<Text>(end, "storyTitle").gameObject.AddComponent<UIText>());
-        foreach (string b in new[] { "returnMainGame", "nextChapter", "resetChapter", "resetStory" })
-            Part<Button>(end, b);
-        foreach (string t in new[] { "curChapter", "totalChapter", "nextChapterCost" })
-            Part<Text>(end, t);
+        next.endtitle = EndPanel(ui, "EndTitle", true);
+        next.atlast = EndPanel(ui, "AtLast", false);
         MessageTitle confirm = Popup<MessageTitle>("MessageTitle");
         Part<Text>(confirm, "infoText");
         Part<Button>(confirm, "confirmButton");
@@ -364,11 +358,26 @@ public class StoryProgressTests : GameFixture
         return player;
     }
 
+    // An end panel (EndTitle), hidden until the chapter's end shows it; the story's end panel has no next chapter.
+    static GameObject EndPanel(GameObject ui, string name, bool hasNext)
+    {
+        GameObject panel = Window(new GameObject(name));
+        panel.SetActive(false);
+        panel.transform.SetParent(ui.transform, false);
+        EndTitle end = panel.AddComponent<EndTitle>();
+        Set(end, "storyTitleUT", Part<Text>(end, "storyTitle").gameObject.AddComponent<UIText>());
+        foreach (string b in new[] { "returnMainGame", "nextChapter", "resetChapter", "resetStory" })
+            if (hasNext || b != "nextChapter") Part<Button>(end, b);
+        foreach (string t in new[] { "curChapter", "totalChapter", "nextChapterCost" })
+            if (hasNext || t != "nextChapterCost") Part<Text>(end, t);
+        return panel;
+    }
+
     [Fact]
-    public void EndOfChapterPaysTheFirstClearAndRestartsTheStoryWithoutItsAutoSave()
+    public void TheLastChaptersEndShowsTheStorysEndPaysTheFirstClearAndRestartsTheStoryWithoutItsAutoSave()
     {
         AdvEngine engine;
-        Player player = ChapterScene(out engine);
+        Player player = ChapterScene(14, out engine);
         engine.SaveManager.SaveAutoSave();
         string autoSave = Path.Combine(StorySaveProgress.SaveDir("103"), StorySaveProgress.AutoSaveFile);
         Assert.True(File.Exists(autoSave));
@@ -377,11 +386,11 @@ public class StoryProgressTests : GameFixture
         Assert.True(EngineLoop.RunUntil(() => EndTitle.reward_flag == "first", 5));
         Assert.True(engine.IsEndScenario);
         Assert.Equal(21, player.Cash);
-        Assert.Equal("2", GameObject.Find("EndTitle/curChapter").GetComponent<Text>().text);
-        Assert.Equal("5", GameObject.Find("EndTitle/totalChapter").GetComponent<Text>().text);
-        Assert.Equal("1", GameObject.Find("EndTitle/nextChapterCost").GetComponent<Text>().text);
+        Assert.False(GameObject.Find("Canvas-AdvUI").transform.Find("EndTitle").gameObject.activeSelf);
+        Assert.Equal("14", GameObject.Find("AtLast/curChapter").GetComponent<Text>().text);
+        Assert.Equal("14", GameObject.Find("AtLast/totalChapter").GetComponent<Text>().text);
 
-        Click("EndTitle/resetStory");
+        Click("AtLast/resetStory");
         Assert.Equal("確定要重新開始故事？", GameObject.Find("MessageTitle/infoText").GetComponent<Text>().text);
         Click("MessageTitle/confirmButton");
         Assert.True(EngineLoop.RunUntil(() => player.Story("103").Id == 1 && LevelInfo.storyInfo["103"].Id == 1, 5));
@@ -522,7 +531,7 @@ public class StoryProgressTests : GameFixture
     public void EndOfChapterGoesHomeSavingTheChapterAndShowsTheFirstClearDiamonds()
     {
         AdvEngine engine;
-        Player player = ChapterScene(out engine);
+        Player player = ChapterScene(2, out engine);
         GameObject home = StartProgram.Go("Root1/MainCanvas");
         Assert.False(home.activeSelf);
         DiamondPanelPrefab();
@@ -530,6 +539,9 @@ public class StoryProgressTests : GameFixture
 
         Click("NextLevel/Button");
         Assert.True(EngineLoop.RunUntil(() => EndTitle.reward_flag == "first", 5));
+        Assert.Equal("2", GameObject.Find("EndTitle/curChapter").GetComponent<Text>().text);
+        Assert.Equal("14", GameObject.Find("EndTitle/totalChapter").GetComponent<Text>().text);
+        Assert.Equal("1", GameObject.Find("EndTitle/nextChapterCost").GetComponent<Text>().text);
         Click("EndTitle/returnMainGame");
         EngineLoop.Run(1);
 
@@ -546,7 +558,7 @@ public class StoryProgressTests : GameFixture
     public void StoryMenuGoesHomeMidChapterAndShowsTheDiamondsOfTheChapterCleared()
     {
         AdvEngine engine;
-        ChapterScene(out engine);
+        ChapterScene(2, out engine);
         DiamondPanelPrefab();
         GameObject home = StartProgram.Go("Root1/MainCanvas");
         ReturnMainGame menu = Make<ReturnMainGame>("Menu", GameObject.Find("Canvas-AdvUI"));
