@@ -122,8 +122,6 @@ public class CollectionPanel : MonoBehaviour {
         if (contentParent) {
 
             if (contentParent.transform.childCount != 0) {
-                contentParent.transform.GetChild(0).GetComponent<CollectionPanel>()
-                    .InitItems();
                 contentParent.transform.GetChild(0).GetComponent<PopWindowAnimator>()
                     .ShowWithoutCreate();
                 // isApply is set in GetAllData before any response arrives, so a second open skips

@@ -8,10 +8,7 @@ using Utage;
 /// </summary>
 public class SelectionAndCaiDanManager : MonoBehaviour, IPointerDownHandler 
 {
-    /// <summary>
-    /// Static, so the value parsed by the last instance to start is shared by every instance.
-    /// </summary>
-    public static int consumeDiaNum;//每次跳转消耗的钻石数
+    public int consumeDiaNum;//每次跳转消耗的钻石数
 
     [SerializeField]
     Text spentNumText;

@@ -282,42 +282,56 @@ public class ChapterPlayTests : GameFixture
         return consume;
     }
 
+    // A paid option of a choice, with its cost label, as the selection prefab holds it.
+    SelectionAndCaiDanManager PaidOption(string path, string cost)
+    {
+        At<Button>(path);
+        At<Image>(path);
+        At<SelectionItem>(path);
+        SelectionAndCaiDanManager option = At<SelectionAndCaiDanManager>(path);
+        Set(option, "spentNumText", At<Text>(path + "/Cost"));
+        At<Text>(path + "/Cost").text = cost;
+        option.GetComponent<Button>().onClick.AddListener(option.OnConsumeClick);
+        return option;
+    }
+
     [Fact]
     public void APaidChoiceChecksTheBalanceThenShowsItsCost()
     {
         PlayerPrefs.SetInt("Tutorials", 0);
         ConsumeDiaTweenManager consume = ConsumeDia();
         Text balance = At<Text>("Canvas-AdvUI/MainGame/Dia/Text");
-        balance.text = "20";
+        balance.text = "400";
         Obj("Content/Selection", false);
-        At<Button>("Content/Item2");
-        At<Image>("Content/Item2");
-        SelectionItem item = At<SelectionItem>("Content/Item2");
-        SelectionAndCaiDanManager choice = At<SelectionAndCaiDanManager>("Content/Item2");
-        Set(choice, "spentNumText", At<Text>("Content/Item2/Cost"));
-        At<Text>("Content/Item2/Cost").text = "150";
-        choice.GetComponent<Button>().onClick.AddListener(choice.OnConsumeClick);
+        SelectionAndCaiDanManager dear = PaidOption("Content/Item1", "500");
+        SelectionAndCaiDanManager cheap = PaidOption("Content/Item2", "60");
         EngineLoop.Step();
         Assert.True(GameObject.Find("Content/Selection").activeSelf);
         Assert.True(CaiDanAndDiaManager.instance.isLockCaidan);
 
-        Tap(choice.gameObject);
+        // Each option is gated by its own cost: 500 is more than the 400 held, 60 is not.
+        Tap(dear.gameObject);
         EngineLoop.Run(0.5f);
         Assert.True(GameObject.Find("Canvas-AdvUI/NotEnough") != null);
-        Assert.False(choice.GetComponent<Button>().enabled);
+        Assert.False(dear.GetComponent<Button>().enabled);
         Assert.False(consume.gameObject.activeSelf);
 
-        balance.text = "150";
-        Tap(choice.gameObject);
-        Tap(choice.gameObject);
+        Tap(cheap.gameObject);
         Assert.True(consume.gameObject.activeSelf);
-        Assert.Equal("-150", At<Text>("Canvas-AdvUI/ConsumeDia/Num").text);
+        Assert.Equal("-60", At<Text>("Canvas-AdvUI/ConsumeDia/Num").text);
         EngineLoop.Run(1);
         Assert.Equal(1f, consume.GetComponent<CanvasGroup>().alpha);
         Assert.True(EngineLoop.RunUntil(() => !consume.gameObject.activeSelf, 3));
         Assert.False(CaiDanAndDiaManager.instance.isLockCaidan);
 
-        Object.Destroy(item.gameObject);
+        // A top-up turns the refused option back on, and its click shows its own cost.
+        balance.text = "500";
+        Tap(dear.gameObject);
+        Tap(dear.gameObject);
+        Assert.Equal("-500", At<Text>("Canvas-AdvUI/ConsumeDia/Num").text);
+
+        Object.Destroy(dear.gameObject);
+        Object.Destroy(cheap.gameObject);
         EngineLoop.Step();
         Assert.False(objs["Content/Selection"].activeSelf);
     }

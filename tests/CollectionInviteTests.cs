@@ -158,6 +158,13 @@ public class CollectionInviteTests : GameFixture
         Assert.Equal("《" + Lc("LC_STORY_101_Title") + "》", Get<Text>(shown, "title").text);
         Assert.Equal(Lc("LC_CARD_Content_101_1"), Get<Text>(shown, "Name").text);
         Assert.Equal("img_101_card_1", Get<Image>(shown, "contentImg").sprite.texture.name);
+
+        // Closed, then opened again from the menu: a row a story and the prelude, once.
+        Get<Button>(rows.parent.GetComponent<CollectionPanel>(), "closeBtn").onClick.Invoke();
+        EngineLoop.Run(1);
+        OpenFromMenu("collect");
+        EngineLoop.Run(2);
+        Assert.Equal(4, rows.childCount);
     }
 
     // The invite panel and the diamond popup (prefabs), opened from the main screen's menu.
