@@ -69,6 +69,7 @@ public class PublisherTests : GameFixture
             Events(tracked).OrderBy(e => e));
         Assert.All(tracked, q => Assert.Contains("appid=1001&t=android", q));
         Assert.All(tracked, q => Assert.Contains("gudid=900000007", q));
+        Assert.All(tracked, q => Assert.Contains("&udid=" + SystemInfo.deviceUniqueIdentifier + "&", q));
         Assert.Contains("6w_ftue", FB.TestAppEvents);
         Assert.Contains("purchase USD", FB.TestAppEvents);
         Assert.Equal("DEBUG_SKU", Partytrack.TestPayments.Single().itemName);
@@ -90,27 +91,39 @@ public class PublisherTests : GameFixture
         Assert.Equal("User Id: " + uid, Field<Text>(ui, "userIdText").text);
         Assert.Equal(1, PlayerPrefs.GetInt("6wAutoGuest"));
 
-        // Binding: the returning guest's entrance redirects to the account page, where the player signs in.
+        // Binding: the returning guest's entrance redirects to the account page, where the player signs in (the page's
+        // redirect hands the kit the bound account's token).
         Click(ui, "bindAccountButton");
         Assert.True(EngineLoop.RunUntil(() => AndroidJavaObject.CallLog.Any(c => c.method == "startActivityWithUrl"), 10));
         Assert.EndsWith("/bind?uid=" + uid, (string)AndroidJavaObject.CallLog.Single(c => c.method == "startActivityWithUrl").args[0]);
-        kit.SendMessage("OnHandleWebview", "stories://token#access_token=verified" + uid + "&uid=" + uid
+        string token = Server.BindAccount(uid);
+        kit.SendMessage("OnHandleWebview", "stories://token#access_token=" + token + "&uid=" + uid
             + "&ingameurl=" + WWW.EscapeURL("https://account-api.cylefen.com/v1/lovestory-appkey/ingame?uid=" + uid) + "&type=verified");
         kit.SendMessage("OnWebViewFinished");
         Assert.Equal("UserType: Registered", Field<Text>(ui, "userTypeText").text);
-        Assert.Equal("verified" + uid, PlayerPrefs.GetString("6wAccessToken"));
+        Assert.Equal(token, PlayerPrefs.GetString("6wAccessToken"));
         Assert.Equal(0, PlayerPrefs.GetInt("6wAutoGuest"));
+
+        // The next start logs in with the saved token: the registered account.
+        Relaunch();
+        kit = Kit();
+        ui = SampleScreen();
+        EngineLoop.Run(0.5f);
+        Click(ui, "loginButton");
+        Assert.True(EngineLoop.RunUntil(() => Field<Text>(ui, "status").text.Contains("Login Success!\nuserid:\n" + uid), 10));
+        Assert.Equal("UserType: Registered", Field<Text>(ui, "userTypeText").text);
+        Assert.True(SWAccessManager.Instance.isLogin());
 
         // Log out from the in-game account page.
         Click(ui, "dranonexButton");
         kit.SendMessage("OnHandleWebview", "stories://logout");
         EngineLoop.Run(0.5f);
-        Assert.Equal(new[] { "Login Success!\nuserid:\n" + uid, "Webview Started", "Login Success!\nuserid:\n" + uid, "Webview Ended", "Webview Started", "Logged Out!" },
+        Assert.Equal(new[] { "Login Success!\nuserid:\n" + uid, "Webview Started", "Logged Out!" },
             Field<Text>(ui, "status").text.Split(new[] { "\n\n" }, System.StringSplitOptions.None).Skip(1));
         Assert.Equal("User Id: ", Field<Text>(ui, "userIdText").text);
 
         // The next launch reads the saved user: nobody.
-        EngineLoop.Reset();
+        Relaunch();
         Kit();
         Assert.False(SWAccessManager.Instance.isLogin());
     }

@@ -50,6 +50,7 @@ namespace StandIn.Server
         readonly List<string> deviceTokens = new List<string>();
         readonly Dictionary<string, string> accountTokens = new Dictionary<string, string>();   // access token -> account uid
         readonly Dictionary<string, string> deviceAccounts = new Dictionary<string, string>();  // device id -> guest access token
+        readonly HashSet<string> registeredAccounts = new HashSet<string>();                    // account uids bound on the account page
         ulong nextAccount = 900000001;
         HttpListener listener;
         Thread thread;
@@ -98,6 +99,19 @@ namespace StandIn.Server
         public string[] TrackedEvents()
         {
             lock (sync) return tracked.ToArray();
+        }
+
+        // The account page's bind, which the user fills in on the device: a test's own call. The account is registered, and
+        // the token that the page's redirect hands the kit is returned.
+        public string BindAccount(string uid)
+        {
+            lock (sync)
+            {
+                string token = "verified" + uid + Guid.NewGuid().ToString("N").Substring(0, 12);
+                accountTokens[token] = uid;
+                registeredAccounts.Add(uid);
+                return token;
+            }
         }
 
         // The query strings of push-token registrations received.
@@ -409,11 +423,13 @@ namespace StandIn.Server
                 }
             }
             uid = accountTokens[token];
+            bool verified = known && registeredAccounts.Contains(uid);
             var r = new JsonData();
-            r["result"] = "guest";
+            r["result"] = verified ? "verified" : "guest";
             // A returning guest's entrance is sent on to the account page (to bind it); the game follows it only when binding.
-            r["action"] = known && action == "entrance" ? "redirect" : "none";
-            if (known && action == "entrance")
+            bool redirect = known && !verified && action == "entrance";
+            r["action"] = redirect ? "redirect" : "none";
+            if (redirect)
                 r["target"] = "https://account-api.cylefen.com/v1/" + appKey + "/bind?uid=" + uid;
             r["uid"] = uid;
             r["access_token"] = token;

@@ -20,7 +20,7 @@ namespace UnityEngine
 
 	public class AndroidJavaObject : IDisposable
 	{
-		// Device answers by "method/firstArgument" or "method" (fields too); tests may change them.
+		// Device answers by "method/first string argument" or "method" (fields too); tests may change them.
 		public static readonly Dictionary<string, Func<object>> Answers = new Dictionary<string, Func<object>>
 		{
 			{ "getPackageName", () => Application.identifier }, { "packageName", () => Application.identifier },
@@ -50,7 +50,7 @@ namespace UnityEngine
 		T Answer<T>(string member, object[] args)
 		{
 			Func<object> f;
-			string first = args != null && args.Length > 0 && args[0] is string s ? s : null;
+			string first = args == null ? null : args.OfType<string>().FirstOrDefault();
 			if ((first != null && Answers.TryGetValue(member + "/" + first, out f)) || Answers.TryGetValue(member, out f))
 			{
 				var v = f();
