@@ -69,8 +69,7 @@ public class CollectionInviteTests : GameFixture
     // serialized reference it is wired to (named after the field).
     static T Prefab<T>(string name) where T : Component
     {
-        GameObject holder = new GameObject(name + "Prefab");
-        holder.SetActive(false);
+        GameObject holder = Prefabs();
         T c = Make<T>(name, holder);
         Wire(c);
         Resources.Prefabs[name] = c.gameObject;

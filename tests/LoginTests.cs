@@ -35,9 +35,7 @@ public class LoginTests : GameFixture
         StartServer();
         if (before != null)
             before(Server);
-        GameObject prefabs = new GameObject("Prefabs");
-        prefabs.SetActive(false);
-        UnityEngine.Object.DontDestroyOnLoad(prefabs);     // assets, not scene objects: a scene load keeps them
+        GameObject prefabs = Prefabs();
         LoadWaitingPanel wait = Make<LoadWaitingPanel>("LoadWaitingPanel", prefabs);
         Set(wait, "iconImage", Make<Image>("Icon", wait.gameObject));
         Resources.Prefabs["LoadWaitingPanel"] = wait.gameObject;
@@ -104,8 +102,7 @@ public class LoginTests : GameFixture
     // The profile window (its prefab "PlayerInfo", as the scene's assets hold it), opened from the home menu.
     static void OpenProfile()
     {
-        GameObject holder = new GameObject("ProfilePrefab");
-        holder.SetActive(false);
+        GameObject holder = Prefabs();
         PlayerInfoPanel panel = Make<PlayerInfoPanel>("PlayerInfo", holder);
         panel.gameObject.AddComponent<CanvasGroup>();
         panel.gameObject.AddComponent<PopWindowAnimator>().popWindow = panel.gameObject;

@@ -91,8 +91,7 @@ public class SettingsUiTests : GameFixture
     // The settings window's prefab (ConfigMain): the three switches with their sliders, and the language toggles.
     static GameObject ConfigMainPrefab()
     {
-        GameObject holder = new GameObject("Prefabs");
-        holder.SetActive(false);
+        GameObject holder = Prefabs();
         GameObject config = Window(holder, "ConfigMain");
         MainConfig main = config.AddComponent<MainConfig>();
         foreach (string name in new[] { "bgm", "sound", "notice" })
@@ -323,8 +322,7 @@ public class SettingsUiTests : GameFixture
     // The dialog prefab (InfoPanel): text, a one-button row and a two-button row.
     internal static GameObject InfoPanelPrefab()
     {
-        GameObject holder = new GameObject("Prefabs");
-        holder.SetActive(false);
+        GameObject holder = Prefabs();
         GameObject panel = Window(holder, "InfoPanel");
         InfoPanel info = panel.AddComponent<InfoPanel>();
         Set(info, "infoContent", Child(panel, "Content").AddComponent<Text>());
@@ -367,8 +365,7 @@ public class SettingsUiTests : GameFixture
 
         // The waiting panel: one spinning copy under its parent, hidden and shown again.
         GameObject waitParent = new GameObject("LoadWaitPanelParent");
-        GameObject holder = new GameObject("Prefabs");
-        holder.SetActive(false);
+        GameObject holder = Prefabs();
         GameObject waitPrefab = Child(holder, "LoadWaitingPanel");
         Set(waitPrefab.AddComponent<LoadWaitingPanel>(), "iconImage", Child(waitPrefab, "Icon").AddComponent<Image>());
         Resources.Prefabs["LoadWaitingPanel"] = waitPrefab;
@@ -609,8 +606,7 @@ public class SettingsUiTests : GameFixture
     public void WindowsAreCachedUntilDeletedAndPopInWithTheirButtonsBackInPlace()
     {
         GameObject canvas = new GameObject("MainCanvas");
-        GameObject holder = new GameObject("Prefabs");
-        holder.SetActive(false);
+        GameObject holder = Prefabs();
         GameObject prefab = Window(holder, "ProgressTypeOne");
         PopWindowAnimator pop = prefab.GetComponent<PopWindowAnimator>();
         pop.MainBg = Child(prefab, "MainBg").AddComponent<CanvasGroup>();

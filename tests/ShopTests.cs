@@ -60,8 +60,7 @@ public class ShopTests : GameFixture
         consume.gameObject.SetActive(false);
 
         // A shop card (the ShopItem prefab).
-        GameObject holder = new GameObject("Prefabs");
-        holder.SetActive(false);
+        GameObject holder = Prefabs();
         ChargeItem card = Make<ChargeItem>("ShopItem", holder);
         foreach (string f in new[] { "itemCount", "bonusDis", "buyPrice", "flagContent" })
             Set(card, f, Make<Text>(f, card.gameObject));
@@ -164,8 +163,7 @@ public class ShopTests : GameFixture
         Assert.False(subscribe.gameObject.activeSelf);
 
         // The info popup (the ChargeInfoPanel prefab), opened under infoParent.
-        GameObject holder = new GameObject("Prefabs");
-        holder.SetActive(false);
+        GameObject holder = Prefabs();
         ChargeInfoPanel info = Make<ChargeInfoPanel>("ChargeInfoPanel", holder);
         info.gameObject.AddComponent<CanvasGroup>();
         info.gameObject.AddComponent<PopWindowAnimator>().popWindow = info.gameObject;
@@ -184,8 +182,7 @@ public class ShopTests : GameFixture
     {
         GameObject main = StartProgram.Go("Root1/MainCanvas");
         Make<Transform>("DiamondPanelParent", main);
-        GameObject holder = new GameObject("Prefabs");
-        holder.SetActive(false);
+        GameObject holder = Prefabs();
         DiamondPanel won = Make<DiamondPanel>("DiamondPanel", holder);
         won.gameObject.AddComponent<CanvasGroup>();
         won.gameObject.AddComponent<PopWindowAnimator>();

@@ -27,15 +27,6 @@ public class StoryProgressTests : GameFixture
         StartProgram.Go("Root1/MainCanvas/ProgressItem", typeof(ChapterEventNew));
     }
 
-    // An inactive holder of prefabs: assets, which a scene load keeps.
-    static GameObject Prefabs()
-    {
-        GameObject holder = new GameObject("prefabs");
-        holder.SetActive(false);
-        Object.DontDestroyOnLoad(holder);
-        return holder;
-    }
-
     // The "StoryBaseItem" prefab: a card with its animators, buttons, texts, progress ring and counter.
     static GameObject CardPrefab()
     {
@@ -106,17 +97,22 @@ public class StoryProgressTests : GameFixture
         return go.AddComponent<T>();
     }
 
-    // A story popup with the buttons and labels that ProgressType takes; only the next chapter's popup (Three) has that
-    // chapter's button and cost (the others open at the last chapter too, which has no next price).
+    // The title, buttons and chapter figures of a story popup (ProgressType) or end panel (EndTitle); only a panel with a
+    // next chapter has that chapter's button and cost (the others open at the last chapter too, which has no next price).
+    static void ChapterParts(Component panel, bool hasNext, params string[] buttons)
+    {
+        Set(panel, "storyTitleUT", Part<Text>(panel, "storyTitle").gameObject.AddComponent<UIText>());
+        foreach (string b in buttons.Concat(new[] { "nextChapter", "resetChapter", "resetStory" }))
+            if (hasNext || b != "nextChapter") Part<Button>(panel, b);
+        foreach (string t in new[] { "curChapter", "totalChapter", "nextChapterCost" })
+            if (hasNext || t != "nextChapterCost") Part<Text>(panel, t);
+    }
+
+    // A story popup; only the next chapter's popup (Three) has that chapter's button and cost.
     static ProgressType ProgressPopup(string name)
     {
         ProgressType popup = Popup<ProgressType>(name);
-        bool hasNext = name == "ProgressTypeThree";
-        Set(popup, "storyTitleUT", Part<Text>(popup, "storyTitle").gameObject.AddComponent<UIText>());
-        foreach (string b in new[] { "startNew", "continueChapter", "nextChapter", "resetChapter", "resetStory" })
-            if (hasNext || b != "nextChapter") Part<Button>(popup, b);
-        foreach (string t in new[] { "curChapter", "totalChapter", "nextChapterCost" })
-            if (hasNext || t != "nextChapterCost") Part<Text>(popup, t);
+        ChapterParts(popup, name == "ProgressTypeThree", "startNew", "continueChapter");
         return popup;
     }
 
@@ -364,12 +360,7 @@ public class StoryProgressTests : GameFixture
         GameObject panel = Window(new GameObject(name));
         panel.SetActive(false);
         panel.transform.SetParent(ui.transform, false);
-        EndTitle end = panel.AddComponent<EndTitle>();
-        Set(end, "storyTitleUT", Part<Text>(end, "storyTitle").gameObject.AddComponent<UIText>());
-        foreach (string b in new[] { "returnMainGame", "nextChapter", "resetChapter", "resetStory" })
-            if (hasNext || b != "nextChapter") Part<Button>(end, b);
-        foreach (string t in new[] { "curChapter", "totalChapter", "nextChapterCost" })
-            if (hasNext || t != "nextChapterCost") Part<Text>(end, t);
+        ChapterParts(panel.AddComponent<EndTitle>(), hasNext, "returnMainGame");
         return panel;
     }
 
