@@ -188,7 +188,7 @@ public class LoadAsset : MonoBehaviour {
         using (WWW www = new WWW(urlVersion))
         {
             yield return www;
-            if (www.isDone)
+            if (www.error == null)
             {
                 if (!File.Exists(pathName))
                 {
@@ -257,7 +257,7 @@ public class LoadAsset : MonoBehaviour {
         using (WWW www = new WWW(urlVersion))
         {
             yield return www;
-            if (www.isDone) {
+            if (www.error == null) {
                 ver = www.text;
                 onSuccess(ver);
             }

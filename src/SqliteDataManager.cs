@@ -37,18 +37,16 @@ public class SqliteDataManager : MonoBehaviour{
         // int.Parse throws if the downloaded version text is empty or not a plain integer.
         int num = int.Parse(LoadAsset.instance.ver);
 
-        // A local version above the server's matches neither branch, so nothing loads and the
-        // startup chain stops here.
         if (FileManager.ReadSqliteVersion(localPath) == num)
         {
             // Equal versions reuse the existing local file; CopyDbFile only copies from streaming
             // assets when the file is missing.
             StartCoroutine(CopyDbFile());
         }
-        else if (FileManager.ReadSqliteVersion(localPath) < num)
+        else
         {
-            // A newer server version closes any open connection before deleting the file, since an
-            // open handle could keep the old database in use.
+            // Another server version (newer, or older after a rollback) closes any open connection
+            // before deleting the file, since an open handle could keep the old database in use.
             SqliteHelper s = GetComponent<SqliteHelper>();
             s.CloseDataBase();
             if (File.Exists(filePath))
@@ -56,14 +54,14 @@ public class SqliteDataManager : MonoBehaviour{
                 File.Delete(filePath);
             }           
             LoadAsset.instance.LoadSqlite(Load);
-            // The version file is written right after the download request starts, not when it
-            // finishes, so the stored number can run ahead of the file on disk.
-            FileManager.WriteSqliteVersion(localPath, LoadAsset.instance.ver);
         } 
     }
 
     private void Load()
     {        
+        // The version file is written once the downloaded database is on disk, so a failed or
+        // cut-off download is fetched again on the next start.
+        FileManager.WriteSqliteVersion(FilePathUtil.Combine(Application.persistentDataPath, "Sqlite_Version.txt"), LoadAsset.instance.ver);
         StartCoroutine(CopyDbFile());
     }
 
@@ -111,9 +109,6 @@ public class SqliteDataManager : MonoBehaviour{
     }
     void CheckVersion() {
         Debug.LogError("qwww");
-        // The server is contacted once here and again when the game version matches, so a matching
-        // version sends two start requests.
-        CheckServer();
         if (IsDownGame()) {
             Debug.LogError("IsDownGame");
             CheckServer();

@@ -19,11 +19,11 @@ public class SqliteHelper : MonoBehaviour {
             //東西放到連線前   
             dbPath = "URI=file:" + filePath;
             connection = new SqliteConnection(dbPath);
-            // Open errors are only logged, so connection can stay unopened and later queries will
-            // throw.
             connection.Open();
         } catch (Exception e) {
+            // Logged and thrown on, so the caller stops here rather than at its first query.
             Debug.LogError(e.Message);
+            throw;
         }
     }
 

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using Manager;
+using StandIn.Server;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -29,6 +30,42 @@ public class StartupTests : GameFixture
         int checks = Server.Requests().Count(r => r.EndsWith(" start"));
         EngineLoop.Run(30);
         Assert.True(Server.Requests().Count(r => r.EndsWith(" start")) > checks);
+    }
+
+    // A start of the game against the server at url (the app closed before, its data folder kept).
+    static bool Launch(string url)
+    {
+        System.Environment.SetEnvironmentVariable("STUB_SERVER_URL", url);
+        Relaunch();
+        StartProgram.LoadFirstScene();
+        return EngineLoop.RunUntil(() => SqliteDataManager.hasEnter, 3);
+    }
+
+    [Fact]
+    public void TheDatabaseVersionIsKeptOnlyWithItsDatabaseAndFollowsTheServerEitherWay()
+    {
+        string version = Path.Combine(DataDir, "Sqlite_Version.txt");
+        // An asset server without its version file and database.
+        StubServer bare = StubServer.Start(0, Directory.CreateDirectory(Path.Combine(DataDir, "bare")).FullName);
+        bare.GameVersionOverride = "1";
+        Assert.False(Launch(bare.Url));
+        Assert.False(File.Exists(version));
+
+        StartServer();
+        Assert.True(Launch(Server.Url));
+        Assert.Equal("1", File.ReadAllText(version));
+        // Version 2 whose download fails, then arrives; then a rollback to 1.
+        bare.SqliteVersionOverride = "2";
+        Assert.False(Launch(bare.Url));
+        Assert.Equal("1", File.ReadAllText(version));
+        Server.SqliteVersionOverride = "2";
+        Assert.True(Launch(Server.Url));
+        Assert.Equal("2", File.ReadAllText(version));
+        Server.SqliteVersionOverride = null;
+        Assert.True(Launch(Server.Url));
+        Assert.Equal("1", File.ReadAllText(version));
+        Assert.Equal(2, Server.Requests().Count(r => r.Contains("stories_sqlite.db")));
+        bare.Stop();
     }
 
     // The two-button prompt (InfoPanelSub) that startup puts under "ClosePanel".

@@ -298,8 +298,7 @@ namespace StandIn.Server
             foreach (string c in candidates)
                 if (File.Exists(c))
                     return Text(File.ReadAllText(c).Trim());
-            // With no version file, the database is at version 1.
-            return game ? NotFound(file) : Text("1");
+            return NotFound(file);
         }
 
         // Any bundle name answers with a small body naming the bundle.
