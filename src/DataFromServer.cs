@@ -25,7 +25,8 @@ public class DataFromServer : SingleTon<DataFromServer> {
 
         if (www.error != null) {
         Debug.Log("error is :" + www.error);
-
+        messageDic.Clear();
+        yield break;
         }
         else {
         Debug.Log("CreatPost request ok : " + www.text);

@@ -42,6 +42,7 @@ public class LevelData  {
         if (code != "1")
         {
             UnityEngine.Debug.LogError("the data from server is error: " + code);
+            LoadWaitingPanel.HideLoadWaitingPanel("LoadWaitPanelParent");
             return;
         }
 

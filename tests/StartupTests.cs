@@ -68,6 +68,23 @@ public class StartupTests : GameFixture
         bare.Stop();
     }
 
+    [Fact]
+    public void AStartCheckWithoutAnAnswerOffersRelinkWhichSendsItAgain()
+    {
+        Resources.Prefabs["InfoPanel"] = SettingsUiTests.InfoPanelPrefab();
+        int port = StartServer().Port;
+        StartProgram.LoadFirstScene();
+        // The server goes away once the versions are in, before the start check.
+        Assert.True(EngineLoop.RunUntil(() => File.Exists(Path.Combine(DataDir, "Sqlite_Version.txt")), 5));
+        Server.Stop();
+        EngineLoop.Run(6);
+        InfoPanel notice = GameObject.Find("InfoContainer").GetComponentInChildren<InfoPanel>();
+        Assert.Equal(Lc("LC_UI_Slow_network"), Text(notice, "Content"));
+        Server = StubServer.Start(port, Path.Combine(Root, "StreamingAssets"));
+        notice.transform.Find("BtnTypeOne/Confirm").GetComponent<Button>().onClick.Invoke();
+        Assert.True(EngineLoop.RunUntil(() => SqliteDataManager.hasEnter, 5));
+    }
+
     // The two-button prompt (InfoPanelSub) that startup puts under "ClosePanel".
     InfoPanel StartWithPrompt()
     {

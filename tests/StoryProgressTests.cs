@@ -308,6 +308,7 @@ public class StoryProgressTests : GameFixture
         Assert.Equal("3", GetProperty.instatce.coffeNum);
         Assert.Equal(0, player.Energy);
         Assert.Equal(1, player.Story("101").MaxUnlocked);
+        Assert.Null(GameObject.Find("LoadWaitPanelParent/LoadWaitingPanel(Clone)"));
     }
 
     // A player reading a chapter of story 103 continues it from the home's story popup: the chapter's scene loads (the game
