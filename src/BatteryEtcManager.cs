@@ -135,8 +135,7 @@ public class BatteryEtcManager : MonoBehaviour {
         AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject> ("currentActivity");
         int level = -1;
 
-        AndroidJavaObject context = new AndroidJavaObject ("android.content.Context");
-        context = currentActivity.Call<AndroidJavaObject> ("getApplicationContext");
+        AndroidJavaObject context = currentActivity.Call<AndroidJavaObject> ("getApplicationContext");
         AndroidJavaObject batteryStatus = new AndroidJavaObject (
             "android.content.IntentFilter", "android.intent.action.BATTERY_CHANGED"
         );

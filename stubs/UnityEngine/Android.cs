@@ -42,6 +42,7 @@ namespace UnityEngine
 		{
 			m_ClassName = className;
 			Log("<init>", args);
+			if (className == "android.content.Context") throw new Exception("java.lang.InstantiationException: " + className);   // abstract on the device
 		}
 		internal AndroidJavaObject(string className, bool quiet) { m_ClassName = className; }
 
