@@ -66,7 +66,7 @@ public class ChapterLoad : MonoBehaviour
         {
             textMain.text = LanguageManager.Instance.localLanguageDict["LC_UI_Load_error"][LanguageManager.languageKind];
         }
-        if (www.isDone)
+        else
         {
             textMain.text = LanguageManager.Instance.localLanguageDict["LC_UI_Initialization"][LanguageManager.languageKind];
             SceneManager.LoadScene(string.Empty);
@@ -148,10 +148,11 @@ public class ChapterLoad : MonoBehaviour
 
     private IEnumerator CountTime(bool isOut,float time)
     {
-        while (!isOut)
+        while (!isOut && curProgressValue < 100)
         {
             time += Time.deltaTime;
-            // Shows the slow-network notice once after timeOut seconds, 5 by default, then stops.
+            // Shows the slow-network notice once after timeOut seconds, 5 by default, then stops;
+            // a load whose bar reaches 100% first ends the timer without it.
             if(time>timeOut)
             {
                 titleText.text = LanguageManager.Instance.localLanguageDict["LC_UI_Slow_network"][LanguageManager.languageKind];

@@ -40,6 +40,7 @@ public class LoadAssetScence : MonoBehaviour {
         {
             Debug.LogError(www.error);
         }
+        www.Dispose();
     }
 
     void OnDestroy()

@@ -17,9 +17,10 @@ public class NotificationNotice : MonoBehaviour {
         Confirm.onClick.AddListener(ConfirmBtn);
         Cancle.onClick.AddListener(CancleBtn);
 
-        MainCanvas = GameObject.Find("MainCanvas").transform;
-        if (MainCanvas != null)
+        GameObject canvas = GameObject.Find("MainCanvas");
+        if (canvas != null)
         {
+            MainCanvas = canvas.transform;
             Cofig = MainCanvas.Find("ConfigMain").gameObject;
         }
     }

@@ -48,7 +48,7 @@ public class loadtest : MonoBehaviour
         {
             Debug.LogError(www.error);
         }
-
+        www.Dispose();
         
         
     }
