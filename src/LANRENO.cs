@@ -405,7 +405,7 @@ public sealed class LANRENO : MonoBehaviour {
     /// The server reply body is used as the URL to open, and an empty body counts as failure.
     /// </summary>
     private static IEnumerator StartPromoTextShare(string platform, System.Action<bool> callback) {
-        string url = string.Format("{0}/?appkey={1}&type={2}", promoTextServerURL, System.Uri.EscapeDataString(LANRENOData.Instance.swAppKey), System.Uri.EscapeDataString(platform));
+        string url = string.Format("{0}?appkey={1}&type={2}", promoTextServerURL, System.Uri.EscapeDataString(LANRENOData.Instance.swAppKey), System.Uri.EscapeDataString(platform));
         WWW www = new WWW(url);
         yield return www;
         if(!string.IsNullOrEmpty(www.error)) {

@@ -74,6 +74,16 @@ public class PublisherTests : GameFixture
         Assert.Contains("purchase USD", FB.TestAppEvents);
         Assert.Equal("DEBUG_SKU", Partytrack.TestPayments.Single().itemName);
         Assert.Equal("{\"DEBUG_TYPE\":120}", PlayerPrefs.GetString("6wLevelDurations"));
+
+        // A purchase (ChargePanel's) and a virtual item on a device whose culture writes a decimal comma: prices go with a point.
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { LANRENO.LogIapPurchase("com.dranonex.lovestory.gp.dia1", 4.99f, "USD", "R1"); LANRENO.LogViPurchase("DEBUG_SKU", 2.5f, "USD", 1, "T"); }
+        finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        Assert.True(EngineLoop.RunUntil(() => Server.TrackedEvents().Length == tracked.Length + 2, 10));
+        Assert.Contains(Server.TrackedEvents(), q => q.Contains("&event=purchase&item=com.dranonex.lovestory.gp.dia1&val=4.99&"));
+        Assert.Contains(Server.TrackedEvents(), q => q.Contains("&event=vi&item=DEBUG_SKU&val=2.5&"));
+        Assert.Equal("4.99", AppsFlyer.TestEvents.Last(e => e.name == "af_purchase").values["af_revenue"]);
     }
 
     [Fact]
@@ -126,6 +136,15 @@ public class PublisherTests : GameFixture
         Relaunch();
         Kit();
         Assert.False(SWAccessManager.Instance.isLogin());
+
+        // A pre-registration guest on this device, whose guest is bound: refused, and a login can still be started.
+        ui = SampleScreen();
+        EngineLoop.Run(0.5f);
+        Click(ui, "preRegGuestButton");
+        Assert.True(EngineLoop.RunUntil(() => Field<Text>(ui, "status").text.EndsWith("Login Error"), 10));
+        int entrances = Server.Requests().Count(r => r.EndsWith(" entrance"));
+        Click(ui, "loginButton");
+        Assert.True(EngineLoop.RunUntil(() => Server.Requests().Count(r => r.EndsWith(" entrance")) == entrances + 1, 10));
     }
 
     [Fact]

@@ -282,7 +282,7 @@ namespace DalneRio
 			platform = "unknown";
 			#endif
 			// Custom Domain
-			string matchPattern = @"^(?:http(?:s?)://)?(.*)(?:/)?$";
+			string matchPattern = @"^(?:http(?:s?)://)?(.*?)(?:/)?$";
 			Match match = Regex.Match (serverURL, matchPattern);
 			string sURL = string.Empty;
 			if (match.Success) {
@@ -358,7 +358,7 @@ namespace DalneRio
 			platform = "unknown";
 			#endif
 			// Custom Domain
-			string matchPattern = @"^(?:http(?:s?)://)?(.*)(?:/)?$";
+			string matchPattern = @"^(?:http(?:s?)://)?(.*?)(?:/)?$";
 			Match match = Regex.Match (serverURL, matchPattern);
 			string sURL = string.Empty;
 			if (match.Success) {
@@ -572,9 +572,11 @@ namespace DalneRio
 			LANRENODebug.Log ("SWAccessManager HandleEntranceJsonMguest result: " + result + ", action: " + action);
 			if (result.ToLower().Equals("empty")) {
 				onLoginError.Invoke ();
+				loginFlowDone = true;
 				return;
 			} else if (result.ToLower().Equals("verified")) {
 				onLoginError.Invoke ();
+				loginFlowDone = true;
 				return;
 			} else if (result.ToLower().Equals("guest")) {
 					userId = LANRENOCore.JsonParseUlong (json, "uid", false);

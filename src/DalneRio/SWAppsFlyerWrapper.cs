@@ -146,9 +146,8 @@ namespace DalneRio
             if (appsFlyerType != null) {
                 Dictionary<string, string> parameters = new Dictionary<string, string>();
                 parameters.Add("af_content_id", productId);
-                // Revenue is always sent with two decimals, e.g. 4.5 becomes "4.50"; the decimal
-                // separator follows the current culture.
-                parameters.Add("af_revenue", String.Format("{0:0.00}", val));
+                // Revenue is always sent with two decimals and a decimal point, e.g. 4.5 becomes "4.50".
+                parameters.Add("af_revenue", String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0.00}", val));
                 parameters.Add("af_currency", currency);
                 // Each call reports a single unit.
                 parameters.Add("af_quantity", "1");

@@ -119,9 +119,9 @@ public sealed class SWRestApiHelper : MonoBehaviour
 			return;
 		}
 
-		// val is formatted with the current culture, so a culture using a decimal comma would send
-		// "4,99" rather than "4.99".
-		string url = string.Format("{0}&event=purchase&item={1}&val={2}&currency={3}&receipt={4}", BaseUrl(), Uri.EscapeDataString(productId), val, Uri.EscapeDataString(currency), Uri.EscapeDataString(receipt));
+		// val is formatted with the invariant culture, so a culture using a decimal comma still sends
+		// "4.99".
+		string url = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}&event=purchase&item={1}&val={2}&currency={3}&receipt={4}", BaseUrl(), Uri.EscapeDataString(productId), val, Uri.EscapeDataString(currency), Uri.EscapeDataString(receipt));
 		LANRENODebug.Log("SWRestApiHelper LogIapPurchase: " + url);
 		LANRENO.SendUrlRequest(url, "SWRestApiHelper LogIapPurchase");
 	}
@@ -134,7 +134,7 @@ public sealed class SWRestApiHelper : MonoBehaviour
 			return;
 		}
 
-		string url = string.Format("{0}&event=vi&item={1}&val={2}&currency={3}&qty={4}&tag={5}", BaseUrl(), Uri.EscapeDataString(productId), val, Uri.EscapeDataString(currency), qty, Uri.EscapeDataString(tag));
+		string url = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0}&event=vi&item={1}&val={2}&currency={3}&qty={4}&tag={5}", BaseUrl(), Uri.EscapeDataString(productId), val, Uri.EscapeDataString(currency), qty, Uri.EscapeDataString(tag));
 		LANRENODebug.Log("SWRestApiHelper LogViPurchase: " + url);
 		LANRENO.SendUrlRequest(url, "SWRestApiHelper LogViPurchase");
 	}

@@ -423,7 +423,8 @@ namespace StandIn.Server
                 }
             }
             uid = accountTokens[token];
-            bool verified = known && registeredAccounts.Contains(uid);
+            // A bound account is verified: by its token, or, to a pre-registration guest login, by the device whose guest it was.
+            bool verified = (known || action == "loginguest") && registeredAccounts.Contains(uid);
             var r = new JsonData();
             r["result"] = verified ? "verified" : "guest";
             // A returning guest's entrance is sent on to the account page (to bind it); the game follows it only when binding.
