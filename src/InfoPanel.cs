@@ -115,6 +115,10 @@ public class InfoPanel : MonoBehaviour
     public void InitPanel(string content, int btnType, string btnOneContent = null, UnityEngine.Events.UnityAction confirmResults = null, UnityEngine.Events.UnityAction cancelResults = null)
     {
         infoContent.text = content;
+        // A reused panel answers only this call's callbacks.
+        confirmOne.onClick.RemoveAllListeners();
+        confirmTwo.onClick.RemoveAllListeners();
+        backBtn.onClick.RemoveAllListeners();
         if (btnType == 1)
         {
             //按键设定

@@ -16,7 +16,7 @@ public class LoadWaitingPanel : MonoBehaviour
 
 	public void OnDisable()
 	{
-		StopCoroutine(RotateIcon());
+		StopAllCoroutines();
 	}
 
 	private IEnumerator RotateIcon()

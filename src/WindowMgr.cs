@@ -51,7 +51,9 @@ public class WindowMgr {
     }
     public void closeWindow(string prafebname) {
         GameObject obj = findWindow(prafebname);
-        obj.SetActive(false);
+        if (obj != null) {
+            obj.SetActive(false);
+        }
     }
 
     public void clearCache() {

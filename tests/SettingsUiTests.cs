@@ -354,6 +354,9 @@ public class SettingsUiTests : GameFixture
         Click(Find<Button>(dialog, "BtnTypeTwo/Confirm"));
         Click(Find<Button>(dialog, "BtnTypeTwo/Back"));
         Assert.Equal(new[] { 1, 1 }, new[] { confirmed, cancelled });
+        InfoPanel.ShowPanel("Restart the chapter?", 2, "Yes", () => confirmed += 10);     // the open dialog, reused
+        Click(Find<Button>(dialog, "BtnTypeTwo/Confirm"));
+        Assert.Equal(11, confirmed);
 
         // A one-button notice reuses the open dialog; without a callback its button closes it.
         InfoPanel.ShowPanel("Saved", 1, "OK");
