@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Utage;
 using Xunit;
@@ -41,5 +42,26 @@ public class MissingClassTests : GameFixture
 
         SingleTon<StorySaveProgress>.GetInstance().DeleSaveAll();
         Assert.False(Directory.Exists(root));
+    }
+
+    [Fact]
+    public void UtageSettingsKeepEveryRowOfTheirSheets()
+    {
+        AdvSettingDataManager settings = new AdvSettingDataManager();
+        StringGrid decorate = new StringGrid("Decorate", "DecorateName", "Type", "FileName", "CharacterName", "Pattern");
+        decorate.AddRow("Frame", "Decorate", "frame1", "Hero", "1");
+        decorate.AddRow("", "", "frame2", "", "");      // a second graphic of the same decoration
+        settings.DecorateSetting.ParseGrid(decorate);
+        StringGrid tweens = new StringGrid("RoleTween", "TweenName", "CharacterName", "Arg1", "Arg2", "Arg3", "Arg6");
+        tweens.AddRow("Shake", "Hero", "10", "0", "0.5", "Linear");
+        settings.RoleTweenSetting.ParseGrid(tweens);
+        StringGrid lips = new StringGrid("LipSynch", "Label", "ScaleVoiceVolume");
+        lips.AddRow("*Hero", "1.5");
+        settings.LipSynchSetting.ParseGrid(lips);
+
+        Assert.Equal(new[] { "frame1", "frame2" }, settings.DecorateSetting.List.Single().Graphic.InfoList.Select(g => g.FileName));
+        AdvRoleTweenSettingData shake = settings.RoleTweenSetting.GetRoleTweendata("Shake");
+        Assert.Equal(new[] { "10", "0", "0.5", "Linear" }, new[] { shake.Arg1, shake.Arg2, shake.Arg3, shake.Arg6 });
+        Assert.Equal(1.5f, settings.LipSynchSetting.Dictionary["Hero"].ScaleVoiceVolume);
     }
 }

@@ -11,7 +11,7 @@ namespace Utage
 		protected override bool TryParseContinues(AdvDecorateSettingData last, StringGridRow row)
 		{
 			// A row continues the previous entry only when CharacterName and Pattern are both
-			// empty; the first row never continues.
+			// empty, and its graphic is added to that entry; the first row never continues.
 			if (last == null)
 			{
 				return false;
@@ -20,6 +20,7 @@ namespace Utage
 			string pattern = AdvParser.ParseCellOptional<string>(row, AdvColumnName.Pattern, string.Empty);
 			if (string.IsNullOrEmpty(characterLabel) && string.IsNullOrEmpty(pattern))
 			{
+				last.AddGraphicInfo(row);
 				return true;
 			}
 			else

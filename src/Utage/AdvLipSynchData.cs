@@ -76,7 +76,7 @@ namespace Utage
 			// label.
 			this.Type = AdvParser.ParseCellOptional<LipSynchType>(row, AdvColumnName.Type, LipSynchType.TextAndVoice);
 			this.Interval = AdvParser.ParseCellOptional<float>(row, AdvColumnName.Interval, 0.2f);
-			this.ScaleVoiceVolume = AdvParser.ParseCellOptional<int>(row, AdvColumnName.ScaleVoiceVolume, 1);
+			this.ScaleVoiceVolume = AdvParser.ParseCellOptional<float>(row, AdvColumnName.ScaleVoiceVolume, 1f);
 			this.Tag = AdvParser.ParseCellOptional<string>(row, AdvColumnName.Tag, "lip");
 
 			int index;

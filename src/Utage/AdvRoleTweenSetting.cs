@@ -48,7 +48,7 @@ namespace Utage
 
             //データのパース
             AdvRoleTweenSettingData data = new AdvRoleTweenSettingData();
-            data.InitDefault(name);
+            if (!data.InitFromStringGridRow(row)) data.InitDefault(name);
 
 
             // Keys must be unique: a duplicate is logged with the key in red and returns null,
@@ -100,7 +100,7 @@ namespace Utage
              {   
                  // When the name is not itself a key, the default key registered for it is tried.
                  Tweenname = FindData(defaultKey.Get(tweenName));
-                     if (Tweenname != null)
+                     if (Tweenname == null)
                  {
                       return null;
                  }  

@@ -45,18 +45,18 @@ namespace Utage
 			this.RowData = row;
 
 			//行キー
-			string name = AdvParser.ParseCell<string>(row, AdvColumnName.TweenName);
+			string name = AdvParser.ParseCellOptional<string>(row, AdvColumnName.TweenName, string.Empty);
 			// Rows without a tween name are rejected before any key is set.
 			if (string.IsNullOrEmpty(name)) return false;
 	
 			this.InitKey(name);
 			this.tweenName = name;
 			
-			// Args are kept as raw strings; they are interpreted by whoever uses the preset.
-			this.arg1= AdvParser.ParseCell<string>(row, AdvColumnName.Arg1);
-			this.arg2= AdvParser.ParseCell<string>(row, AdvColumnName.Arg2);
-			this.arg3= AdvParser.ParseCell<string>(row, AdvColumnName.Arg3);
-			this.arg6= AdvParser.ParseCell<string>(row, AdvColumnName.Arg6);
+			// Args are kept as raw strings (null where empty); they are interpreted by whoever uses the preset.
+			this.arg1= AdvParser.ParseCellOptional<string>(row, AdvColumnName.Arg1, null);
+			this.arg2= AdvParser.ParseCellOptional<string>(row, AdvColumnName.Arg2, null);
+			this.arg3= AdvParser.ParseCellOptional<string>(row, AdvColumnName.Arg3, null);
+			this.arg6= AdvParser.ParseCellOptional<string>(row, AdvColumnName.Arg6, null);
 
 			return true;
 		}
