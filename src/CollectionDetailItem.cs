@@ -192,7 +192,9 @@ public class CollectionDetailItem : MonoBehaviour {
                 refreshProgress (progress);
                 yield return null;
             }
-            itemBtn.enabled = true;
+            if (itemBtn) {
+                itemBtn.enabled = true;
+            }
             yield return www;
             if (www.error == null) {
                 // This removes only a plain file at the directory's path; a cached bundle inside

@@ -118,6 +118,7 @@ public class CollectionDetailPanel : MonoBehaviour
     /// </summary>
     public void InitLeftPart(string title) {
         curIndex = 0;
+        sliderTrans.localPosition = new Vector2(sliderTrans.localPosition.x, posList[0].transform.localPosition.y);
         if (storyTitle) {
             storyTitle.text = title;
         }

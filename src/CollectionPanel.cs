@@ -186,7 +186,7 @@ public class CollectionPanel : MonoBehaviour {
         initData["cmd"] = "game";
         initData["_cmd"] = "card_list";
         initData["story"] = storyIdList[_index];
-        StartCoroutine(WaitForResponse(WWWEX.URL, initData.ToJson(), CardLockInfo, storyIdList[_index]));
+        StartCoroutine(WaitForResponse(WWWEX.URL, initData.ToJson(), CardLockInfo, storyIdList[_index], CardLockFail));
     }
 
     static float timeOut = 5f;
@@ -219,6 +219,7 @@ public class CollectionPanel : MonoBehaviour {
                 onFail(www);
             }
         }
+        www.Dispose();
     }
     private static string text;
     private static bool retry;
@@ -242,8 +243,15 @@ public class CollectionPanel : MonoBehaviour {
             }
 
         } else {
-            InfoPanel.ShowPanel("查询卡牌解锁信息失败", 1, "确定", null, null, null);
+            CardLockFail(null);
         }
+    }
+
+    // No unlock data for a story: loading ends, and the next open asks again.
+    private void CardLockFail(WWW www) {
+        LocalCardManager.isApply = false;
+        LoadWaitingPanel.HideLoadWaitingPanel("LoadWaitPanelParent");
+        InfoPanel.ShowPanel("查询卡牌解锁信息失败", 1, "确定", null, null, null);
     }
 
 }

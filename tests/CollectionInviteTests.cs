@@ -121,7 +121,9 @@ public class CollectionInviteTests : GameFixture
         Window(panel);
         CollectionItem row = Prefab<CollectionItem>("CollectionItem");
         row.gameObject.AddComponent<CanvasGroup>();
-        Window(Prefab<CollectionDetailPanel>("CollectionDetailPanel"));
+        CollectionDetailPanel detail = Prefab<CollectionDetailPanel>("CollectionDetailPanel");
+        Window(detail);
+        Set(detail, "posList", Enumerable.Range(1, 14).Select(i => (Button)Child(detail, "pos" + i, typeof(Button))).ToList());
         Prefab<ChapterCardItem>("ChapterCardItem").gameObject.AddComponent<ContentImmediate>();
         Prefab<CollectionDetailItem>("DetailItem");
         CardItem cardPrefab = Prefab<CardItem>("CardItem");
@@ -164,6 +166,31 @@ public class CollectionInviteTests : GameFixture
         OpenFromMenu("collect");
         EngineLoop.Run(2);
         Assert.Equal(4, rows.childCount);
+    }
+
+    [Fact]
+    public void ACollectionWhoseCardsDoNotComeEndsItsLoadingAndAsksAgainOnTheNextOpen()
+    {
+        StartServer();
+        Login();
+        StartReturningPlayer();
+        Make<Transform>("CollectionPanelParent");
+        CollectionPanel panel = Prefab<CollectionPanel>("CollectionPanel");
+        Child(panel, "ScrollRectCollection", typeof(ScrollRect));
+        Window(panel);
+        GameObject loading = GameObject.Find("LoadWaitPanelParent");
+
+        // The server unreachable, then a fresh one that refuses this device's token: each open asks for the cards.
+        Server.Stop();
+        OpenFromMenu("collect");
+        EngineLoop.Run(6);
+        Assert.False(loading.transform.GetChild(0).gameObject.activeSelf);
+        Assert.Equal("查询卡牌解锁信息失败", Get<Text>(GameObject.Find("InfoPanelParent").GetComponentInChildren<InfoPanel>(), "infoContent").text);
+        StartServer();
+        OpenFromMenu("collect");
+        EngineLoop.Run(1);
+        Assert.Equal(3, Server.Requests().Count(r => r.EndsWith("game/card_list")));
+        Assert.False(loading.transform.GetChild(0).gameObject.activeSelf);
     }
 
     // The invite panel and the diamond popup (prefabs), opened from the main screen's menu.
@@ -318,5 +345,14 @@ public class CollectionInviteTests : GameFixture
         Assert.Null(Get<Image>(failed, "contentImage").sprite);
         Assert.True(Get<GameObject>(failed, "progressContent").activeSelf);
         Assert.False(Directory.Exists(Path.Combine(DataDir, "home/img_101_card_2.asset")));
+
+        // An item without a button downloads its image too.
+        StartServer();
+        CollectionDetailItem plain = UnityEngine.Object.Instantiate(prefab);
+        Set(plain, "itemBtn", null);
+        plain.InitDetailItem("LC_CARD_Content_101_1", "img_101_card_3", false, "t", "s");
+        EngineLoop.Run(1);
+        Assert.Equal("img_101_card_3", Get<Image>(plain, "contentImage").sprite.texture.name);
+        Assert.False(Get<GameObject>(plain, "progressContent").activeSelf);
     }
 }
