@@ -30,8 +30,7 @@ public class CardItem : MonoBehaviour {
     ContentImmediate ci;
 
     /// <summary>
-    /// The close listener is added on every call while the share listener is cleared first, so
-    /// reusing one popup piles up close handlers that all call the same hide.
+    /// The close and share listeners are cleared first, so a reused popup keeps one of each.
     /// </summary>
     public void InitCardItem (Texture2D texture, string str, string strSub) {
         if (contentImg) {
@@ -42,6 +41,7 @@ public class CardItem : MonoBehaviour {
             contentImg.sprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f));
         }
         if (closeBg) {
+            closeBg.onClick.RemoveAllListeners ();
             closeBg.onClick.AddListener (() => { HideCardItem (); });
         }
         if (title) {
@@ -107,6 +107,7 @@ public class CardItem : MonoBehaviour {
         FileStream fs = new FileStream (savePath, FileMode.Create, FileAccess.Write);
         //转换成jpg的byte[]的版本
         byte[] content = newTexture.EncodeToJPG ();
+        Destroy (newTexture);
         //写入文件流
         fs.Write (content, 0, content.Length);
         //关闭文件流

@@ -285,8 +285,8 @@ public class GameCardCollection : MonoBehaviour
         Debug.LogError("====CardLockInfo: "+text);
         JsonData data = JsonMapper.ToObject(text);
         string code = data["code"].ToString();
-        // Only code 1 counts as success; any other code shows a failure popup, and the command
-        // keeps waiting.
+        // Only code 1 counts as success; any other code shows a failure popup, and the story goes
+        // on without the card.
         if (int.Parse(code) == 1)
         {
             Debug.LogError("查询卡牌解锁信息成功！");
@@ -311,15 +311,16 @@ public class GameCardCollection : MonoBehaviour
             }
             else
             {
-                // On this path the Resources card is assigned but the card object is not activated
-                // here.
                 contentImg.sprite = Resources.Load <Sprite>("Card/" + cardData.ImageName);
+                cardItemGameObject.SetActive(true);
+                closeBtn.gameObject.SetActive(true);
             }
             SendCollectionId();
 
         }
         else
         {
+            _command.IsWait = false;
             InfoPanel.ShowPanel("查询卡牌解锁信息失败", 1, "确定");
         }
     }
@@ -380,7 +381,7 @@ public class GameCardCollection : MonoBehaviour
         }
     }
     #endregion
-    private void OnEnable()
+    private void OnDestroy()
     {
         LoadAsset.refreshLoad -= LoadAB;
     }

@@ -594,6 +594,8 @@ public class ChapterPlayTests : GameFixture
         string uid = Login();
         AdvEngine engine = StoryEngine("101");
         GameCardCollection cards = CardPopup();
+        Obj("CardCollection").SetActive(false);
+        Obj("CardCollection").SetActive(true);
 
         engine.SendMessageByNameCommand("CardCollection", "ShowCollectionCard", "101_1");
         Assert.True(engine.ScenarioPlayer.IsWaitingCommand);
@@ -633,5 +635,18 @@ public class ChapterPlayTests : GameFixture
         EngineLoop.Step();
         Assert.False(engine.ScenarioPlayer.IsWaitingCommand);
         Assert.Equal(1, Server.Requests().Count(r => r.EndsWith("game/card_list")));
+
+        // Story 102's list refused (the account signed in on another device since): a popup, and the story goes on.
+        At<CanvasGroup>("InfoPanelParent/InfoPanel");
+        At<PopWindowAnimator>("InfoPanelParent/InfoPanel").popWindow = Obj("InfoPanelParent/InfoPanel");
+        InfoPanel info = At<InfoPanel>("InfoPanelParent/InfoPanel");
+        foreach (string f in new[] { "infoContent", "confirmOneContent" }) Set(info, f, At<Text>("InfoPanelParent/InfoPanel/" + f));
+        Set(info, "confirmOne", At<Button>("InfoPanelParent/InfoPanel/confirmOne"));
+        foreach (string f in new[] { "btnTypeOne", "btnTypeTwo" }) Set(info, f, Obj("InfoPanelParent/InfoPanel/" + f));
+        Server.GetPlayer(uid).Tok = "another-device";
+        ChapterEventNew.CurStoryName = "102";
+        engine.SendMessageByNameCommand("CardCollection", "ShowCollectionCard", "102_1");
+        Assert.True(EngineLoop.RunUntil(() => !engine.ScenarioPlayer.IsWaitingCommand, 5));
+        Assert.Equal("查询卡牌解锁信息失败", At<Text>("InfoPanelParent/InfoPanel/infoContent").text);
     }
 }
