@@ -64,15 +64,14 @@ public class MergeTexture : MonoBehaviour
         {
             for (var j = 0; j < texture[1].width; j++)
             {
-                // Overlay pixels with alpha under 200 are replaced by the base pixel 640 rows up
-                // and 320 columns across, so blending uses the base picture instead of
+                // Overlay pixels with alpha under 200 are replaced by the base pixel under them (640
+                // rows up and 360 columns across), so blending uses the base picture instead of
                 // transparency.
                 if (pixels2[i * texture[1].width + j].a < 200)
-                    pixels2[i * texture[1].width + j] = pixels[(i + 640) * texture[0].width + 320 +j];
+                    pixels2[i * texture[1].width + j] = pixels[(i + 640) * texture[0].width + 360 +j];
             }
         }
-        // The overlay is written at x 360, y 640, while its fill pixels were sampled from base x
-        // 320; these two offsets are set separately.
+        // The overlay is written at x 360, y 640, where its fill pixels were sampled from.
         tex.SetPixels32(360, 640, texture[1].width, texture[1].height, pixels2);
 
 

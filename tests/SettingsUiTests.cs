@@ -480,16 +480,23 @@ public class SettingsUiTests : GameFixture
         Assert.Equal(new Vector2(0.5f, 0.5f), centre.imgRT.anchorMin);
         Assert.Same(root.GetComponent<RectTransform>(), centre.canvasRT);
 
-        // MergeTexture: Resources/textures (a base picture and an overlay) merged into one 960 x 1560 sheet.
+        // MergeTexture: Resources/textures (a base picture, green from x 360, and an overlay with a clear corner) merged
+        // into one 960 x 1560 sheet; the overlay goes at x 360, y 640, the base showing through where it is clear.
         string resources = Path.Combine(DataDir, "Resources");
         Directory.CreateDirectory(Path.Combine(resources, "textures"));
-        File.WriteAllBytes(Path.Combine(resources, "textures", "a_base.png"), new Texture2D(480, 720).EncodeToPNG());
-        File.WriteAllBytes(Path.Combine(resources, "textures", "b_overlay.png"), new Texture2D(100, 50).EncodeToPNG());
+        Color32 green = new Color32(0, 255, 0, 255);
+        Texture2D basePicture = new Texture2D(480, 720);
+        basePicture.SetPixels32(360, 0, 120, 720, Enumerable.Repeat(green, 120 * 720).ToArray());
+        Texture2D overlay = new Texture2D(100, 50);
+        overlay.SetPixels32(0, 0, 1, 1, new[] { new Color32(0, 0, 0, 0) });
+        File.WriteAllBytes(Path.Combine(resources, "textures", "a_base.png"), basePicture.EncodeToPNG());
+        File.WriteAllBytes(Path.Combine(resources, "textures", "b_overlay.png"), overlay.EncodeToPNG());
         System.Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", resources);
         Image sheet = Make<Image>("Sheet");
         sheet.gameObject.AddComponent<MergeTexture>();
         EngineLoop.Step();
         Assert.Equal(new[] { 960, 1560 }, new[] { sheet.sprite.texture.width, sheet.sprite.texture.height });
+        Assert.Equal(green, sheet.sprite.texture.GetPixels32()[640 * 960 + 360]);
     }
 
     // ---- Rules the jobs rest on -----------------------------------------------------------------

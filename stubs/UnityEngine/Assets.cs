@@ -4,7 +4,8 @@
 //   - text assets from <path>.txt/.json/.bytes/.csv/.xml (text and bytes for real);
 //   - a ScriptableObject settings asset from <path>.json, its keys filling the object's fields
 //     (loaded untyped, the JSON names its class in "m_Script", e.g. "DalneRio.LANRENOData");
-//   - Texture2D/Sprite from a .png/.jpg file when there is one (bytes kept, size read from the header),
+//   - Texture2D/Sprite from a .png/.jpg file when there is one (bytes kept, size read from the header,
+//     pixels read from a PNG in the plain form that EncodeToPNG writes),
 //     otherwise a blank 8x8 placeholder named after the asset; AudioClip: a placeholder;
 //   - prefabs (GameObject) are engine content: null.
 using System;
@@ -79,6 +80,7 @@ namespace UnityEngine
 			m_Pixels = null;
 			if (data == null || !ReadImageSize(data, out w, out h)) { m_Width = 8; m_Height = 8; m_Encoded = null; return false; }
 			m_Width = w; m_Height = h; m_Encoded = (byte[])data.Clone();
+			m_Pixels = Png.Decode(data, w, h);
 			return true;
 		}
 		internal static bool ReadImageSize(byte[] d, out int w, out int h)
@@ -165,6 +167,29 @@ namespace UnityEngine
 				Chunk(o, "IDAT", z.ToArray());
 				Chunk(o, "IEND", new byte[0]);
 				return o.ToArray();
+			}
+			// The pixels of a PNG in the form Encode writes (8-bit RGBA, unfiltered rows); null for any other.
+			public static Color32[] Decode(byte[] d, int w, int h)
+			{
+				if (d[0] != 0x89 || d.Length < 33 || d[24] != 8 || d[25] != 6) return null;
+				var z = new MemoryStream();
+				for (int i = 8, len; i + 12 <= d.Length; i += 12 + len)
+				{
+					len = (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3];
+					if (Encoding.ASCII.GetString(d, i + 4, 4) == "IDAT") z.Write(d, i + 8, len);
+				}
+				var raw = new MemoryStream();
+				z.Position = 2;
+				using (var ds = new DeflateStream(z, CompressionMode.Decompress)) ds.CopyTo(raw);
+				var r = raw.ToArray();
+				var px = new Color32[w * h];
+				for (int y = 0; y < h; y++)
+				{
+					int row = y * (w * 4 + 1);
+					if (r.Length < row + w * 4 + 1 || r[row] != 0) return null;
+					for (int x = 0; x < w; x++) { int k = row + 1 + x * 4; px[(h - 1 - y) * w + x] = new Color32(r[k], r[k + 1], r[k + 2], r[k + 3]); }
+				}
+				return px;
 			}
 			static void WriteBE(Stream s, uint v) { s.WriteByte((byte)(v >> 24)); s.WriteByte((byte)(v >> 16)); s.WriteByte((byte)(v >> 8)); s.WriteByte((byte)v); }
 			static void Chunk(Stream s, string type, byte[] data)
