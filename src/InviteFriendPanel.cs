@@ -160,6 +160,7 @@ public class InviteFriendPanel : MonoBehaviour
 			});
 		}
 		InitProgressItems();
+		inputCode.onValueChanged.RemoveAllListeners();
 		inputCode.onValueChanged.AddListener(delegate(string str)
 		{
 			EreaseContent(str);
@@ -259,6 +260,7 @@ public class InviteFriendPanel : MonoBehaviour
 		savePath = Application.persistentDataPath + "/" + cardName + ".jpg";
 		FileStream fileStream = new FileStream(savePath, FileMode.Create, FileAccess.Write);
 		byte[] array = newTexture.EncodeToJPG();
+		UnityEngine.Object.Destroy(newTexture);
 		fileStream.Write(array, 0, array.Length);
 		fileStream.Close();
 		fileStream.Dispose();

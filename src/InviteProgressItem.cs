@@ -85,6 +85,7 @@ public class InviteProgressItem : MonoBehaviour
 			InviteCodeDataManager.InitDict(InviteDataManager.Instance.InviteDataList[tempIndex].InviteNum);
 			GameObject.Find("MainCanvas/MainScreen/Mask/FunctionBtn/HasNewGetInfo").GetComponent<InviteInfoManager>().ShowInfoItem();
 			iconImg.sprite = Resources.Load<Sprite>("InviteFriend/diamond_icon_done");
+			getBtn.enabled = false;
 			// Gain shown = server cash minus the cached count, e.g. 150 - 120 = 30.
 			DiamondPanel.getDiaNum = int.Parse(jsonData["attr"]["cash"].ToString()) - int.Parse(GetProperty.instatce.dianum);
 			DiamondPanel.ShowDiamondPanel();

@@ -313,11 +313,11 @@ public class CollectionInviteTests : GameFixture
         Assert.Equal(Server.StartDiamonds + 30, Server.GetPlayer(uid).Cash);
         Assert.Equal(30, DiamondPanel.getDiaNum);
 
-        // Open again: the claimed tier shows done and can't be pressed.
+        // The second tap on the claimed tier sent nothing; open again: it shows done and can't be pressed.
         OpenFromMenu("invite");
         EngineLoop.Run(1);
         Assert.False(Get<Button>(Tier(panel, 0), "getBtn").enabled);
-        Assert.Equal(2, Server.Requests().Count(r => r.EndsWith("expand/invite_reward")));
+        Assert.Equal(1, Server.Requests().Count(r => r.EndsWith("expand/invite_reward")));
     }
 
     [Fact]
