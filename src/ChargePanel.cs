@@ -286,8 +286,13 @@ public class ChargePanel : MonoBehaviour
             constantGetNum.text = "<color=#703AF8>" + listItem.GetDiamonds.ToString() + "</color>";
 
             // The month-card price sits in IAPdata right after the regular bundles, at index
-            // shopItemList.Count. Split drops decimals, e.g. "HK$98.00" becomes "HK$98".
-            ActvityPrice.text = IAPdata.GetPrice(ShopDataManager.Instance.shopItemList.Count).Split('.')[0];
+            // shopItemList.Count. Split drops decimals, e.g. "HK$98.00" becomes "HK$98". With no
+            // store price yet, the label keeps its text.
+            string actPrice = IAPdata.GetPrice(ShopDataManager.Instance.shopItemList.Count);
+            if (actPrice != null)
+            {
+                ActvityPrice.text = actPrice.Split('.')[0];
+            }
         }
         else
         {

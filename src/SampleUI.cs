@@ -1,6 +1,7 @@
 using DalneRio;
 using System;
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -373,12 +374,12 @@ public class SampleUI : MonoBehaviour
         else if (purchaseSKU3Toggle.isOn) sku = "Sku3";
         else if (purchaseSKU4Toggle.isOn) sku = "Sku4";
 
-        // float.Parse uses the current culture, so "0.99" depends on the device's decimal
-        // separator; a label that does not parse throws here and no event is sent.
-        if (purchaseValue1Toggle.isOn) value = float.Parse(purchaseValue1Text.text);
-        else if (purchaseValue2Toggle.isOn) value = float.Parse(purchaseValue2Text.text);
-        else if (purchaseValue3Toggle.isOn) value = float.Parse(purchaseValue3Text.text);
-        else if (purchaseValue4Toggle.isOn) value = float.Parse(purchaseValue4Text.text);
+        // The labels are written with a decimal point, so they are read the same on every device;
+        // a label that does not parse throws here and no event is sent.
+        if (purchaseValue1Toggle.isOn) value = float.Parse(purchaseValue1Text.text, CultureInfo.InvariantCulture);
+        else if (purchaseValue2Toggle.isOn) value = float.Parse(purchaseValue2Text.text, CultureInfo.InvariantCulture);
+        else if (purchaseValue3Toggle.isOn) value = float.Parse(purchaseValue3Text.text, CultureInfo.InvariantCulture);
+        else if (purchaseValue4Toggle.isOn) value = float.Parse(purchaseValue4Text.text, CultureInfo.InvariantCulture);
 
         // The currency code is chosen by toggle position and must match the label set chosen in
         // OnIapCurrencyChanged for the same toggle.

@@ -1,5 +1,7 @@
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using DalneRio;
 using Facebook.Unity;
 using UnityEngine;
@@ -84,6 +86,19 @@ public class PublisherTests : GameFixture
         GameObject kit = Kit();
         SampleUI ui = SampleScreen();
         EngineLoop.Run(0.5f);
+
+        // The demo's first dollar price, sent from a device whose culture writes a decimal comma.
+        CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            foreach (string t in new[] { "purchaseToggle", "purchaseSKU1Toggle", "purchaseValue1Toggle", "purchaseCurrency1Toggle" })
+                Field<Toggle>(ui, t).isOn = true;
+            Click(ui, "sendEventButton");
+        }
+        finally { Thread.CurrentThread.CurrentCulture = culture; }
+        Assert.Equal(0.99, Partytrack.TestPayments.Single().price, 5);
+
         Click(ui, "swAccessManagerButton");
         Click(ui, "preRegGuestButton");
         Assert.True(EngineLoop.RunUntil(() => PlayerPrefs.GetString("6wUserId") != "", 10));

@@ -269,7 +269,8 @@ public class ShopTests : GameFixture
     [Fact]
     public void APackWithoutAStorePriceShowsTheFixedPriceAndCannotBeBought()
     {
-        GoogleIAB.TestSetSkuInfos(Skus.Where(s => s != "diamond020").Select(s => new GoogleSkuInfo { productId = Gp + s, price = "NT$30.00", priceCurrencyCode = "TWD" }).ToArray());
+        // Neither diamond020 nor the month card has a store price.
+        GoogleIAB.TestSetSkuInfos(Skus.Where(s => s != "diamond020" && s != "package010").Select(s => new GoogleSkuInfo { productId = Gp + s, price = "NT$30.00", priceCurrencyCode = "TWD" }).ToArray());
         ChargePanel shop = StartGame();
         Server.AcceptPurchases = true;
         shop.gameObject.SetActive(true);
