@@ -93,6 +93,10 @@ public class FacebookLogin
 
     public static void display_name(IResult result)
     {
+        if (result.Error != null)
+        {
+            return;
+        }
         PlayerInfoManager.NickName = result.ResultDictionary["first_name"].ToString() + result.ResultDictionary["last_name"].ToString();
         PlayerPrefs.SetString("FacebookNickName", result.ResultDictionary["first_name"].ToString() + result.ResultDictionary["last_name"].ToString());
         RefreshPlayerInfo.RefreshPlayerName();
@@ -100,6 +104,11 @@ public class FacebookLogin
 
     public static void display_image(IGraphResult result)
     {
+        if (result.Texture == null)
+        {
+            LoadWaitingPanel.HideLoadWaitingPanel("LoadWaitPanelParent");
+            return;
+        }
         PlayerInfoManager.PlayerImage = result.Texture;
         Texture2D temp = result.Texture;
         byte[] bytes = temp.EncodeToPNG();
