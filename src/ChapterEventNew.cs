@@ -44,7 +44,7 @@ public class ChapterEventNew:MonoBehaviour
     /// </summary>
     public static Dictionary<string, int> chapterRead = new Dictionary<string, int>();
 
-    private bool isAddStoyContent = true;
+    private static bool isAddStoyContent = true;
 
     public void Awake() 
     {
@@ -60,8 +60,8 @@ public class ChapterEventNew:MonoBehaviour
     /// <param name="name"></param>
     public void StoryName(string name)
     {
-        // The story list is built only on the first selection; StoryContent adds to the static
-        // lists, and a second build would throw on duplicate dictionary keys.
+        // The story list is built only on the first selection of the run, as the lists it fills are
+        // static; a second build would throw on duplicate dictionary keys.
         if(isAddStoyContent)
         {
             StoryContent();

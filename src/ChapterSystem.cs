@@ -74,8 +74,8 @@ public class ChapterSystem
                 }
             }
         }
-        // Saves to the file only; the PlayerPrefs copy read by LoadChapter keeps its old unlock
-        // state.
+        // Saves to the file and to the PlayerPrefs copy that LoadChapter reads once the file exists.
         xmlDoc.Save(chaptersURL);
+        PlayerPrefs.SetString("chapters", xmlDoc.OuterXml);
     }
 }

@@ -159,9 +159,9 @@ public class FristStoryCtr : MonoBehaviour
     
     void AddCoffe(params object[] obj)
     {
-        // Only the label changes, not coffeNum, so the next open still checks and deducts against
-        // the older count.
-        coffe.text = "99";
+        // The recharged count, which the next open checks and deducts against.
+        coffeNum = 99;
+        coffe.text = coffeNum.ToString();
     }
 
     private void OnDestroy()

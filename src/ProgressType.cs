@@ -210,9 +210,9 @@ public class ProgressType : MonoBehaviour
         if (curChapter && totalChapter)
         {
 
-            // This test uses "< 1" where Start uses "> 1", so the same saved state can show a
-            // different chapter number on first start than on later enables.
-            if (PlayerPrefs.GetInt(ChapterEventNew.CurStoryName + "OnReading") < 1 && LevelInfo.storyInfo[ChapterEventNew.CurStoryName].Id >= 2)
+            // The same test as in Start, so a later enable shows the chapter that the first start
+            // showed.
+            if (PlayerPrefs.GetInt(ChapterEventNew.CurStoryName + "OnReading") > 1 && LevelInfo.storyInfo[ChapterEventNew.CurStoryName].Id >= 2)
             {
                 if (ChapterEventNew.curChapterNum - 1 > StoryContentManager.Instance.GetStoryLength(ChapterEventNew.CurStoryName))
                 {

@@ -40,7 +40,7 @@ public class PropertySystem : XmlDocument {
     }
 
     /// <summary>
-    /// Changes only the in-memory document; it is not saved, so the file stays as it was.
+    /// Changes the PlayerPrefs copy that GetProperty reads once the file exists, and saves the file.
     /// </summary>
     public static void SetCoffeNum(string num)
     {
@@ -48,7 +48,7 @@ public class PropertySystem : XmlDocument {
         XmlDocument doc = new XmlDocument();
         doc.XmlResolver = null;
         string filePath = Application.persistentDataPath + "/properties.xml";
-        doc.Load(filePath);
+        doc.LoadXml(PlayerPrefs.GetString("properties"));
 
         //遍历.
         XmlElement root = doc.DocumentElement;
@@ -59,5 +59,7 @@ public class PropertySystem : XmlDocument {
             ele.SetAttribute("coffenum", num);
 
         }
+        doc.Save(filePath);
+        PlayerPrefs.SetString("properties", doc.OuterXml);
     }
 }

@@ -284,6 +284,12 @@ public class StoryProgressTests : GameFixture
         File.WriteAllText(autoSave, "label\tch14");
 
         Click("101/BgBtn");
+        Assert.Equal("14", GameObject.Find("ProgressTypeFour/curChapter").GetComponent<Text>().text);
+        // Closed and chosen again from a new selection object (as a reloaded scene has), it shows the same chapter.
+        GameObject.Find("ProgressTypeFour").GetComponent<PopWindowAnimator>().HideWindow();
+        EngineLoop.Run(0.5f);
+        Make<ChapterEventNew>("ProgressItem").StoryName("101");
+        Assert.Equal("14", GameObject.Find("ProgressTypeFour/curChapter").GetComponent<Text>().text);
         Click("ProgressTypeFour/resetStory");
         Click("MessageBox/confirmButton");
 
@@ -425,6 +431,11 @@ public class StoryProgressTests : GameFixture
         ChapterEvent[] items = first.GetComponentsInChildren<ChapterEvent>();
         Assert.Equal(new[] { "第一章", "第二章", "第三章" }, items.Select(i => i.transform.Find("Title/Text").GetComponent<Text>().text));
         Assert.Equal("咖啡:", items[0].transform.Find("Down/Cotent").GetComponent<Text>().text);
+        // An unlocked chapter and a new coffee count are read back as set.
+        ChapterSystem.SetChapter("第二章", true);
+        Assert.True(ChapterSystem.LoadChapter()[1].UnLock);
+        PropertySystem.SetCoffeNum("7");
+        Assert.Equal("7", PropertySystem.GetProperty()[0].coffenum);
 
         Click("TestItem/Button");
         Assert.True(EngineLoop.RunUntil(() => player.Story("101").Id == 3, 5));
@@ -447,7 +458,8 @@ public class StoryProgressTests : GameFixture
         GameObject rootChild = StartProgram.Go("Root1/RootChild");
         Make<Image>("ConversationImage", StartProgram.Go("Root1")).gameObject.SetActive(false);
         Text coffee = Make<Text>("Text", Make<Transform>("Coffe", rootChild).gameObject);
-        coffee.text = "25";
+        coffee.text = "5";
+        Resources.Prefabs["RechangeCof"] = Make<Transform>("RechangeCof", Prefabs()).gameObject;
         FristStoryCtr intro = Make<FristStoryCtr>("First", rootChild);
         Make<Button>("CloseBtn_1", Make<Transform>("Title", intro.gameObject).gameObject);
         GameObject down = Make<Transform>("Down", intro.gameObject).gameObject;
@@ -499,8 +511,13 @@ public class StoryProgressTests : GameFixture
         Assert.False(mask.gameObject.activeSelf);
         Assert.Equal(118.66f, list.transform.localPosition.y, 2);
 
+        // With 5 coffee the top-up opens; once recharged, the story opens for 20.
         Click("First/Down/OpenBtn_1");
-        Assert.Equal("5", coffee.text);
+        Assert.NotNull(GameObject.Find("MainCanvas/RechangeCof"));
+        Assert.True(open.gameObject.activeSelf);
+        NotificationCentre.GetInstance().SendMessage(MessageContent.Message_Rechange);
+        Click("First/Down/OpenBtn_1");
+        Assert.Equal("79", coffee.text);
         Assert.False(open.gameObject.activeSelf);
         Assert.True(begin.gameObject.activeSelf);
         Assert.False(rootChild.activeSelf);
