@@ -299,14 +299,15 @@ public class MainScripts : MonoBehaviour, IBeginDragHandler, IEndDragHandler
     void Update()
     {
         // While not dragging, the list eases toward the target page. Once within 0.001 it snaps
-        // there and plays the card once per arrival; OnEndDrag clears isPlayingAnimation.
+        // there and plays the card once per arrival, once that card exists; OnEndDrag clears
+        // isPlayingAnimation.
         if (!isDraging)
         {
             scrollRect.verticalNormalizedPosition = Mathf.Lerp(scrollRect.verticalNormalizedPosition, targetVerticalPosition, Time.deltaTime * smoothing * 1.5f);
             if (Mathf.Abs(scrollRect.verticalNormalizedPosition - targetVerticalPosition) <= 0.001)
             {
                 scrollRect.verticalNormalizedPosition = targetVerticalPosition;
-                if (!isPlayingAnimation)
+                if (!isPlayingAnimation && currentPageIndex < stroyItems.Count)
                 {
                     isPlayingAnimation = true;
 
@@ -343,8 +344,8 @@ public class MainScripts : MonoBehaviour, IBeginDragHandler, IEndDragHandler
     void InitStoryPage()
     {
         // Normalized positions run from 1 (first card, top) to 0 (last card). With 5 stories: 1,
-        // 0.75, 0.5, 0.25, 0.
-        float tmp = (float)1 / (storyLength - 1);
+        // 0.75, 0.5, 0.25, 0. A single story stays at 1.
+        float tmp = storyLength > 1 ? (float)1 / (storyLength - 1) : 0;
         for (int i = 0; i < storyLength; i++)
         {
             storyPage[i] = 1 - (i* tmp);

@@ -128,10 +128,10 @@ public class NumberChanged : MonoBehaviour
             }
             else
             {
-                StopCoroutine(JumpNumber());
+                yield break;
             }
         }
-        // The final value is written explicitly, so the label always ends on end.
+        // The final value is written explicitly, so a count that is not stopped ends on end.
         result = end;
         label.text = result.ToString();
         StopCoroutine(JumpNumber());

@@ -56,13 +56,13 @@ public class StoryProgress : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// StopCoroutine by name only stops coroutines started by name, so this does not stop the
-	/// Process started in StartProcess.
+	/// Stops the Process started in StartProcess and puts the fill and handle back at the start.
 	/// </summary>
 	public void ResetProcess(){
-		StopCoroutine ("Process");
+		StopAllCoroutines ();
 		circle.fillAmount = 0;
 		handle.rectTransform.anchoredPosition = new Vector3 (0, 41.97f, 0);
+		handle.rectTransform.rotation = Quaternion.identity;
 
 	}
 
@@ -80,6 +80,7 @@ public class StoryProgress : MonoBehaviour {
 		}
 		circle.fillAmount = endValue;
 		handle.rectTransform.anchoredPosition = new Vector3 (0, 41.97f, 0);
+		handle.rectTransform.rotation = Quaternion.identity;
 		handle.transform.RotateAround (pos.transform.position, new Vector3 (0, 0, -1), (circle.fillAmount) * 360);
 	}
 

@@ -59,6 +59,7 @@ public class StoryProgressTests : GameFixture
         Set(panel, "bgBtn", Make<Button>("BgBtn", card));
         ring.circle = Make<Image>("Circle", card);
         ring.handle = Make<Image>("Handle", card);
+        ring.handle.rectTransform.anchoredPosition = new Vector2(0, 41.97f);
         ring.handleFix = Make<Image>("HandleFix", card);
         Set(ring, "pos", Make<Transform>("Pos", card).gameObject);
         Set(counter, "label", Make<Text>("Label", card));
@@ -164,6 +165,9 @@ public class StoryProgressTests : GameFixture
     [Fact]
     public void HomeCarouselBuildsACardPerStoryPagesOnDragAndPlaysTheProgress()
     {
+        string failure = null;
+        Application.LogCallback onLog = (message, trace, type) => failure = type == LogType.Exception ? message : failure;
+        Application.logMessageReceived += onLog;
         LoadHome();
         CardPrefab();
         LevelInfo.storyInfo["101"] = new LevelInfo(2, true, false);
@@ -202,6 +206,17 @@ public class StoryProgressTests : GameFixture
         Assert.Equal(0.5f, scroll.verticalNormalizedPosition, 3);
         Assert.Equal("3", second.transform.Find("Label").GetComponent<Text>().text);
         Assert.Equal(3f / 15, second.GetComponent<StoryProgress>().circle.fillAmount, 3);
+
+        // Refreshed once played, the ring jumps to the same fill and handle.
+        Transform handle = second.GetComponent<StoryProgress>().handle.transform;
+        Vector3 position = handle.position;
+        float angle = handle.eulerAngles.z;
+        second.RefreshUi(1);
+        Assert.Equal(position.x, handle.position.x, 2);
+        Assert.Equal(position.y, handle.position.y, 2);
+        Assert.Equal(angle, handle.eulerAngles.z, 2);
+        Application.logMessageReceived -= onLog;
+        Assert.Null(failure);
     }
 
     // Home with its cards, the story popup's prefabs, and a player whose story 101 is at the end of chapter 1 (paid for, read).
