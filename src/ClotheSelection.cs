@@ -119,7 +119,7 @@ public class ClotheSelection : MonoBehaviour {
         }
 
         leftPos.localPosition = new Vector2(-(CanvasTool.RootCanvas.sizeDelta.x) * 1.03f, leftPos.localPosition.y);
-        rightPos.localPosition = new Vector2((CanvasTool.RootCanvas.sizeDelta.x) * 1.03f, leftPos.localPosition.y);
+        rightPos.localPosition = new Vector2((CanvasTool.RootCanvas.sizeDelta.x) * 1.03f, rightPos.localPosition.y);
 
         // Roots 0 and 2 start in the side slots, leaving root 1 centred. This matches curRootIndex
         // = 1 set in Start.
@@ -834,16 +834,16 @@ public class ClotheSelection : MonoBehaviour {
             else
             {
                 ProgressManager.selectionId[ChapterEventNew.CurStoryName].Add("101_ch2_dia_3");
+                ProgressManager.isPass.Add("101_ch2_dia_3");
                 pm.CostDia("101_ch2_dia_3");
             }
         }
 
         else
         {
-            // On the first entry, the story maps to the isPass list object itself, so keys added
-            // later through selectionId also appear in isPass.
+            // The story gets a list of its own; isPass keeps every story's keys.
             ProgressManager.isPass.Add("101_ch2_dia_3");
-            ProgressManager.selectionId.Add(ChapterEventNew.CurStoryName, ProgressManager.isPass);
+            ProgressManager.selectionId.Add(ChapterEventNew.CurStoryName, new List<string> { "101_ch2_dia_3" });
 
             pm.CostDia("101_ch2_dia_3");
         }

@@ -85,15 +85,17 @@ public class ParameInfo
                     }
                     else if (key == "diamond_consume")
                     {
+                        List<string> ids = new List<string>();
                         for (int i = 0; i < selection["diamond_consume"].Count; i++)
                         {
                             string selectionId = selection["diamond_consume"][i].ToString();
                             string[] selectArray = selectionId.Split(new char[] { '"' });
                             string id = selectArray[1];
                             ProgressManager.isPass.Add(id);
+                            ids.Add(id);
                         }
 
-                        ProgressManager.selectionId.Add(str, ProgressManager.isPass);
+                        ProgressManager.selectionId.Add(str, ids);
                     }
                 }
             }

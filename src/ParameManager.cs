@@ -134,6 +134,7 @@ public class ParameManager : MonoBehaviour
         {
             diaCostCode = false;
             Debug.LogError("code is error: " + code);
+            LoadWaitingPanel.HideLoadWaitingPanel("LoadWaitPanelParent");
         }
     }
     /// <summary>
@@ -162,6 +163,8 @@ public class ParameManager : MonoBehaviour
         else
         {
             varCode = false;
+            isHideChangePanel = false;
+            LoadWaitingPanel.HideLoadWaitingPanel("LoadWaitPanelParent");
         }
     }
 

@@ -12,10 +12,10 @@ public class ReChangeDia : MonoBehaviour
         if (cancelBtn == null || rechangeBtn == null)
         {
             cancelBtn = GameObject.Find("CancelBtn").GetComponent<Button>();
-            cancelBtn.onClick.AddListener(OnCancelBtnClick);
             rechangeBtn = GameObject.Find("RechangeBtn").GetComponent<Button>();
-            rechangeBtn.onClick.AddListener(OnRechangeClickBtn);
         }
+        cancelBtn.onClick.AddListener(OnCancelBtnClick);
+        rechangeBtn.onClick.AddListener(OnRechangeClickBtn);
 
 
     }

@@ -129,7 +129,7 @@ public class TestRecieveMessage : MonoBehaviour
         switch (command.Name)
         {
             case "DiaNum":
-                // Keeps the script blocked while IsEnough left the balance at zero or below.
+                // Keeps the script blocked while IsEnough found the balance short of the spend.
                 command.IsWait = isWait;
                 break;
 
@@ -165,13 +165,13 @@ public class TestRecieveMessage : MonoBehaviour
     private void IsEnough(int reduced)
     {
         diaNum = CofAndDia.instance.diamondNum;
-        // The balance may end at zero or below. Exactly zero counts as not enough: 20 plus -20
-        // gives 0, which opens the top-up window and blocks.
-        diaNum += reduced;
-        CofAndDia.instance.diamondNum = diaNum;
+        // A spend is taken only when the balance covers it: 20 plus -20 gives 0 and goes on, while
+        // 20 plus -25 keeps 20, opens the top-up window and blocks.
         Debug.Log(diaNum);
-        if (diaNum > 0)
+        if (diaNum + reduced >= 0)
         {
+            diaNum += reduced;
+            CofAndDia.instance.diamondNum = diaNum;
             isWait = false;
         }
         else

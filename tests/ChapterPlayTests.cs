@@ -153,14 +153,16 @@ public class ChapterPlayTests : GameFixture
     }
 
     [Fact]
-    public void ADiamondSpendThatLeavesNothingStopsTheScenarioAndOpensTheTopUp()
+    public void ADiamondSpendOverTheBalanceStopsTheScenarioAndOpensTheTopUp()
     {
         AdvEngine engine = StoryEngine("101");
         CofAndDia balances = At<CofAndDia>("CofAndDia");
         Obj("UI");
-        GameObject topUp = new GameObject("ReChangeDia");
-        topUp.transform.SetParent(Obj("Prefabs", false).transform, false);
-        Resources.Prefabs["ReChangeDia"] = topUp;
+        Obj("Prefabs", false);
+        ReChangeDia topUp = At<ReChangeDia>("Prefabs/ReChangeDia");
+        topUp.cancelBtn = At<Button>("Prefabs/ReChangeDia/Cancel");
+        topUp.rechangeBtn = At<Button>("Prefabs/ReChangeDia/Rechange");
+        Resources.Prefabs["ReChangeDia"] = topUp.gameObject;
         EngineLoop.Step();
         balances.diamondNum = 20;
 
@@ -170,11 +172,21 @@ public class ChapterPlayTests : GameFixture
         Assert.False(engine.ScenarioPlayer.IsWaitingCommand);
         Assert.Null(GameObject.Find("UI/ReChangeDia"));
 
+        // Spending all that is left goes on; a spend over the balance takes nothing and waits for a top-up.
         engine.SendMessageCommand("DiaNum", "-15");
+        EngineLoop.Step();
+        Assert.Equal(0, balances.diamondNum);
+        Assert.False(engine.ScenarioPlayer.IsWaitingCommand);
+        Assert.Null(GameObject.Find("UI/ReChangeDia"));
+
+        engine.SendMessageCommand("DiaNum", "-5");
         EngineLoop.Run(0.5f);
         Assert.Equal(0, balances.diamondNum);
         Assert.True(engine.ScenarioPlayer.IsWaitingCommand);
-        Assert.NotNull(GameObject.Find("UI/ReChangeDia"));
+        GameObject.Find("UI/ReChangeDia/Rechange").GetComponent<Button>().onClick.Invoke();
+        EngineLoop.Run(0.5f);
+        Assert.Equal(99, balances.diamondNum);
+        Assert.False(engine.ScenarioPlayer.IsWaitingCommand);
     }
 
     // The nickname panel that the scenario's ChangeName command opens, as the story scene holds it.
@@ -254,12 +266,15 @@ public class ChapterPlayTests : GameFixture
         engine.SendMessageCommand("ChangeName", "player_name");
         EngineLoop.Step();
 
+        GameObject waiting = Obj("LoadWaitPanelParent/Panel", false);
         TypeName(panel, "小美");
+        Assert.True(waiting.activeSelf);
         Assert.True(EngineLoop.RunUntil(() => Server.Requests().Any(r => r.EndsWith("game/var")), 5));
         EngineLoop.Run(0.5f);
         Assert.False(ParameManager.VarCode);
         Assert.True(panel.gameObject.activeSelf);
         Assert.True(engine.ScenarioPlayer.IsWaitingCommand);
+        Assert.False(waiting.activeSelf);
     }
 
     // The story UI's cost animation and "not enough diamonds" popup, both hidden until used.
@@ -488,10 +503,13 @@ public class ChapterPlayTests : GameFixture
         SwipeForward();
         SwipeForward();
 
+        GameObject waiting = Obj("LoadWaitPanelParent/Panel", false);
         Tap(SureButton);
+        Assert.True(waiting.activeSelf);
         Assert.True(EngineLoop.RunUntil(() => Server.Requests().Any(r => r.EndsWith("game/diamond")), 5));
         EngineLoop.Run(0.5f);
         Assert.False(ParameManager.DiaCostCode);
+        Assert.False(waiting.activeSelf);
         Assert.Equal("200", GetProperty.instatce.dianum);
         Assert.Equal(20, Server.GetPlayer(uid).Cash);
         Assert.Empty(Server.GetPlayer(uid).Story("101").PaidChoices);

@@ -6,7 +6,8 @@ using Xunit;
 public class PlayerDataTests : GameFixture
 {
     const string LvData = @"{""lv"":{""story_01"":{""id"":3,""unlock"":true,""com"":false}},
-        ""expd"":{""story_01"":{""var"":""{\""love\"":\""5\"",\""name\"":\""Ann\""}"",""diamond_consume"":[""12"",""15""]}}}";
+        ""expd"":{""story_01"":{""var"":""{\""love\"":\""5\"",\""name\"":\""Ann\""}"",""diamond_consume"":[""12"",""15""]},
+            ""story_02"":{""diamond_consume"":[""20""]}}}";
 
     [Fact]
     public void LoginLvDataFillsChaptersAndStoryVariables()
@@ -28,5 +29,6 @@ public class PlayerDataTests : GameFixture
         Assert.Equal("5", ProgressManager.parameArray["story_01"]["love"]);
         Assert.Equal("Ann", ProgressManager.parameArray["story_01"]["name"]);
         Assert.Equal(new List<string> { "12", "15" }, ProgressManager.selectionId["story_01"]);
+        Assert.Equal(new List<string> { "20" }, ProgressManager.selectionId["story_02"]);
     }
 }
