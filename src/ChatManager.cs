@@ -81,8 +81,10 @@ public class ChatManager : MonoBehaviour
     {
         get
         {
-            // Resolved lazily: an unassigned engine is looked up in the scene once, then cached.
-            return engine ?? (engine = FindObjectOfType<AdvEngine>());
+            // Resolved lazily: an unassigned or destroyed engine is looked up in the scene, then
+            // cached.
+            if (engine == null) engine = FindObjectOfType<AdvEngine>();
+            return engine;
         }
     }
     void Awake()
@@ -342,18 +344,14 @@ public class ChatManager : MonoBehaviour
     void DeleteChatItem()
     {
         maskUI.gameObject.SetActive(true);
-        var seq = DOTween.Sequence();
-        // Every bubble starts fading at the same moment, but the destroy callbacks are chained 0.4
-        // s apart, so for n bubbles the last is removed after n × 0.4 s.
+        // Every bubble fades at the same moment and is removed when its fade ends, after 0.4 s.
         for (int i = 0; i < logs.Count; i++)
         {
             GameObject chatObj = logs[i];
             float width = chatObj.GetComponent<LayoutElement>().minWidth;
             float height = chatObj.GetComponent<LayoutElement>().minHeight;
             waitTime = 0.4f;
-            chatObj.GetComponent<CanvasGroup>().DOFade(0f, waitTime);
-            seq.AppendInterval(waitTime);
-            seq.AppendCallback(() =>
+            chatObj.GetComponent<CanvasGroup>().DOFade(0f, waitTime).OnComplete(() =>
             {
                 DestroyImmediate(chatObj);
             });
@@ -363,14 +361,14 @@ public class ChatManager : MonoBehaviour
 
     void DeleItem(params object[] obj)
     {
-        // The newest entry at Count - 1 is kept. Destroy is deferred to the end of the frame, so
-        // the tweens started just before it barely run.
+        // The newest entry at Count - 1 is kept. Each older one slides and fades out, and is
+        // destroyed when its fade ends.
         for (int i = logs.Count - 2; i >= 0; i--)//從起始訊息的前一則開始刪除
         {
-            logs[i].transform.DOLocalMoveY(70, 0.4f);
-            logs[i].GetComponent<CanvasGroup>().DOFade(0f, 0.4f);
-            Destroy(logs[i]);
-            logs.Remove(logs[i]);
+            GameObject item = logs[i];
+            item.transform.DOLocalMoveY(70, 0.4f);
+            item.GetComponent<CanvasGroup>().DOFade(0f, 0.4f).OnComplete(() => { Destroy(item); });
+            logs.Remove(item);
 
         }
     }

@@ -381,9 +381,9 @@ public class StoriesWindowCtr : MonoBehaviour
                 settingButton.transform.localPosition = new Vector3(0, -141.7f, 0);
 
                 Sequence sequence = DOTween.Sequence();
-                // The sequence moves profile another -122 before fading the menu out over 0.1 s,
-                // so the fade starts once that move finishes.
-                sequence.Append(profileButton.transform.DOLocalMoveY(-122f, 0.3f, false).SetRelative().SetEase(Ease.OutBack));
+                // The sequence waits for the buttons' 0.3 s moves before fading the menu out over
+                // 0.1 s.
+                sequence.AppendInterval(0.3f);
                 sequence.Append(menuCg.DOFade(0, 0.1f));
                 // The mask is only deactivated once its fade finishes, so it keeps blocking clicks
                 // until then.

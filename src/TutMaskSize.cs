@@ -58,12 +58,12 @@ public class TutMaskSize : MonoBehaviour {
             down.sizeDelta = new Vector2(screenWidth, downSizeHeight);
 
             //right
-            float leftSizeWidth = screenWidth/2-middleSize.x / 2;
-            float xOffset = leftSizeWidth * 1f;
-            float leftXOffset = middleSize.x / 2 + xOffset / 2;
-            float rightxOffset = -leftXOffset;
+            float leftSizeWidth = screenWidth/2-middleSize.x / 2 - middlePos.x;
+            float xOffset = screenWidth/2-middleSize.x / 2 + middlePos.x;
+            float leftXOffset = middlePos.x + middleSize.x / 2 + leftSizeWidth / 2;
+            float rightxOffset = middlePos.x - middleSize.x / 2 - xOffset / 2;
             // Side panels share the middle's y and height, so they cover only its row; up and down
-            // cover the rest.
+            // cover the rest. Each reaches from the middle's edge to the canvas edge.
             right.anchoredPosition = new Vector2(leftXOffset, middlePos.y);
             right.sizeDelta = new Vector2(leftSizeWidth, middleSize.y);
             //left

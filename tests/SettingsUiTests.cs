@@ -467,6 +467,12 @@ public class SettingsUiTests : GameFixture
             parts.Take(4).Select(p => p.anchoredPosition));
         Assert.Equal(new[] { new Vector2(720f, 440f), new Vector2(720f, 640f), new Vector2(260f, 200f), new Vector2(260f, 200f) },
             parts.Take(4).Select(p => p.sizeDelta));
+        // A hole 40 right of the centre: the left panel reaches its left edge, the right panel from its right edge.
+        mask.SetActive(false);
+        tut.middle.anchoredPosition = new Vector2(40f, 100f);
+        mask.SetActive(true);
+        Assert.Equal(new[] { new Vector2(-210f, 100f), new Vector2(250f, 100f) }, parts.Skip(2).Take(2).Select(p => p.anchoredPosition));
+        Assert.Equal(new[] { new Vector2(300f, 200f), new Vector2(220f, 200f) }, parts.Skip(2).Take(2).Select(p => p.sizeDelta));
 
         // RectTool fills its anchors; test1 centres its image on Root1.
         GameObject picture = Child(root, "Picture", false);
