@@ -78,10 +78,10 @@ public class PublisherTests : GameFixture
         Assert.Equal("{\"DEBUG_TYPE\":120}", PlayerPrefs.GetString("6wLevelDurations"));
 
         // A purchase (ChargePanel's) and a virtual item on a device whose culture writes a decimal comma: prices go with a point.
-        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
         try { LANRENO.LogIapPurchase("com.dranonex.lovestory.gp.dia1", 4.99f, "USD", "R1"); LANRENO.LogViPurchase("DEBUG_SKU", 2.5f, "USD", 1, "T"); }
-        finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+        finally { Thread.CurrentThread.CurrentCulture = culture; }
         Assert.True(EngineLoop.RunUntil(() => Server.TrackedEvents().Length == tracked.Length + 2, 10));
         Assert.Contains(Server.TrackedEvents(), q => q.Contains("&event=purchase&item=com.dranonex.lovestory.gp.dia1&val=4.99&"));
         Assert.Contains(Server.TrackedEvents(), q => q.Contains("&event=vi&item=DEBUG_SKU&val=2.5&"));
