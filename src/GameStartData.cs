@@ -265,7 +265,7 @@ public class GameStartData : MonoBehaviour {
     {
         Debug.LogError("GameStartData: " + text);
 		int langKind=PlayerPrefs.GetInt("LanguageKind") ;
-		Manager.LanguageManager.Instance.ChanageLanguage(langKind);
+		Manager.LanguageManager.Instance.ChangeLanguage(langKind);
 		JsonData JsonObj = JsonMapper.ToObject(text);
 
         #region 基础数据初始化

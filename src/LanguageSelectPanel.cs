@@ -41,7 +41,7 @@ public class LanguageSelectPanel : MonoBehaviour
 	{
 		// LanguageKind 1 is simplified Chinese and 0 is traditional, matching OnTW.
 		PlayerPrefs.SetInt("LanguageKind", 1);
-		LanguageManager.Instance.ChanageLanguage(LanguageManager.Language.ChineseS);
+		LanguageManager.Instance.ChangeLanguage(LanguageManager.Language.ChineseS);
 		pwa.HideWindowDont();
 		Tutorial();
 	}
@@ -49,7 +49,7 @@ public class LanguageSelectPanel : MonoBehaviour
 	private void OnTW()
 	{
 		PlayerPrefs.SetInt("LanguageKind", 0);
-		LanguageManager.Instance.ChanageLanguage(LanguageManager.Language.ChineseT);
+		LanguageManager.Instance.ChangeLanguage(LanguageManager.Language.ChineseT);
 		pwa.HideWindowDont();
 		Tutorial();
 	}

@@ -215,7 +215,7 @@ public class MainConfig : MonoBehaviour
     {
         if (value)
         {
-            LanguageManager.Instance.ChanageLanguage(1);
+            LanguageManager.Instance.ChangeLanguage(1);
             PlayerPrefs.SetInt("LanguageKind", 1);
         }
     }
@@ -223,7 +223,7 @@ public class MainConfig : MonoBehaviour
     {
         if (value)
         {
-            LanguageManager.Instance.ChanageLanguage(0);
+            LanguageManager.Instance.ChangeLanguage(0);
             PlayerPrefs.SetInt("LanguageKind", 0);
         }
     }

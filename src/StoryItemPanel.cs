@@ -48,7 +48,7 @@ public class StoryItemPanel : MonoBehaviour {
 		// Loads the language table when it is empty. A key missing from the dictionary throws
 		// KeyNotFoundException.
 		if (Manager.LanguageManager.Instance.localLanguageDict.Count <= 0) {
-			Manager.LanguageManager.Instance.ChanageLanguage(Manager.LanguageManager.languageKind);
+			Manager.LanguageManager.Instance.ChangeLanguage(Manager.LanguageManager.languageKind);
 		}
 
         storyTitle.text = Manager.LanguageManager.Instance.localLanguageDict[tempContent.TitleKey][Manager.LanguageManager.languageKind];

@@ -525,7 +525,7 @@ public class SettingsUiTests : GameFixture
         Object.Destroy(labels[1].gameObject);
         EngineLoop.Step();
 
-        texts.ChanageLanguage(LanguageManager.Language.ChineseS);
+        texts.ChangeLanguage(LanguageManager.Language.ChineseS);
         Assert.Equal("只有繁體", labels[0].text);
         Assert.Equal("网络未连线", labels[2].text);
     }

@@ -29,7 +29,7 @@ namespace Manager
             public const int ChineseS = 1;
         }
 
-        public void ChanageLanguage(int kind)
+        public void ChangeLanguage(int kind)
         {
             languageKind = kind;
             if (ChangeTextUI != null)
