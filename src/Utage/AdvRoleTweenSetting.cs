@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace Utage
 {
     /// <summary>
-    												/// RoleTween設定データ
-    	/// </summary>
+    /// RoleTween設定データ
+    /// </summary>
     public class AdvRoleTweenSetting : AdvSettingDataDictinoayBase<AdvRoleTweenSettingData>
     {
         //Tween名に対応したデフォルトキー
@@ -23,7 +23,7 @@ namespace Utage
             if (last == null) return false;
 
             string label = AdvParser.ParseCellOptional<string>(row, AdvColumnName.CharacterName, string.Empty);
-            return string.IsNullOrEmpty(label); ;
+            return string.IsNullOrEmpty(label);
         }
 
         //行のパース
@@ -86,37 +86,37 @@ namespace Utage
         //指定したキーのRoleTweenを取得
         public AdvRoleTweenSettingData GetRoleTweendata(string tweenName)
         {
-             AdvRoleTweenSettingData Tweenname = null;
-         
-                        // An empty name is looked up through the default-key table.
-                        if (string.IsNullOrEmpty(tweenName))
-             {
-                 Tweenname = FindData(defaultKey.Get(tweenName));
-             }
-             else
-             {
-                 Tweenname = FindData(tweenName);
-                    if (Tweenname == null)
-             {   
-                 // When the name is not itself a key, the default key registered for it is tried.
-                 Tweenname = FindData(defaultKey.Get(tweenName));
-                     if (Tweenname == null)
-                 {
-                      return null;
-                 }  
-              }
-            } 
-                    
-              return Tweenname;
+            AdvRoleTweenSettingData data = null;
+
+            // An empty name is looked up through the default-key table.
+            if (string.IsNullOrEmpty(tweenName))
+            {
+                data = FindData(defaultKey.Get(tweenName));
+            }
+            else
+            {
+                data = FindData(tweenName);
+                if (data == null)
+                {
+                    // When the name is not itself a key, the default key registered for it is tried.
+                    data = FindData(defaultKey.Get(tweenName));
+                    if (data == null)
+                    {
+                        return null;
+                    }
+                }
+            }
+
+            return data;
         }
 
         /// <summary>
         /// Returns null when the name is not a key.
         /// </summary>
-        public AdvRoleTweenSettingData FindData(string TweenName )
+        public AdvRoleTweenSettingData FindData(string tweenName)
         {
             AdvRoleTweenSettingData data;
-            if (!Dictionary.TryGetValue(TweenName, out data))
+            if (!Dictionary.TryGetValue(tweenName, out data))
             {
                 return null;
             }

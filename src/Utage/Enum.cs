@@ -222,7 +222,6 @@ namespace Utage
 	/// 入力受け付け時間切れ時の通知用
 	/// </summary>
 	/// <param name="limitTime">入力受け付け時間切れ時の限界時間</param>
-	[AddComponentMenu("Utage/ADV/Extra/SelectionTimeLimit")]
 	public delegate float LimitTimeDelegate(float limitTime);
 
 	public enum LipSynchMode
