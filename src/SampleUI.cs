@@ -632,6 +632,6 @@ public class SampleUI : MonoBehaviour
     {
         // Stored preferences are cleared before the pre-registration guest account starts.
         SWAccessManager.Instance.ClearPlayerPrefs();
-        SWAccessManager.Instance.StartPreRegQuestAccount();
+        SWAccessManager.Instance.StartPreRegGuestAccount();
     }
 }

@@ -99,7 +99,7 @@ namespace DalneRio
 		}
 
 		public bool getAutoGuest(){
-			return userInfo.isPreRegQuest;
+			return userInfo.isPreRegGuest;
 		}
 		//For Game
 		public string getCustomUserId(){
@@ -210,8 +210,8 @@ namespace DalneRio
 		}
 
 		void setAutoGuest(bool b){
-			userInfo.isPreRegQuest = b;
-			PlayerPrefs.SetInt("6wAutoGuest", (userInfo.isPreRegQuest ? 1 : 0));
+			userInfo.isPreRegGuest = b;
+			PlayerPrefs.SetInt("6wAutoGuest", (userInfo.isPreRegGuest ? 1 : 0));
 		}
 
 		void UpdateUserInfo(string userId, string accessToken, string inGameUrl, bool isVerified){
@@ -253,7 +253,7 @@ namespace DalneRio
 			LANRENODebug.Log ("readUserInfo: user ingameUrl:" + userInfo.ingameUrl);
 			LANRENODebug.Log ("readUserInfo: user userType:" + userInfo.userType);
 			userInfo.customUserId = PlayerPrefs.GetString ("6wCustomUserId");
-			userInfo.isPreRegQuest = (PlayerPrefs.GetInt ("6wAutoGuest") == 1) ? true : false ;
+			userInfo.isPreRegGuest = (PlayerPrefs.GetInt ("6wAutoGuest") == 1) ? true : false ;
 			userInfo.playerProfileId = PlayerPrefs.GetString ("6wPlayerProfileId");
 			userInfo.playerServerId = PlayerPrefs.GetString ("6wPlayerServerId");
 		}
@@ -324,7 +324,7 @@ namespace DalneRio
 			}
 		}
 
-		public void StartPreRegQuestAccount(){
+		public void StartPreRegGuestAccount(){
 			string accessToken = userInfo.accessToken;
 			if(!String.IsNullOrEmpty(accessToken)){
 				LANRENODebug.LogError ("LANRENO: Cannot create Guest account when other account already login!!! please contact cylefen TPM");
@@ -337,7 +337,7 @@ namespace DalneRio
 				accessToken = PlayerPrefs.GetString ("6wAccessToken");
 				StartCoroutine (SendLoginGuest (accessToken));
 			} else {
-				LANRENODebug.LogError ("SWAccessManager StartPreRegQuestAccount Error: (loginFlowDone == false)");
+				LANRENODebug.LogError ("SWAccessManager StartPreRegGuestAccount Error: (loginFlowDone == false)");
 			}
 		}
 

@@ -12,7 +12,7 @@ namespace DalneRio
             Guest = 2,
         };
     
-        public bool isPreRegQuest;
+        public bool isPreRegGuest;
         public string loginUserId = string.Empty
         , customUserId = string.Empty
         , accessToken = string.Empty
@@ -31,7 +31,7 @@ namespace DalneRio
             accessToken = copy.accessToken;
             customUserId = copy.customUserId;
             ingameUrl = copy.ingameUrl;
-            isPreRegQuest = copy.isPreRegQuest;
+            isPreRegGuest = copy.isPreRegGuest;
             loginUserId = copy.loginUserId;
             playerProfileId = copy.playerProfileId;
             playerServerId = copy.playerServerId;
