@@ -88,14 +88,14 @@ namespace DalneRio
 		}
 		public void setLoginFirstInit(bool b) {
 			this.isLoginFirstInitLogged = b;
-			PlayerPrefs.SetInt("6wIsLoginFirstInit", b ? 1 : 0);
+			PlayerPrefs.SetInt(LANRENOCore.swIsLoginFirstInit, b ? 1 : 0);
 		}
 		public bool getLoginFirstSuccess() {
 			return isLoginFirstSuccessLogged;
 		}
 		public void setLoginFirstSuccess(bool b) {
 			this.isLoginFirstSuccessLogged = b;
-			PlayerPrefs.SetInt("6wIsLoginFirstSuccess", b ? 1 : 0);
+			PlayerPrefs.SetInt(LANRENOCore.swIsLoginFirstSuccess, b ? 1 : 0);
 		}
 
 		public bool getAutoGuest(){
@@ -110,7 +110,7 @@ namespace DalneRio
 				LANRENODebug.LogError ("LANRENO: WARNING, both id existed, please contact cylefen TPM");
 			}
 			userInfo.customUserId = customUserId;
-			PlayerPrefs.SetString ("6wCustomUserId", customUserId);
+			PlayerPrefs.SetString (LANRENOCore.swCustomUserId, customUserId);
 		}
 		public bool isProvidedCustomUserId(){
 			return !string.IsNullOrEmpty (userInfo.customUserId);
@@ -131,7 +131,7 @@ namespace DalneRio
 				LANRENODebug.LogError ("SWAccessManager StartEntranceSilent Error: (callback == null)");
 			} else if (loginFlowDone) {
 				loginFlowDone = false;
-				string accessToken = PlayerPrefs.GetString ("6wAccessToken");
+				string accessToken = PlayerPrefs.GetString (LANRENOCore.swAccessToken);
 				StartCoroutine (SendEntrance (accessToken, false, callback));
 			} else {
 				LANRENODebug.LogError ("SWAccessManager StartEntranceSilent Error: (loginFlowDone == false)");
@@ -140,14 +140,14 @@ namespace DalneRio
 
 		public void ClearPlayerPrefs(){
 			ClearUserInfo ();
-			PlayerPrefs.DeleteKey ("6wUserId");
-			PlayerPrefs.DeleteKey ("6wAccessToken");
-			PlayerPrefs.DeleteKey ("6wUserType");
-			PlayerPrefs.DeleteKey ("6wInGameUrl");
-			PlayerPrefs.DeleteKey ("6wCustomUserId");
-			PlayerPrefs.DeleteKey ("6wAutoGuest");
-			PlayerPrefs.DeleteKey ("6wPlayerServerId");
-			PlayerPrefs.DeleteKey ("6wPlayerProfileId");
+			PlayerPrefs.DeleteKey (LANRENOCore.swUserId);
+			PlayerPrefs.DeleteKey (LANRENOCore.swAccessToken);
+			PlayerPrefs.DeleteKey (LANRENOCore.swUserType);
+			PlayerPrefs.DeleteKey (LANRENOCore.swInGameUrl);
+			PlayerPrefs.DeleteKey (LANRENOCore.swCustomUserId);
+			PlayerPrefs.DeleteKey (LANRENOCore.swAutoGuest);
+			PlayerPrefs.DeleteKey (LANRENOCore.swPlayerServerId);
+			PlayerPrefs.DeleteKey (LANRENOCore.swPlayerProfileId);
 			SWNotificationManager.Instance.UpdateNotificationToken ();
 		}
 
@@ -178,17 +178,17 @@ namespace DalneRio
 
 		public void getPlayerServerId(string serverId){
 			userInfo.playerServerId = serverId;
-			PlayerPrefs.SetString ("6wPlayerServerId", serverId);
+			PlayerPrefs.SetString (LANRENOCore.swPlayerServerId, serverId);
 		}
 
 		public void setPlayerProfileId(string playerProfileId){
 			userInfo.playerProfileId = playerProfileId;
-			PlayerPrefs.SetString ("6wPlayerProfileId", playerProfileId);
+			PlayerPrefs.SetString (LANRENOCore.swPlayerProfileId, playerProfileId);
 		}
 
 		public void setPlayerServerId(string serverId){
 			userInfo.playerServerId = serverId;
-			PlayerPrefs.SetString ("6wPlayerServerId", serverId);
+			PlayerPrefs.SetString (LANRENOCore.swPlayerServerId, serverId);
 		}
 
 		//Call clearTempUserInfo and reset UserInfo after login success;
@@ -200,10 +200,10 @@ namespace DalneRio
 
 		public void saveUserDataToDisk(){
 			userInfo = new SWUserInfo (tempUserInfo);
-			PlayerPrefs.SetString ("6wUserId", userInfo.loginUserId);
-			PlayerPrefs.SetString ("6wAccessToken", userInfo.accessToken);
-			PlayerPrefs.SetString ("6wInGameUrl", userInfo.ingameUrl);
-			PlayerPrefs.SetInt ("6wUserType", (int)userInfo.userType);
+			PlayerPrefs.SetString (LANRENOCore.swUserId, userInfo.loginUserId);
+			PlayerPrefs.SetString (LANRENOCore.swAccessToken, userInfo.accessToken);
+			PlayerPrefs.SetString (LANRENOCore.swInGameUrl, userInfo.ingameUrl);
+			PlayerPrefs.SetInt (LANRENOCore.swUserType, (int)userInfo.userType);
 
 			SWNotificationManager.Instance.UpdateNotificationToken ();
 			LANRENODebug.Log ("saveUserDataToDisk user id:" + userInfo.loginUserId);
@@ -211,7 +211,7 @@ namespace DalneRio
 
 		void setAutoGuest(bool b){
 			userInfo.isPreRegGuest = b;
-			PlayerPrefs.SetInt("6wAutoGuest", (userInfo.isPreRegGuest ? 1 : 0));
+			PlayerPrefs.SetInt(LANRENOCore.swAutoGuest, (userInfo.isPreRegGuest ? 1 : 0));
 		}
 
 		void UpdateUserInfo(string userId, string accessToken, string inGameUrl, bool isVerified){
@@ -240,22 +240,22 @@ namespace DalneRio
 
 		void readUserInfo(){
 
-			int firstInit = PlayerPrefs.GetInt("6wIsLoginFirstInit");
+			int firstInit = PlayerPrefs.GetInt(LANRENOCore.swIsLoginFirstInit);
 			this.isLoginFirstInitLogged = (firstInit == 1) ? true : false;
-			int firstSucc = PlayerPrefs.GetInt("6wIsLoginFirstSuccess");
+			int firstSucc = PlayerPrefs.GetInt(LANRENOCore.swIsLoginFirstSuccess);
 			this.isLoginFirstSuccessLogged = (firstSucc == 1) ? true : false;
-			userInfo.loginUserId = PlayerPrefs.GetString ("6wUserId");
-			userInfo.accessToken = PlayerPrefs.GetString ("6wAccessToken");
-			userInfo.ingameUrl = PlayerPrefs.GetString ("6wInGameUrl");
-			userInfo.userType = (SWUserInfo.UserType)PlayerPrefs.GetInt ("6wUserType");
+			userInfo.loginUserId = PlayerPrefs.GetString (LANRENOCore.swUserId);
+			userInfo.accessToken = PlayerPrefs.GetString (LANRENOCore.swAccessToken);
+			userInfo.ingameUrl = PlayerPrefs.GetString (LANRENOCore.swInGameUrl);
+			userInfo.userType = (SWUserInfo.UserType)PlayerPrefs.GetInt (LANRENOCore.swUserType);
 			LANRENODebug.Log ("readUserInfo: user id:" + userInfo.loginUserId);
 			LANRENODebug.Log ("readUserInfo: user has accessToken:" + !string.IsNullOrEmpty (userInfo.accessToken));
 			LANRENODebug.Log ("readUserInfo: user ingameUrl:" + userInfo.ingameUrl);
 			LANRENODebug.Log ("readUserInfo: user userType:" + userInfo.userType);
-			userInfo.customUserId = PlayerPrefs.GetString ("6wCustomUserId");
-			userInfo.isPreRegGuest = (PlayerPrefs.GetInt ("6wAutoGuest") == 1) ? true : false ;
-			userInfo.playerProfileId = PlayerPrefs.GetString ("6wPlayerProfileId");
-			userInfo.playerServerId = PlayerPrefs.GetString ("6wPlayerServerId");
+			userInfo.customUserId = PlayerPrefs.GetString (LANRENOCore.swCustomUserId);
+			userInfo.isPreRegGuest = (PlayerPrefs.GetInt (LANRENOCore.swAutoGuest) == 1) ? true : false ;
+			userInfo.playerProfileId = PlayerPrefs.GetString (LANRENOCore.swPlayerProfileId);
+			userInfo.playerServerId = PlayerPrefs.GetString (LANRENOCore.swPlayerServerId);
 		}
 
 		void ClearUserInfo(){
@@ -334,7 +334,7 @@ namespace DalneRio
 			if (loginFlowDone) {
 				loginFlowDone = false;
 				setAutoGuest (true);
-				accessToken = PlayerPrefs.GetString ("6wAccessToken");
+				accessToken = PlayerPrefs.GetString (LANRENOCore.swAccessToken);
 				StartCoroutine (SendLoginGuest (accessToken));
 			} else {
 				LANRENODebug.LogError ("SWAccessManager StartPreRegGuestAccount Error: (loginFlowDone == false)");

@@ -41,9 +41,7 @@ namespace DalneRio
                 var method = appsFlyerType.GetMethods().FirstOrDefault(info => info.Name == "init" && info.GetParameters().Count() == 1);
                 method.Invoke(null, parameters);
 
-                // This literal is passed to setGCMProjectNumber exactly as written.
-                string firebaseProjectNumber = "YOUR_GCM_PROJECT_NUMBER";
-                parameters = new object[] { firebaseProjectNumber };
+                parameters = new object[] { LANRENOCore.androidGCMProjectNumber };
                 appsFlyerType.GetMethod("setGCMProjectNumber").Invoke(null, parameters);
             }
         }

@@ -55,7 +55,7 @@ namespace DalneRio
                 var parameters = new Dictionary<string, object>();
                 // The account ID is always sent, even when metaData is null; PlayerPrefs.GetString
                 // returns an empty string when the key is missing.
-                parameters["6w_account_id"] = PlayerPrefs.GetString("6wUserId");
+                parameters["6w_account_id"] = PlayerPrefs.GetString(LANRENOCore.swUserId);
                 if (metaData != null) {
                     parameters["server_id"] = metaData.serverId;
                     parameters["user_id"] = metaData.userId;
@@ -83,7 +83,7 @@ namespace DalneRio
                 var instance = getInstanceMethod.Invoke(null, null);
                 var updateMetaDataMethod = helpshiftType.GetMethod("updateMetaData");
                 var parameters = new Dictionary<string, object>();
-                parameters["6w_account_id"] = PlayerPrefs.GetString("6wUserId");
+                parameters["6w_account_id"] = PlayerPrefs.GetString(LANRENOCore.swUserId);
                 if (metaData != null) {
                     parameters["server_id"] = metaData.serverId;
                     parameters["user_id"] = metaData.userId;

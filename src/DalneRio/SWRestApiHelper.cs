@@ -153,7 +153,7 @@ public sealed class SWRestApiHelper : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Unlike the other events, a skipped heartbeat logs nothing. The interval sent is a fixed 120,
+	/// Unlike the other events, a skipped heartbeat logs nothing. The interval sent is heartbeatInterval,
 	/// and the time fields are UTC hour, minute and second, e.g. 13:05:09 gives
 	/// hh=13&amp;mm=5&amp;ss=9 without zero padding.
 	/// </summary>
@@ -163,7 +163,7 @@ public sealed class SWRestApiHelper : MonoBehaviour
 		{
 			return;
 		}
-		int interval = 120;
+		int interval = (int)LANRENOCore.heartbeatInterval;
 		System.DateTime dt = System.DateTime.UtcNow;
 		int hour = dt.Hour;
 		int minute = dt.Minute;
