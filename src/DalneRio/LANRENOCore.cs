@@ -598,9 +598,9 @@ namespace DalneRio
 		{
 			var result = new System.Collections.Generic.List<Type>();
 			System.Reflection.Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
-			foreach (System.Reflection.Assembly A in assemblies) 
+			foreach (System.Reflection.Assembly assembly in assemblies) 
 			{
-				Type[] types = A.GetTypes();
+				Type[] types = assembly.GetTypes();
 				foreach (Type t in types)
 				{
 					if (aBaseClass == null || t.IsSubclassOf(aBaseClass))

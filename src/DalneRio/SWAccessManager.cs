@@ -778,17 +778,17 @@ namespace DalneRio
 		}
 
 		void DisplayChromeCustomTabs(String url) {
-			AndroidJavaRunnable nm = delegate {
+			AndroidJavaRunnable runnable = delegate {
 				customTabsActivity.CallStatic("startActivityWithUrl", url, useChromeCustomTabs);
 			};
-			LANRENOCore.currentActivity.Call("runOnUiThread", nm);
+			LANRENOCore.currentActivity.Call("runOnUiThread", runnable);
 		}
 
 		void DismissChromeCustomTabs() {
-			AndroidJavaRunnable nm = delegate {
+			AndroidJavaRunnable runnable = delegate {
 				customTabsActivity.CallStatic("stopActivity");
 			};
-			LANRENOCore.currentActivity.Call("runOnUiThread", nm);
+			LANRENOCore.currentActivity.Call("runOnUiThread", runnable);
 		}
 	}
 }

@@ -71,10 +71,10 @@ namespace DalneRio
 					method = configType.GetMethod("setLaunchDeferredDeeplink");
 					method.Invoke(config, param);
 
-					object[] param2 = new object[1] {config};
-					var method2 = adjustType.GetMethod("start");
+					object[] startParam = new object[1] {config};
+					var startMethod = adjustType.GetMethod("start");
 					// Start runs last, after every config setter, so the settings take effect.
-					method2.Invoke(null, param2);
+					startMethod.Invoke(null, startParam);
 				}
 			}
 		}
@@ -127,8 +127,8 @@ namespace DalneRio
 					method.Invoke(adjustEvent, param);
 
 					param = new object[] {adjustEvent};
-					var method2 = adjustType.GetMethod("trackEvent");
-					method2.Invoke(null, param);
+					var trackEventMethod = adjustType.GetMethod("trackEvent");
+					trackEventMethod.Invoke(null, param);
 				}
 			}
 		}

@@ -40,10 +40,9 @@ namespace DalneRio
                 // An assembly-qualified name lets Type.GetType find the delegate type in the
                 // Facebook.Unity assembly instead of only in this one.
                 Type initDelegateType = Type.GetType("Facebook.Unity.InitDelegate,Facebook.Unity");
-                Type dalneRio = typeof(SWFacebookWrapper);
                 // The final true makes CreateDelegate throw when FBInitCallback does not fit the
                 // delegate, instead of returning null.
-                Delegate d = Delegate.CreateDelegate(initDelegateType, dalneRio, "FBInitCallback", true);
+                Delegate d = Delegate.CreateDelegate(initDelegateType, typeof(SWFacebookWrapper), "FBInitCallback", true);
                 // Only the init callback is given; both other arguments are passed as null.
                 object[] parameters = new object[] { d, null, null };
                 method.Invoke(null, parameters);

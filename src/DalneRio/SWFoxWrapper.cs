@@ -73,10 +73,10 @@ namespace DalneRio
                     }
 
                     // The SDK field is named isDebug, and it receives the shared debug flag as is.
-                    var productionModeField = foxConfigType.GetField("isDebug");
+                    var isDebugField = foxConfigType.GetField("isDebug");
                     var isDebugOn = LANRENOData.Instance.debugOn;
-                    if (productionModeField != null) {
-                        productionModeField.SetValue(foxConfig, isDebugOn);
+                    if (isDebugField != null) {
+                        isDebugField.SetValue(foxConfig, isDebugOn);
                     }
 
                     object[] logParam = new object[] { foxConfig };

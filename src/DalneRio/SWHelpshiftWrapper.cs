@@ -97,10 +97,8 @@ namespace DalneRio
                 object[] metaDataParam = new object[] { parameters };
                 updateMetaDataMethod.Invoke(instance, metaDataParam);
                 
-                // The variable is named showFAQsMethod, but it holds showConversation and opens
-                // the chat screen.
-                var showFAQsMethod = helpshiftType.GetMethods().FirstOrDefault(method => method.Name == "showConversation" && method.GetParameters().Count() == 0);
-                showFAQsMethod.Invoke(instance, null);
+                var showConversationMethod = helpshiftType.GetMethods().FirstOrDefault(method => method.Name == "showConversation" && method.GetParameters().Count() == 0);
+                showConversationMethod.Invoke(instance, null);
             }
         }
 
@@ -109,11 +107,10 @@ namespace DalneRio
             if (helpshiftType != null) {
                 var getInstanceMethod = helpshiftType.GetMethod("getInstance");
                 var instance = getInstanceMethod.Invoke(null, null);
-                // Despite the variable name, this is setSDKLanguage; the locale is passed through
-                // unchanged.
-                var showFAQsMethod = helpshiftType.GetMethod("setSDKLanguage");
-                object[] metaDataParam = new object[] { locale };
-                showFAQsMethod.Invoke(instance, metaDataParam);
+                // The locale is passed through unchanged.
+                var setSDKLanguageMethod = helpshiftType.GetMethod("setSDKLanguage");
+                object[] localeParam = new object[] { locale };
+                setSDKLanguageMethod.Invoke(instance, localeParam);
             }
         }
 
@@ -122,10 +119,9 @@ namespace DalneRio
             if (helpshiftType != null) {
                 var getInstanceMethod = helpshiftType.GetMethod("getInstance");
                 var instance = getInstanceMethod.Invoke(null, null);
-                // Despite the variable name, this is registerDeviceToken.
-                var showFAQsMethod = helpshiftType.GetMethod("registerDeviceToken");
+                var registerDeviceTokenMethod = helpshiftType.GetMethod("registerDeviceToken");
                 object[] tokenParam = new object[] { token };
-                showFAQsMethod.Invoke(instance, tokenParam);
+                registerDeviceTokenMethod.Invoke(instance, tokenParam);
             }
         }
     }
