@@ -40,9 +40,9 @@ public class ClotheDataManager
 
         for (int index = 0; index < map.Count; ++index)
         {
-            int stuId = int.Parse(map[index]["INT_FashionID"].ToString());
+            int clotheId = int.Parse(map[index]["INT_FashionID"].ToString());
 
-            int ArraykIndex = int.Parse(map[index]["INT_Position"].ToString());
+            int position = int.Parse(map[index]["INT_Position"].ToString());
 
             var path = map[index]["STR_Image"].ToString();//资源名称
             var title = map[index]["STR_TitleKey"].ToString();//名称
@@ -57,11 +57,11 @@ public class ClotheDataManager
             // Every STR_TitleKey must exist in the language table, or this throws.
             title = Manager.LanguageManager.Instance.localLanguageDict[title][Manager.LanguageManager.languageKind];
 
-            ClotheData card = new ClotheData(stuId, ArraykIndex, path, title, charge, money);
+            ClotheData clothe = new ClotheData(clotheId, position, path, title, charge, money);
 
-            if (card != null)
+            if (clothe != null)
             {
-                clothDataList.Add(card);
+                clothDataList.Add(clothe);
             }
 
         }
