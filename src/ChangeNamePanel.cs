@@ -34,9 +34,9 @@ public class ChangeNamePanel : MonoBehaviour {
 
     void OnEnable()
     {
-        int isEnglish = PlayerPrefs.GetInt("LanguageKind");
+        int languageKind = PlayerPrefs.GetInt("LanguageKind");
 
-        if (isEnglish == 0)
+        if (languageKind == 0)
         {
             placeholder.text = "輸入名字";
         }
@@ -48,29 +48,29 @@ public class ChangeNamePanel : MonoBehaviour {
 
     void NameVenify()
     {
-        int sum1 = 0;
-        int sum2 = 0;
+        int wideCount = 0;
+        int narrowCount = 0;
         string input = nameInput.text;
-        char[] arraryInput = input.ToCharArray();
+        char[] inputChars = input.ToCharArray();
         //名字输入检测
-        for (int i = 0; i < arraryInput.Length; i++)
+        for (int i = 0; i < inputChars.Length; i++)
         {
             // Characters above 255 count as 2 and others as 1. Example: two Chinese characters
             // plus "ab" gives 2*2 + 2 = 6, within 1..8.
-            if (arraryInput[i] > 255)
+            if (inputChars[i] > 255)
             {
-                sum1 = sum1 + 1;
+                wideCount = wideCount + 1;
 
             }
             else
             {
 
-                sum2 = sum2 + 1;
+                narrowCount = narrowCount + 1;
             }
          
         }
 
-        int count = sum1 * 2 + sum2;
+        int count = wideCount * 2 + narrowCount;
 
         if (count >= minLength && count <= maxLength)
         {
@@ -134,9 +134,9 @@ public class ChangeNamePanel : MonoBehaviour {
         }
         else
         {
-            int isEnglish = PlayerPrefs.GetInt("LanguageKind");
+            int languageKind = PlayerPrefs.GetInt("LanguageKind");
 
-            if (isEnglish == 0)
+            if (languageKind == 0)
             {
                 placeholder.text = "輸入名字";
             }
