@@ -78,7 +78,7 @@ public class ClotheSelection : MonoBehaviour {
     [SerializeField]
     private ConsumeDiaTweenManager Cdtm;
 
-    private GraphicRaycaster gg;
+    private GraphicRaycaster graphicRaycaster;
 
     [SerializeField]
     private Text DiamondCost; // 消耗的钻石数量
@@ -186,7 +186,7 @@ public class ClotheSelection : MonoBehaviour {
         effectImgCanvas = GameObject.Find("UIContent/EffectBg").GetComponent<CanvasGroup>();
 
 
-        gg = GameObject.Find("UIContent").GetComponent<GraphicRaycaster>();
+        graphicRaycaster = GameObject.Find("UIContent").GetComponent<GraphicRaycaster>();
         BgEffect = GameObject.Find("Effect/BgEffect");
 
         PaidClotheEffect = GameObject.Find("Effect/PaidClotheEffect");
@@ -430,14 +430,14 @@ public class ClotheSelection : MonoBehaviour {
         SureBtnMotion();
     }
 
-    private void MoveAni(CanvasGroup movecCg)
+    private void MoveAni(CanvasGroup canvasGroup)
     {
         // The button fades out over 0.25 s, stays invisible for 0.2 s, then snaps back in over
         // 0.05 s.
-        Sequence qe = DOTween.Sequence();
-        qe.Append(movecCg.DOFade(0, 0.25f));
-        qe.Append(movecCg.DOFade(0, 0.2f));
-        qe.Append(movecCg.DOFade(1, 0.05f));
+        Sequence seq = DOTween.Sequence();
+        seq.Append(canvasGroup.DOFade(0, 0.25f));
+        seq.Append(canvasGroup.DOFade(0, 0.2f));
+        seq.Append(canvasGroup.DOFade(1, 0.05f));
     }
 
     public void OpenPaidEffect()
@@ -521,29 +521,29 @@ public class ClotheSelection : MonoBehaviour {
 
     private void GetTargetSprite(bool isForward)
     {
-        int temp = 0, nextIndex = 0;
+        int step = 0, nextIndex = 0;
 
         //按移动方向确定符号位
         if (isForward)
         {
-            temp = -1;
+            step = -1;
         }
         else
         {
-            temp = 1;
+            step = 1;
         }
         //得到变化后的下标
-        if (curRootIndex + temp < 0)
+        if (curRootIndex + step < 0)
         {
             nextIndex = 2;
         }
-        else if (curRootIndex + temp > 2)
+        else if (curRootIndex + step > 2)
         {
             nextIndex = 0;
         }
         else
         {
-            nextIndex = curRootIndex + temp;
+            nextIndex = curRootIndex + step;
         }
 
         string basicInfo = string.Format("UIContent/ScrollRect/Content/CharacterRoot{0}/", nextIndex);
@@ -738,7 +738,7 @@ public class ClotheSelection : MonoBehaviour {
         cg.DOFade(0, 0.5f);
         cg.blocksRaycasts = false;
         // Turning off the raycaster and the canvas stops the hidden screen from catching taps.
-        gg.enabled = false;
+        graphicRaycaster.enabled = false;
         mainCanvas.enabled = false;
         closeBtn.gameObject.SetActive(false);
     }
@@ -804,7 +804,7 @@ public class ClotheSelection : MonoBehaviour {
 
         cg.DOFade(1, 0.3f);
         cg.blocksRaycasts = true;
-        gg.enabled = true;
+        graphicRaycaster.enabled = true;
         mainCanvas.enabled = true;
         closeBtn.gameObject.SetActive(true);
         OpenEffect();
