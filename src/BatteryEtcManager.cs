@@ -41,8 +41,8 @@ public class BatteryEtcManager : MonoBehaviour {
     /// The hour keeps its 24-hour value, so 13:05 shows as "13:05PM"; hours 12 to 23 give PM and 0
     /// to 11 give AM.
     /// </summary>
-    private string AorP (int time) {
-        if (time >= 12 && time <= 24) {
+    private string AorP (int hour) {
+        if (hour >= 12 && hour <= 24) {
             return "PM";
         } else {
             return "AM";
@@ -136,13 +136,13 @@ public class BatteryEtcManager : MonoBehaviour {
         int level = -1;
 
         AndroidJavaObject context = currentActivity.Call<AndroidJavaObject> ("getApplicationContext");
-        AndroidJavaObject batteryStatus = new AndroidJavaObject (
+        AndroidJavaObject batteryFilter = new AndroidJavaObject (
             "android.content.IntentFilter", "android.intent.action.BATTERY_CHANGED"
         );
         // Registering with a null receiver returns the last sticky battery broadcast without
         // keeping a listener.
         AndroidJavaObject intent = context.Call<AndroidJavaObject> (
-            "registerReceiver", null, batteryStatus
+            "registerReceiver", null, batteryFilter
         );
         int intLevel = intent.Call<int> ("getIntExtra", "level", 0);
         int intScale = intent.Call<int> ("getIntExtra", "scale", 0);
