@@ -123,9 +123,9 @@ public class CardItem : MonoBehaviour {
     /// other apps.
     /// </summary>
     void ShareImg () {
-        AndroidJavaClass clazz = new AndroidJavaClass ("android.os.StrictMode");
-        AndroidJavaObject newObject = new AndroidJavaObject ("android.os.StrictMode$VmPolicy$Builder");
-        clazz.CallStatic ("setVmPolicy", newObject.Call<AndroidJavaObject> ("build"));
+        AndroidJavaClass strictMode = new AndroidJavaClass ("android.os.StrictMode");
+        AndroidJavaObject vmPolicyBuilder = new AndroidJavaObject ("android.os.StrictMode$VmPolicy$Builder");
+        strictMode.CallStatic ("setVmPolicy", vmPolicyBuilder.Call<AndroidJavaObject> ("build"));
 
         AndroidJavaClass up = new AndroidJavaClass ("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject> ("currentActivity");
