@@ -16,7 +16,7 @@ public class Chapter : MonoBehaviour
         chapterArray = ChapterSystem.LoadChapter();
         foreach (ChapterItem chapterItem in chapterArray)
         {
-            GameObject go = GameObject.Instantiate(Resources.Load("ChapterItem") as GameObject) as GameObject;      
+            GameObject go = GameObject.Instantiate(Resources.Load("ChapterItem") as GameObject);
             DataBind(go, chapterItem);
             go.transform.SetParent(GameObject.Find("First/ViewPoint/Content").transform);
             // Every item gets the same local position, so a layout group on Content has to arrange

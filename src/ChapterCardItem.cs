@@ -25,7 +25,7 @@ public class ChapterCardItem : MonoBehaviour {
             CardData tempData = getCardDataByPos (mList, i + 1);
             GameObject tempCollectionItem;
             tempCollectionItem = Resources.Load ("DetailItem") as GameObject;
-            GameObject tempItem = Object.Instantiate (tempCollectionItem) as GameObject;
+            GameObject tempItem = Object.Instantiate (tempCollectionItem);
             tempItem.transform.SetParent (contentParent);
             tempItem.transform.localScale = Vector3.one;
             tempItem.transform.localPosition = Vector3.zero;

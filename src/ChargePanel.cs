@@ -490,7 +490,7 @@ public class ChargePanel : MonoBehaviour
         {
             ShopItem item = ShopDataManager.Instance.shopItemList[i];
             GameObject goodsObj = Resources.Load<GameObject>("ShopItem");
-            GameObject goods = GameObject.Instantiate(goodsObj) as GameObject;
+            GameObject goods = GameObject.Instantiate(goodsObj);
             ChargeItem goodsCtr = goods.GetComponent<ChargeItem>();
             goods.transform.SetParent(goodsContent.transform);
             goods.transform.localScale = Vector3.one;
