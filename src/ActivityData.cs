@@ -26,7 +26,7 @@ public class ActivityData
     {
         get { return diamondNum; }
     }
-    public int CofffeeNum
+    public int CoffeeNum
     {
         get { return coffeeNum; }
     }

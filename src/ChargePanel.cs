@@ -273,7 +273,7 @@ public class ChargePanel : MonoBehaviour
         ActivityData cur = ActivityManager.Instance.GetDataFromId(listItem.ActId);
 
         everydayGetTwo.text = "<color=#703AF8>" + cur.DiamondNum.ToString() + "</color>";
-        everydayGetOne.text = "<color=#703AF8>" + cur.CofffeeNum.ToString() + "</color>";
+        everydayGetOne.text = "<color=#703AF8>" + cur.CoffeeNum.ToString() + "</color>";
 
         if (!hasBought)
         {
