@@ -20,9 +20,9 @@ public class FreeDiamond : MonoBehaviour
     {
         // Subscribing keeps the text in step with later language switches; Start sets it once for
         // the current language.
-        LanguageManager.Instance.ChangeTextUI += new LanguageManager.Del(catText);
+        LanguageManager.Instance.ChangeTextUI += new LanguageManager.Del(RefreshContentText);
         // The 5 fills the format slot of the localized "watch to get diamonds" text.
-        contentText.text = string.Format(LanguageManager.Instance.localLanguageDict["LC_UI_WatchGetDiamonds"][LanguageManager.languageKind], 5); ;
+        contentText.text = string.Format(LanguageManager.Instance.localLanguageDict["LC_UI_WatchGetDiamonds"][LanguageManager.languageKind], 5);
     }
 
     void OnEnable()
@@ -35,7 +35,7 @@ public class FreeDiamond : MonoBehaviour
     private void ConfirmBtn()
     {
     }
-    private void catText()
+    private void RefreshContentText()
     {
         contentText.text = string.Format(LanguageManager.Instance.localLanguageDict["LC_UI_WatchGetDiamonds"][LanguageManager.languageKind], 5);
     }
