@@ -20,7 +20,7 @@ public class DiamondPanel : MonoBehaviour
         confirmBtn.onClick.AddListener(Confirm);
         // The title is refreshed on a language change, so the formatted amount follows the current
         // language.
-        LanguageManager.Instance.ChangeTextUI += getDiamonds;
+        LanguageManager.Instance.ChangeTextUI += RefreshTitle;
         consumeDia = GameObject.Find("MainCanvas").transform.Find("ConsumeDia");
 
         Vector2 mainCanvasSize = CanvasTool.RootCanvas.GetComponent<RectTransform>().sizeDelta;
@@ -37,9 +37,9 @@ public class DiamondPanel : MonoBehaviour
     {
         this.gameObject.GetComponent<PopWindowAnimator>().popWindow = this.gameObject;
         this.gameObject.GetComponent<PopWindowAnimator>().ShowWindow();
-        getDiamonds();
+        RefreshTitle();
     }
-    private void getDiamonds()
+    private void RefreshTitle()
     {
         // The localized format takes the amount as its {0} argument.
         title.text = string.Format(LanguageManager.Instance.localLanguageDict["LC_UI_GetDiamonds"][LanguageManager.languageKind], getDiaNum);
@@ -80,12 +80,12 @@ public class DiamondPanel : MonoBehaviour
             }
             else
             {
-                GameObject temp = Resources.Load("DiamondPanel") as GameObject;
-                GameObject cb = Instantiate(temp);
-                cb.transform.SetParent(contentParent.transform);
-                cb.transform.localPosition = Vector3.zero;
-                cb.transform.localScale = Vector3.one;
-                cb.transform.GetComponent<DiamondPanel>().InitDiamondPanel();
+                GameObject prefab = Resources.Load("DiamondPanel") as GameObject;
+                GameObject panel = Instantiate(prefab);
+                panel.transform.SetParent(contentParent.transform);
+                panel.transform.localPosition = Vector3.zero;
+                panel.transform.localScale = Vector3.one;
+                panel.transform.GetComponent<DiamondPanel>().InitDiamondPanel();
 
             }
         }
