@@ -30,9 +30,9 @@ public class CofAndDia : MonoBehaviour
         propertyArray = PropertySystem.GetProperty();
 
         // Each pass overwrites diamondNum, so only the last property's dianum remains.
-        foreach (Property var in propertyArray)
+        foreach (Property property in propertyArray)
         {
-            diamondNum = int.Parse(var.dianum);
+            diamondNum = int.Parse(property.dianum);
         }
     }
 
