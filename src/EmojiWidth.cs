@@ -3,15 +3,15 @@ using UnityEngine.UI;
 using Utage;
 public class EmojiWidth : MonoBehaviour 
 {
-    LayoutElement le;
+    LayoutElement layoutElement;
     void Start()
     {
-        le = this.gameObject.GetComponent<LayoutElement>();
-        float w = this.gameObject.GetComponent<UguiNovelText>().preferredWidth;
+        layoutElement = this.gameObject.GetComponent<LayoutElement>();
+        float textWidth = this.gameObject.GetComponent<UguiNovelText>().preferredWidth;
         int count = this.gameObject.GetComponent<UguiNovelTextGenerator>().graphicObjectList.Count;
         if (count != 0)
         {
-            le.preferredWidth = w - 162 * count;
+            layoutElement.preferredWidth = textWidth - 162 * count;
 
         }
     }
