@@ -17,14 +17,14 @@ public class CompleteBg : MonoBehaviour {
 
 	private void SetSize()
 	{
-		RectTransform nimiPanel = this.gameObject.GetComponent<RectTransform>();
+		RectTransform panelRect = this.gameObject.GetComponent<RectTransform>();
 		RectTransform bgRectTrans = this.combg.GetComponent<RectTransform>();
         
 		float ratio = this.screenWidth / this.screenHeight;
 
 		if(ratio != 0) {
 
-			long bgRectTransHeight = (long)((this.screenHeight / 2 - nimiPanel.sizeDelta.y / 2) + (this.screenHeight / 2 - 640)); 
+			long bgRectTransHeight = (long)((this.screenHeight / 2 - panelRect.sizeDelta.y / 2) + (this.screenHeight / 2 - 640)); 
 			long bgRectTransPosY = (long)(this.screenHeight - bgRectTransHeight / 2 - 640);
 
 			bgRectTrans.anchoredPosition = new Vector2(0, bgRectTransPosY);
