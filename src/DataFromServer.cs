@@ -39,8 +39,8 @@ public class DataFromServer : SingleTon<DataFromServer> {
 
     public void PaserJson(string text) {
         messageDic.Clear();
-        JSONObject infostring = new JSONObject(text);
-        messageDic = infostring.ToDictionary();
+        JSONObject json = new JSONObject(text);
+        messageDic = json.ToDictionary();
     }
 
     void Save(string text, string filePath) {
