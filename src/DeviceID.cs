@@ -4,13 +4,11 @@ public class DeviceID
 {
     public static string Get()
     {
-        AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         AndroidJavaObject contentResolver = currentActivity.Call<AndroidJavaObject>("getContentResolver");
         AndroidJavaClass secure = new AndroidJavaClass("android.provider.Settings$Secure");
-        string android_id = secure.CallStatic<string>("getString", contentResolver, "android_id");
-
-        return android_id;
+        return secure.CallStatic<string>("getString", contentResolver, "android_id");
     }
 
 }
