@@ -71,6 +71,6 @@ public class DiaNumCtr : MonoBehaviour
     {
         yield return new WaitForSeconds(1.0f);
 
-        ((CanvasGroup)this.gameObject.GetComponent<CanvasGroup>()).DOFade(0, 1f).OnComplete(() => { this.gameObject.SetActive(false); });
+        this.gameObject.GetComponent<CanvasGroup>().DOFade(0, 1f).OnComplete(() => { this.gameObject.SetActive(false); });
     }
 }
