@@ -23,7 +23,7 @@ public class CollectionPanel : MonoBehaviour {
     [SerializeField] private RectTransform MaskCanvas;
     [SerializeField]
     private Transform targetPos;    //定位此标志物体的位置
-    private int collectionuItemLength;
+    private int collectionItemLength;
     private float itemPrefHeight = 400;
     private float offset;   //GridLayout物体顶部到定位物体的长度
 
@@ -32,7 +32,7 @@ public class CollectionPanel : MonoBehaviour {
 
     private void Awake() {
         sr = GameObject.Find("ScrollRectCollection").GetComponent<ScrollRect>();
-        collectionuItemLength = StoryContentManager.Instance.storyContentList.Count;
+        collectionItemLength = StoryContentManager.Instance.storyContentList.Count;
     }
 
     private void Start() {
@@ -61,11 +61,11 @@ public class CollectionPanel : MonoBehaviour {
     public void InitItems() {
         sr.verticalNormalizedPosition = 1;
         offset = -targetPos.GetComponent<RectTransform>().anchoredPosition.y;
-        collectionuItemLength = StoryContentManager.Instance.storyContentList.Count;
+        collectionItemLength = StoryContentManager.Instance.storyContentList.Count;
         // Height fits one extra row for the fixed first item plus every story. Each row takes
         // itemPrefHeight plus half the offset, and one full offset is added. With 3 stories and an
         // offset of 100, that is 4 × 450 + 100 = 1900.
-        contentParent.GetComponent<RectTransform>().sizeDelta = new Vector2(720, (collectionuItemLength + 1) * (itemPrefHeight + offset / 2) + offset);
+        contentParent.GetComponent<RectTransform>().sizeDelta = new Vector2(720, (collectionItemLength + 1) * (itemPrefHeight + offset / 2) + offset);
         StartCoroutine(InitCollectItem());
 
     }
@@ -77,8 +77,8 @@ public class CollectionPanel : MonoBehaviour {
     IEnumerator InitCollectItem() {
         int i = 0;
 
-        GameObject collTempZero = Resources.Load<GameObject>("CollectionItem");
-        GameObject collectItemZero = Instantiate<GameObject>(collTempZero);
+        GameObject itemPrefabZero = Resources.Load<GameObject>("CollectionItem");
+        GameObject collectItemZero = Instantiate<GameObject>(itemPrefabZero);
         collectItemZero.transform.SetParent(contentParent);
         collectItemZero.transform.localScale = Vector3.one;
         InitAnimation(collectItemZero.transform, 0);
@@ -89,9 +89,9 @@ public class CollectionPanel : MonoBehaviour {
             collectItemZero.GetComponent<CollectionItem>().ChangingAnimation();
         }).SetDelay(0.4f);
 
-        while (i < collectionuItemLength) {
-            GameObject collTemp = Resources.Load<GameObject>("CollectionItem");
-            GameObject collectItem = Instantiate<GameObject>(collTemp);
+        while (i < collectionItemLength) {
+            GameObject itemPrefab = Resources.Load<GameObject>("CollectionItem");
+            GameObject collectItem = Instantiate<GameObject>(itemPrefab);
             collectItem.transform.SetParent(contentParent);
             collectItem.transform.localScale = Vector3.one;
             InitAnimation(collectItem.transform, i + 1);
@@ -132,12 +132,12 @@ public class CollectionPanel : MonoBehaviour {
                     contentParent.transform.GetChild(0).GetComponent<CollectionPanel>().InitItems();
                 }
             } else {
-                GameObject temp = Resources.Load("CollectionPanel") as GameObject;
-                GameObject cb = Instantiate(temp);
-                cb.transform.SetParent(contentParent.transform);
-                cb.transform.localPosition = Vector3.zero;
-                cb.transform.localScale = Vector3.one;
-                cb.GetComponent<CollectionPanel>().GetAllData();
+                GameObject prefab = Resources.Load("CollectionPanel") as GameObject;
+                GameObject panel = Instantiate(prefab);
+                panel.transform.SetParent(contentParent.transform);
+                panel.transform.localPosition = Vector3.zero;
+                panel.transform.localScale = Vector3.one;
+                panel.GetComponent<CollectionPanel>().GetAllData();
 
             }
         } else {
