@@ -108,8 +108,7 @@ public class CollectionDetailPanel : MonoBehaviour
 
 
     float GetLength(int index) {
-        float posLength = Mathf.Abs(posListLeft[curIndex].localPosition.y - posListLeft[index].localPosition.y);
-        return posLength;
+        return Mathf.Abs(posListLeft[curIndex].localPosition.y - posListLeft[index].localPosition.y);
     }
 
     /// <summary>
@@ -141,8 +140,8 @@ public class CollectionDetailPanel : MonoBehaviour
 
         // Always 14 cards. RightPosMove refuses to run unless anchorList has exactly 14 entries.
         for (int i = 0; i < 14; i++) {
-            GameObject chapterTemp = Resources.Load("ChapterCardItem") as GameObject;
-            GameObject realChapter = Instantiate(chapterTemp);
+            GameObject chapterPrefab = Resources.Load("ChapterCardItem") as GameObject;
+            GameObject realChapter = Instantiate(chapterPrefab);
             realChapter.transform.SetParent(contentParent);
             realChapter.transform.localScale = Vector3.one;
             realChapter.transform.localPosition = Vector3.zero;
@@ -181,20 +180,20 @@ public class CollectionDetailPanel : MonoBehaviour
             return;
         }
         float actualLength = Mathf.Abs(contentParent.localPosition.y);
-        int tmp = 0;
+        int packIndex = 0;
         // Searching from the end makes the first hit the deepest anchor passed. If distance is 650
-        // and anchors are 300, 600, 900, then tmp is 2.
+        // and anchors are 300, 600, 900, then packIndex is 2.
         for (int i = anchorList.Count - 1; i >= 0; i--) {
             if (actualLength > anchorList[i]) {
-                tmp = i + 1;
+                packIndex = i + 1;
                 break;
             }
         }
-        if (curIndex == tmp) {
+        if (curIndex == packIndex) {
             return;
         }
-        // tmp is 0-based and locatePosSub takes a 1-based index, hence the +1.
-        locatePosSub(tmp + 1);
+        // packIndex is 0-based and locatePosSub takes a 1-based index, hence the +1.
+        locatePosSub(packIndex + 1);
     }
 
 
@@ -238,12 +237,12 @@ public class CollectionDetailPanel : MonoBehaviour
                 contentParent.transform.GetChild(0).GetComponent<PopWindowAnimator>()
                     .ShowWithoutCreate();
             } else {
-                GameObject temp = Resources.Load("CollectionDetailPanel") as GameObject;
-                GameObject cb = Instantiate(temp);
-                cb.transform.SetParent(contentParent.transform);
-                cb.transform.localPosition = Vector3.zero;
-                cb.transform.localScale = Vector3.one;
-                cb.GetComponent<CollectionDetailPanel>().InitLeftPart(storyName);
+                GameObject prefab = Resources.Load("CollectionDetailPanel") as GameObject;
+                GameObject panel = Instantiate(prefab);
+                panel.transform.SetParent(contentParent.transform);
+                panel.transform.localPosition = Vector3.zero;
+                panel.transform.localScale = Vector3.one;
+                panel.GetComponent<CollectionDetailPanel>().InitLeftPart(storyName);
             }
         } else {
             Debug.LogError("Can`t find parent:");
