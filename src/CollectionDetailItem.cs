@@ -48,11 +48,11 @@ public class CollectionDetailItem : MonoBehaviour {
         if (contentImage) {
             if (!isLocked) {
                 //在此处加载收集界面的图片
-                bool flag = IsExistAB (image);
+                bool isCached = IsExistAB (image);
                 contentImage.gameObject.SetActive (true);
                 // Both branches do the same thing; load picks between local cache and download
                 // itself.
-                if (flag) {
+                if (isCached) {
                     progressContent.SetActive (true);
                     load (image, version);
                 } else {
@@ -84,13 +84,12 @@ public class CollectionDetailItem : MonoBehaviour {
             if (cardParent.transform.childCount != 0) {
                 cardParent.transform.GetChild (0).GetComponent<CardItem> ().InitCardItem (CardItemTexture, str, strSub);
             } else {
-                GameObject tempCardItem;
-                tempCardItem = Resources.Load ("CardItem") as GameObject;
-                GameObject tempItem = Instantiate (tempCardItem) as GameObject;
-                tempItem.transform.SetParent (cardParent.transform);
-                tempItem.transform.localScale = Vector3.one;
-                tempItem.transform.localPosition = Vector3.zero;
-                tempItem.GetComponent<CardItem> ().InitCardItem (CardItemTexture, str, strSub);
+                GameObject cardItemPrefab = Resources.Load ("CardItem") as GameObject;
+                GameObject cardItem = Instantiate (cardItemPrefab);
+                cardItem.transform.SetParent (cardParent.transform);
+                cardItem.transform.localScale = Vector3.one;
+                cardItem.transform.localPosition = Vector3.zero;
+                cardItem.GetComponent<CardItem> ().InitCardItem (CardItemTexture, str, strSub);
             }
         } else {
             Debug.LogError ("cardParent is null");
@@ -103,14 +102,13 @@ public class CollectionDetailItem : MonoBehaviour {
     /// </summary>
     public static void ShowCardAlone () {
         GameObject cardParent = GameObject.Find ("PreludeCardParent");
-        GameObject tempCardItem;
-        tempCardItem = Resources.Load ("CardItem") as GameObject;
-        GameObject tempItem = Instantiate (tempCardItem) as GameObject;
-        tempItem.transform.SetParent (cardParent.transform);
-        tempItem.transform.localScale = Vector3.one;
-        tempItem.transform.localPosition = Vector3.zero;
+        GameObject cardItemPrefab = Resources.Load ("CardItem") as GameObject;
+        GameObject cardItem = Instantiate (cardItemPrefab);
+        cardItem.transform.SetParent (cardParent.transform);
+        cardItem.transform.localScale = Vector3.one;
+        cardItem.transform.localPosition = Vector3.zero;
         Texture2D tempTexture = Resources.Load<Texture2D> ("Card/img_100_card_1");
-        tempItem.GetComponent<CardItem> ().InitCardItem (tempTexture,
+        cardItem.GetComponent<CardItem> ().InitCardItem (tempTexture,
             LanguageManager.Instance.localLanguageDict["LC_STORY_100_Title"][LanguageManager.languageKind],
             LanguageManager.Instance.localLanguageDict["LC_CARD_Content_100_1"][LanguageManager.languageKind]);
     }
