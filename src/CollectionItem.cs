@@ -71,8 +71,7 @@ public class CollectionItem : MonoBehaviour {
         }
 
         if (CollectionItemImg) {
-            Sprite temp = Resources.Load<Sprite>("CardCollection/" + imgName);
-            CollectionItemImg.sprite = temp;
+            CollectionItemImg.sprite = Resources.Load<Sprite>("CardCollection/" + imgName);
         }
         this._cur_collect = cCollection;
         if (cCollection >= tCollection) {
@@ -133,11 +132,11 @@ public class CollectionItem : MonoBehaviour {
         float offset = 0;
         while (offset <= time) {
             offset += Time.deltaTime;
-            float offserAngle = CollectImg.fillAmount;
+            float previousFill = CollectImg.fillAmount;
             CollectImg.fillAmount = Mathf.Lerp(startValue, endValue, offset / time);
             // The handle is turned by the change in fill since the last frame times 360 degrees,
             // so its angle matches the fill. A change of 0.25 turns it 90 degrees clockwise.
-            handle.rectTransform.RotateAround(pos.transform.position, new Vector3(0, 0, -1), (CollectImg.fillAmount - offserAngle) * 360);
+            handle.rectTransform.RotateAround(pos.transform.position, new Vector3(0, 0, -1), (CollectImg.fillAmount - previousFill) * 360);
             yield return null;
         }
     }
