@@ -203,11 +203,11 @@ public class EndTitle : MonoBehaviour {
 		{
 			//如果体力够就打开面板
 			GameObject messageTitlePanel = WindowMgr.GetInstance().openWindow("Canvas-AdvUI/MainGame","MessageTitle");
-			if (Manager.LanguageManager.languageKind == 0)
+			if (Manager.LanguageManager.languageKind == Manager.LanguageManager.Language.ChineseT)
 			{
 				messageTitlePanel.GetComponent<MessageTitle>().Init("確定要開始下一章節？",NextChapterContent);
 			}
-			else if (Manager.LanguageManager.languageKind == 1)
+			else if (Manager.LanguageManager.languageKind == Manager.LanguageManager.Language.ChineseS)
 			{
 				messageTitlePanel.GetComponent<MessageTitle>().Init("确定要开始下一章节？",NextChapterContent);
 			}
@@ -255,11 +255,11 @@ public class EndTitle : MonoBehaviour {
 		if (Level.IsEnoughOfCof ("1", "story")) 
 		{
 			GameObject messageTitlePanel = WindowMgr.GetInstance ().openWindow ("Canvas-AdvUI/MainGame", "MessageTitle");
-			if (Manager.LanguageManager.languageKind == 0) 
+			if (Manager.LanguageManager.languageKind == Manager.LanguageManager.Language.ChineseT) 
 			{
 				messageTitlePanel.GetComponent<MessageTitle> ().Init ("確定要重新開始章節？", ResetChapterContent);
 			} 
-			else if (Manager.LanguageManager.languageKind == 1) 
+			else if (Manager.LanguageManager.languageKind == Manager.LanguageManager.Language.ChineseS) 
 			{
 				messageTitlePanel.GetComponent<MessageTitle> ().Init ("确定要重新开始章节？", ResetChapterContent);
 			}
@@ -305,11 +305,11 @@ public class EndTitle : MonoBehaviour {
 			// Opens the dialog under "Canvas-AdvUI", while the other two confirmations use
 			// "Canvas-AdvUI/MainGame".
 			GameObject messageTitlePanel = WindowMgr.GetInstance ().openWindow ("Canvas-AdvUI", "MessageTitle");
-			if (Manager.LanguageManager.languageKind == 0) 
+			if (Manager.LanguageManager.languageKind == Manager.LanguageManager.Language.ChineseT) 
 			{
 				messageTitlePanel.GetComponent<MessageTitle> ().Init ("確定要重新開始故事？", ResetStoryContent);
 			} 
-			else if (Manager.LanguageManager.languageKind == 1) 
+			else if (Manager.LanguageManager.languageKind == Manager.LanguageManager.Language.ChineseS) 
 			{
 				messageTitlePanel.GetComponent<MessageTitle> ().Init ("确定要重新开始故事？", ResetStoryContent);
 			}
