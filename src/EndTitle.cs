@@ -28,7 +28,7 @@ public class EndTitle : MonoBehaviour {
 	private UnityEngine.UI.Text totalChapter;
 	[SerializeField]
 	private UnityEngine.UI.Text nextChapterCost;
-	Dictionary<string,object> temp = new Dictionary<string, object>();
+	Dictionary<string,object> eventParams = new Dictionary<string, object>();
 	private GameObject root;
 	private GameObject first;
 	private GameObject Manageres;
@@ -51,12 +51,12 @@ public class EndTitle : MonoBehaviour {
 
 	void OnEnable()
 	{
-		// Fills temp once per component lifetime, so re-enabling the panel keeps the first chapter
+		// Fills eventParams once per component lifetime, so re-enabling the panel keeps the first chapter
 		// id read from PlayerPrefs "id".
-		if (temp.Count == 0 && !temp.ContainsKey ("Chapter")) 
+		if (eventParams.Count == 0 && !eventParams.ContainsKey ("Chapter")) 
 		{
-			string number = PlayerPrefs.GetString ("id");
-			temp.Add ("Chapter", number);
+			string chapterId = PlayerPrefs.GetString ("id");
+			eventParams.Add ("Chapter", chapterId);
 		}
 
         storyname = ChapterEventNew.CurStoryName;
@@ -241,7 +241,7 @@ public class EndTitle : MonoBehaviour {
 			// The prefix ++ already stores Id + 1; the assignment writes the same value again.
 			LevelInfo.storyInfo [ChapterEventNew.CurStoryName].Id = ++LevelInfo.storyInfo [ChapterEventNew.CurStoryName].Id;
 			this.loadScreen.gameObject.SetActive (true);
-			TalkingDataGA.OnEvent (ChapterEventNew.CurStoryName + "-" + LevelInfo.storyInfo [ChapterEventNew.CurStoryName].Id, temp);
+			TalkingDataGA.OnEvent (ChapterEventNew.CurStoryName + "-" + LevelInfo.storyInfo [ChapterEventNew.CurStoryName].Id, eventParams);
 			Level.PostLevelInfo ("unlock", ChapterEventNew.CurStoryName, LevelInfo.storyInfo [ChapterEventNew.CurStoryName].Id);
 			StartCoroutine (loadScreen.LoadingSceneFromLocal (ChapterEventNew.CurStoryName));
 		}
