@@ -130,9 +130,9 @@ public class FreeCoffeeManager : MonoBehaviour {
     private void GenerateJson()
     {
         requestData = new JsonData();
-        requestData["uid"] = (JsonData)GameStartData.LoadJsonFromFile("IDInfo", "uid");
-        requestData["tok"] = (JsonData)GameStartData.LoadJsonFromFile("IDInfo", "tok");
-        requestData["ttp"] = (JsonData)GameStartData.LoadJsonFromFile("IDInfo", "ttp");
+        requestData["uid"] = GameStartData.LoadJsonFromFile("IDInfo", "uid");
+        requestData["tok"] = GameStartData.LoadJsonFromFile("IDInfo", "tok");
+        requestData["ttp"] = GameStartData.LoadJsonFromFile("IDInfo", "ttp");
         requestData["cmd"] = "attribute";
         requestData["_cmd"] = "update";
     }
@@ -255,12 +255,11 @@ public class FreeCoffeeManager : MonoBehaviour {
     private string TimeFormater(long leftTime)
     {
         // Hours are not wrapped at 24. Example: 7265 s gives 02:01:05.
-        int Theh = (int)(leftTime / 3600);
-        int Them = (int)(leftTime % 3600) / 60;
-        int Thes = (int)(leftTime % 3600) % 60;
+        int hours = (int)(leftTime / 3600);
+        int minutes = (int)(leftTime % 3600) / 60;
+        int seconds = (int)(leftTime % 3600) % 60;
 
-        string leftTimeStr = String.Format("{0:D2}:{1:D2}:{2:D2}", Theh, Them, Thes);
-        return leftTimeStr;
+        return String.Format("{0:D2}:{1:D2}:{2:D2}", hours, minutes, seconds);
 
     }
 
