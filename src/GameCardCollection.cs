@@ -153,9 +153,9 @@ public class GameCardCollection : MonoBehaviour
     /// </summary>
     private void ShareImg()
     {
-        AndroidJavaClass StrictModeClass = new AndroidJavaClass("android.os.StrictMode");
+        AndroidJavaClass strictModeClass = new AndroidJavaClass("android.os.StrictMode");
         AndroidJavaObject builder = new AndroidJavaObject("android.os.StrictMode$VmPolicy$Builder");
-        StrictModeClass.CallStatic("setVmPolicy", builder.Call<AndroidJavaObject>("build"));
+        strictModeClass.CallStatic("setVmPolicy", builder.Call<AndroidJavaObject>("build"));
 
         //分享图片
         AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
@@ -171,12 +171,12 @@ public class GameCardCollection : MonoBehaviour
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), "www.storypublisher.example");
         intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
 
-        AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
         // The chooser lets the user pick the target app; its title is the same text as EXTRA_TEXT.
-        AndroidJavaObject intentObject2 = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, "www.storypublisher.example");
-        currentActivity.Call("startActivity", intentObject2);
+        AndroidJavaObject chooserIntent = intentClass.CallStatic<AndroidJavaObject>("createChooser", intentObject, "www.storypublisher.example");
+        currentActivity.Call("startActivity", chooserIntent);
     }
 
     #region 展示卡牌
@@ -190,8 +190,7 @@ public class GameCardCollection : MonoBehaviour
         _command = command;//保存引用
         command.IsWait = true;
         // Arg3 holds the card id; it falls back to " " when absent.
-        var e = command.ParseCellOptional<string>(Utage.AdvColumnName.Arg3, " ");
-        this.collectionCardId = e;
+        this.collectionCardId = command.ParseCellOptional<string>(Utage.AdvColumnName.Arg3, " ");
         // Outside the prelude, the unlock list is fetched once per story and then cached in
         // LocalCardManager.
         if (!ChapterEventNew.isPrelude)
