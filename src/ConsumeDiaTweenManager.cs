@@ -19,10 +19,10 @@ public class ConsumeDiaTweenManager : MonoBehaviour
     Image icon;
 
     float offsetY;
-    float Y;
-    float Y1;
+    float showMoveY;
+    float hideMoveY;
 
-    private GameObject MainGame;
+    private GameObject mainGame;
 
     private void OnEnable()
     {
@@ -32,7 +32,7 @@ public class ConsumeDiaTweenManager : MonoBehaviour
     public void ShowDiaNum(string Num, int targetType, string DiaType = null)
     {
           
-        MainGame = GameObject.Find("MainGame");
+        mainGame = GameObject.Find("MainGame");
             
         // Only a null type gives "-" and only "add" gives "+"; any other string leaves the
         // previous text in place.
@@ -71,7 +71,7 @@ public class ConsumeDiaTweenManager : MonoBehaviour
         consumeDiaPanel.DOFade(1, 0.4f);
         // The rise is relative to the current local position, so OnDisable must reset Y before the
         // next showing.
-        transform.DOLocalMoveY(transform.localPosition.y + Y, 0.4f);
+        transform.DOLocalMoveY(transform.localPosition.y + showMoveY, 0.4f);
         StartCoroutine(Delay(2, consumeDiaPanel));
     }
 
@@ -81,11 +81,11 @@ public class ConsumeDiaTweenManager : MonoBehaviour
         
         yield return new WaitForSeconds(delayTime);
         consumeDiaPanel.DOFade(0, 0.4f);
-        transform.DOLocalMoveY(transform.localPosition.y + Y1, 0.4f);
+        transform.DOLocalMoveY(transform.localPosition.y + hideMoveY, 0.4f);
 
         // Without a MainGame object the panel stays active and the menu lock is never released
         // here.
-        if (MainGame != null)
+        if (mainGame != null)
         {
             StartCoroutine(CancleObj());
         }
@@ -115,15 +115,15 @@ public class ConsumeDiaTweenManager : MonoBehaviour
 
         if (offsetY >= 1)
         {
-            Y = offsetY * 57f;
-            Y1 = offsetY * 22f;
+            showMoveY = offsetY * 57f;
+            hideMoveY = offsetY * 22f;
         }
         else
         {
             // At or above the reference height the panel rises; below it the offsets flip sign and
             // it moves down.
-            Y = -offsetY * 57f;
-            Y1 = -offsetY * 22f;
+            showMoveY = -offsetY * 57f;
+            hideMoveY = -offsetY * 22f;
         }
     }
 }
