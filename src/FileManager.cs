@@ -11,26 +11,26 @@ public class FileManager
     }
 
     /// <summary>
-    /// Only the first line is parsed as the version; an empty file throws on context[0] and
+    /// Only the first line is parsed as the version; an empty file throws on lines[0] and
     /// non-numeric text throws in int.Parse.
     /// </summary>
     public static int ReadSqliteVersion(string filePath) {
-        List<string> context = new List<string>();
+        List<string> lines = new List<string>();
         StreamReader sr = File.OpenText(filePath);
         string line = string.Empty;
         while ((line = sr.ReadLine()) != null) {
-            context.Add(line);
+            lines.Add(line);
         }
         sr.Close();
         sr.Dispose();
-        return int.Parse(context[0]);
+        return int.Parse(lines[0]);
     }
 
 
     /// <summary>
     /// Any existing file is deleted first, so the new data fully replaces the old contents.
     /// </summary>
-    public static void WriteSqliteVersion(string filePath, string _data) {
+    public static void WriteSqliteVersion(string filePath, string data) {
         StreamWriter sw;
         FileInfo info = new FileInfo(filePath);
 
@@ -43,7 +43,7 @@ public class FileManager
             File.Delete(filePath);
             sw = info.CreateText();
         }
-        sw.Write(_data);
+        sw.Write(data);
         sw.Close();
         sw.Dispose();
     }
