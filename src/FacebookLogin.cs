@@ -110,8 +110,7 @@ public class FacebookLogin
             return;
         }
         PlayerInfoManager.PlayerImage = result.Texture;
-        Texture2D temp = result.Texture;
-        byte[] bytes = temp.EncodeToPNG();
+        byte[] bytes = result.Texture.EncodeToPNG();
         File.WriteAllBytes(FaceBookCachePath + headUrl.GetHashCode(), bytes);
         RefreshPlayerInfo.RefreshPlayerImage();
         RefreshPlayerInfo.RefeshPlayerInfoType();
