@@ -14,16 +14,16 @@ public class LevelData  {
 
         json.Clear();
 
-        json["ttp"] = (JsonData)GameStartData.LoadJsonFromFile("IDInfo", "ttp");
-        json["tok"] = (JsonData)GameStartData.LoadJsonFromFile("IDInfo", "tok");
-        json["cmd"] = (JsonData)GameStartData.LoadJsonFromFile("IDInfo", "cmd");
-        json["uid"] = (JsonData)GameStartData.LoadJsonFromFile("IDInfo", "uid");
+        json["ttp"] = GameStartData.LoadJsonFromFile("IDInfo", "ttp");
+        json["tok"] = GameStartData.LoadJsonFromFile("IDInfo", "tok");
+        json["cmd"] = GameStartData.LoadJsonFromFile("IDInfo", "cmd");
+        json["uid"] = GameStartData.LoadJsonFromFile("IDInfo", "uid");
 
-        json["cmd"] = (JsonData)"game";
-        json["_cmd"] = (JsonData)_cmd;
+        json["cmd"] = "game";
+        json["_cmd"] = _cmd;
 
-        json["story"] = (JsonData)storyCom;
-        json["chapter"] = (JsonData)chapterCom;
+        json["story"] = storyCom;
+        json["chapter"] = chapterCom;
 
         return json;
 
@@ -78,13 +78,13 @@ public class LevelData  {
         LoadWaitingPanel.HideLoadWaitingPanel("LoadWaitPanelParent");
 
         JsonData resultJD = JsonMapper.ToObject(resultContent);
-        int num = int.Parse(resultJD["attr"]["energy"].ToString());
-        if (num <3)
+        int energy = int.Parse(resultJD["attr"]["energy"].ToString());
+        if (energy <3)
         {
             FreeCoffeeManager.Instance.StartDefaultCircle();
         }
         
-        GetProperty.instatce.coffeNum = num.ToString();
+        GetProperty.instatce.coffeNum = energy.ToString();
         RefreshCostUI.refreshAllCostUI();
         
     }
