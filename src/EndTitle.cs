@@ -70,7 +70,7 @@ public class EndTitle : MonoBehaviour {
             storyTitle.text = Manager.LanguageManager.Instance.localLanguageDict[storyTitleUT.key][Manager.LanguageManager.languageKind];
         }
 
-		JsonData jsonData = LevelData.ReauestData ("completion", ChapterEventNew.CurStoryName,LevelInfo.storyInfo[ChapterEventNew.CurStoryName].Id.ToString ());
+		JsonData jsonData = LevelData.RequestData ("completion", ChapterEventNew.CurStoryName,LevelInfo.storyInfo[ChapterEventNew.CurStoryName].Id.ToString ());
 		string data = jsonData.ToJson ().ToString ();
 		StartCoroutine (WWWEX.WaitForResponse (WWWEX.URL, data, LevelData.GetsData));
 

@@ -6,7 +6,7 @@ public class LevelData  {
 
 
 
-    public static JsonData ReauestData(string _cmd, string storyCom = null, string chapterCom = null)
+    public static JsonData RequestData(string _cmd, string storyCom = null, string chapterCom = null)
     {
         LoadWaitingPanel.ShowLoadWaitingPanel("LoadWaitPanelParent");
 

@@ -15,12 +15,12 @@ public class LevelManager : MonoBehaviour
         JsonData dataJson = new JsonData();
         if (curChapterNum == 0)
         {
-            dataJson = LevelData.ReauestData(type, storyName);
+            dataJson = LevelData.RequestData(type, storyName);
         }
         else
         {
             string _curChapterNum = curChapterNum.ToString();
-            dataJson = LevelData.ReauestData(type, storyName, _curChapterNum);
+            dataJson = LevelData.RequestData(type, storyName, _curChapterNum);
 
         }
         string jsonString = dataJson.ToJson().ToString();
