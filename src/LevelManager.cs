@@ -19,32 +19,31 @@ public class LevelManager : MonoBehaviour
         }
         else
         {
-            string _curChapterNum = curChapterNum.ToString();
-            dataJson = LevelData.RequestData(type, storyName, _curChapterNum);
+            dataJson = LevelData.RequestData(type, storyName, curChapterNum.ToString());
 
         }
-        string jsonString = dataJson.ToJson().ToString();
-            StartCoroutine(WWWEX.WaitForResponse(WWWEX.URL, jsonString, LevelData.GetsData));
+        string jsonString = dataJson.ToJson();
+        StartCoroutine(WWWEX.WaitForResponse(WWWEX.URL, jsonString, LevelData.GetsData));
     }
 
     public bool IsEnoughOfCof(string _coffCost,string show)
     {
 
-        int temp = int.Parse(GetProperty.instatce.coffeNum);
+        int coffeeNum = int.Parse(GetProperty.instatce.coffeNum);
         int coffCost = int.Parse(_coffCost);
-        if (coffCost <= temp)
+        if (coffCost <= coffeeNum)
         {
             return true;
         }
-        string thistext = LanguageManager.Instance.localLanguageDict["LC_UI_LessCoffee"][LanguageManager.languageKind];
+        string message = LanguageManager.Instance.localLanguageDict["LC_UI_LessCoffee"][LanguageManager.languageKind];
         if (show == "home")
         {
-            InfoPanel.ShowPanel(thistext, 2, "充值", ChargeHome, null, null);
+            InfoPanel.ShowPanel(message, 2, "充值", ChargeHome, null, null);
         }
         if (show == "story")
         {
 
-            InfoPanel.ShowPanel(thistext, 2, "充值", ChargeStory, "InfoContainer", null);
+            InfoPanel.ShowPanel(message, 2, "充值", ChargeStory, "InfoContainer", null);
         }
 
         return false;
