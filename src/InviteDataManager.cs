@@ -42,7 +42,7 @@ public class InviteDataManager : MonoBehaviour {
 	{
         if (_inviteDataList == null)
         {
-            Debug.LogError("_inviteDataList is null"); ;
+            Debug.LogError("_inviteDataList is null");
             return -1;
         }
 		return _inviteDataList[index].RewardNum;
