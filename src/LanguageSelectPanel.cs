@@ -57,8 +57,8 @@ public class LanguageSelectPanel : MonoBehaviour
 	public void Tutorial()
 	{
 		loadScreen.gameObject.SetActive(true);
-		int @int = PlayerPrefs.GetInt("Tutorials");
-		if (@int == 1)
+		int tutorials = PlayerPrefs.GetInt("Tutorials");
+		if (tutorials == 1)
 		{
 			Debug.LogError(ChapterLoad.instance.gameObject.name);
 			MBg.SetActive(false);
