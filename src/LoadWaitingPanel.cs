@@ -32,37 +32,37 @@ public class LoadWaitingPanel : MonoBehaviour
 
 	public static void ShowLoadWaitingPanel(string parent)
 	{
-		GameObject gameObject = GameObject.Find(parent);
-		if (gameObject == null)
+		GameObject parentObject = GameObject.Find(parent);
+		if (parentObject == null)
 		{
 			Debug.LogError("Parent is null");
 			return;
 		}
 		// Reactivate the existing child instead of adding a second panel.
-		if (gameObject.transform.childCount > 0)
+		if (parentObject.transform.childCount > 0)
 		{
-			gameObject.transform.GetChild(0).gameObject.SetActive(true);
+			parentObject.transform.GetChild(0).gameObject.SetActive(true);
 			return;
 		}
 		GameObject original = Resources.Load("LoadWaitingPanel") as GameObject;
-		GameObject gameObject2 = Object.Instantiate(original);
-		gameObject2.transform.SetParent(gameObject.transform);
-		gameObject2.transform.localScale = Vector3.one;
-		gameObject2.transform.localPosition = Vector3.zero;
+		GameObject panel = Object.Instantiate(original);
+		panel.transform.SetParent(parentObject.transform);
+		panel.transform.localScale = Vector3.one;
+		panel.transform.localPosition = Vector3.zero;
 	}
 
 	public static void HideLoadWaitingPanel(string parent)
 	{
-		GameObject gameObject = GameObject.Find(parent);
-		if (gameObject == null)
+		GameObject parentObject = GameObject.Find(parent);
+		if (parentObject == null)
 		{
 			Debug.LogError("Parent is null");
 			return;
 		}
 		// Only deactivated, so the next Show reuses it.
-		if (gameObject.transform.childCount > 0)
+		if (parentObject.transform.childCount > 0)
 		{
-			gameObject.transform.GetChild(0).gameObject.SetActive(false);
+			parentObject.transform.GetChild(0).gameObject.SetActive(false);
 		}
 	}
 }
