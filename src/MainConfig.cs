@@ -215,7 +215,7 @@ public class MainConfig : MonoBehaviour
     {
         if (value)
         {
-            LanguageManager.Instance.ChangeLanguage(1);
+            LanguageManager.Instance.ChangeLanguage(LanguageManager.Language.ChineseS);
             PlayerPrefs.SetInt("LanguageKind", 1);
         }
     }
@@ -223,7 +223,7 @@ public class MainConfig : MonoBehaviour
     {
         if (value)
         {
-            LanguageManager.Instance.ChangeLanguage(0);
+            LanguageManager.Instance.ChangeLanguage(LanguageManager.Language.ChineseT);
             PlayerPrefs.SetInt("LanguageKind", 0);
         }
     }
