@@ -123,7 +123,7 @@ public sealed class LANRENO : MonoBehaviour {
 		// heartbeat plus the level durations. Time spent logged out is not counted.
 		if (SWAccessManager.Instance.isLogin()) {
 			LANRENOCore.heartbeatTimer += Time.deltaTime;
-			if (LANRENOCore.heartbeatTimer >= 120.0f) {
+			if (LANRENOCore.heartbeatTimer >= LANRENOCore.heartbeatInterval) {
 				LANRENOCore.heartbeatTimer = 0.0f;
 				SWRestApiHelper.Heartbeat();
 				LANRENOCore.LevelDurationsHeartbeat();
