@@ -50,29 +50,25 @@ public class InviteFriendPanel : MonoBehaviour
 	{
 		// Every request carries the stored uid, ttp and tok, with cmd "expand" and the real action
 		// in _cmd.
-		string data = GameStartData.LoadJsonFromFile("IDInfo", "tok");
-		string data2 = GameStartData.LoadJsonFromFile("IDInfo", "ttp");
-		string data3 = GameStartData.LoadJsonFromFile("IDInfo", "uid");
+		string token = GameStartData.LoadJsonFromFile("IDInfo", "tok");
+		string ttp = GameStartData.LoadJsonFromFile("IDInfo", "ttp");
+		string uid = GameStartData.LoadJsonFromFile("IDInfo", "uid");
 		JsonData jsonData = new JsonData();
-		jsonData["uid"] = data3;
-		jsonData["ttp"] = data2;
-		jsonData["tok"] = data;
+		jsonData["uid"] = uid;
+		jsonData["ttp"] = ttp;
+		jsonData["tok"] = token;
 		jsonData["cmd"] = "expand";
 		jsonData["_cmd"] = "invite_code";
-		MonoBehaviour monoBehaviour = this;
-		string url = WWWEX.URL;
-		string data4 = jsonData.ToJson();
-		Action<string> doneListener = ResponseInviteCode;
-		monoBehaviour.StartCoroutine(WWWEX.WaitForResponse(url, data4, doneListener));
+		StartCoroutine(WWWEX.WaitForResponse(WWWEX.URL, jsonData.ToJson(), ResponseInviteCode));
 	}
 
 	private void ResponseInviteCode(string text)
 	{
 		Debug.LogError("====ResponseInviteCode: " + text);
 		JsonData jsonData = JsonMapper.ToObject(text);
-		string text2 = jsonData["code"].ToString();
+		string code = jsonData["code"].ToString();
 		// A response "code" of 1 means success. int.Parse throws if the field is not numeric.
-		if (int.Parse(text2) == 1)
+		if (int.Parse(code) == 1)
 		{
 			InviteCodeDataManager.InviteCode = jsonData["invite_code"].ToString();
 			inviteCode.text = InviteCodeDataManager.InviteCode;
@@ -361,29 +357,25 @@ public class InviteFriendPanel : MonoBehaviour
 
 	private void CheckInviteCode()
 	{
-		string data = GameStartData.LoadJsonFromFile("IDInfo", "tok");
-		string data2 = GameStartData.LoadJsonFromFile("IDInfo", "ttp");
-		string data3 = GameStartData.LoadJsonFromFile("IDInfo", "uid");
+		string token = GameStartData.LoadJsonFromFile("IDInfo", "tok");
+		string ttp = GameStartData.LoadJsonFromFile("IDInfo", "ttp");
+		string uid = GameStartData.LoadJsonFromFile("IDInfo", "uid");
 		JsonData jsonData = new JsonData();
-		jsonData["uid"] = data3;
-		jsonData["ttp"] = data2;
-		jsonData["tok"] = data;
+		jsonData["uid"] = uid;
+		jsonData["ttp"] = ttp;
+		jsonData["tok"] = token;
 		jsonData["cmd"] = "expand";
 		jsonData["_cmd"] = "to_be_invit_to";
 		jsonData["code"] = inputCode.text;
-		MonoBehaviour monoBehaviour = this;
-		string url = WWWEX.URL;
-		string data4 = jsonData.ToJson();
-		Action<string> doneListener = CheckResult;
-		monoBehaviour.StartCoroutine(WWWEX.WaitForResponse(url, data4, doneListener));
+		StartCoroutine(WWWEX.WaitForResponse(WWWEX.URL, jsonData.ToJson(), CheckResult));
 	}
 
 	private void CheckResult(string text)
 	{
 		Debug.LogError("====CheckResult: " + text);
 		JsonData jsonData = JsonMapper.ToObject(text);
-		string text2 = jsonData["code"].ToString();
-		if (int.Parse(text2) == 1)
+		string code = jsonData["code"].ToString();
+		if (int.Parse(code) == 1)
 		{
 			SetInfoTextAndShow(LanguageManager.Instance.localLanguageDict["LC_INVITE_Success"][LanguageManager.languageKind]);
 			// Take the new energy and cash from the server reply so the main UI refresh below

@@ -1,4 +1,3 @@
-using System;
 using LitJson;
 using Manager;
 using UnityEngine;
@@ -54,30 +53,26 @@ public class InviteProgressItem : MonoBehaviour
 
 	private void GetDiamond(int level)
 	{
-		string data = GameStartData.LoadJsonFromFile("IDInfo", "tok");
-		string data2 = GameStartData.LoadJsonFromFile("IDInfo", "ttp");
-		string data3 = GameStartData.LoadJsonFromFile("IDInfo", "uid");
+		string token = GameStartData.LoadJsonFromFile("IDInfo", "tok");
+		string ttp = GameStartData.LoadJsonFromFile("IDInfo", "ttp");
+		string uid = GameStartData.LoadJsonFromFile("IDInfo", "uid");
 		JsonData jsonData = new JsonData();
-		jsonData["uid"] = data3;
-		jsonData["ttp"] = data2;
-		jsonData["tok"] = data;
+		jsonData["uid"] = uid;
+		jsonData["ttp"] = ttp;
+		jsonData["tok"] = token;
 		jsonData["cmd"] = "expand";
 		jsonData["_cmd"] = "invite_reward";
 		// The tier's InviteNum is sent as "step" to name which reward is claimed.
 		jsonData["step"] = level.ToString();
-		MonoBehaviour monoBehaviour = this;
-		string url = WWWEX.URL;
-		string data4 = jsonData.ToJson();
-		Action<string> doneListener = CheckResult;
-		monoBehaviour.StartCoroutine(WWWEX.WaitForResponse(url, data4, doneListener));
+		StartCoroutine(WWWEX.WaitForResponse(WWWEX.URL, jsonData.ToJson(), CheckResult));
 	}
 
 	private void CheckResult(string text)
 	{
 		Debug.LogError("====GetDiamondResult: " + text);
 		JsonData jsonData = JsonMapper.ToObject(text);
-		string text2 = jsonData["code"].ToString();
-		if (int.Parse(text2) == 1)
+		string code = jsonData["code"].ToString();
+		if (int.Parse(code) == 1)
 		{
 			// Clear the tier's new-reward flag and mark it claimed, then refresh the main-screen
 			// badge found by its scene path.
