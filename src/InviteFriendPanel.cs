@@ -83,23 +83,23 @@ public class InviteFriendPanel : MonoBehaviour
 
 	public static void ShowInviteFriend()
 	{
-		GameObject gameObject = GameObject.Find("InviteFriendPanelParent");
-		if (gameObject != null)
+		GameObject parentObject = GameObject.Find("InviteFriendPanelParent");
+		if (parentObject != null)
 		{
 			// The parent holds at most one panel, so reuse it rather than instantiate a second
 			// one.
-			if (gameObject.transform.childCount != 0)
+			if (parentObject.transform.childCount != 0)
 			{
-				gameObject.transform.GetChild(0).GetComponent<PopWindowAnimator>().ShowWithoutCreate();
-				gameObject.transform.GetChild(0).GetComponent<InviteFriendPanel>().InitInvitePanel();
+				parentObject.transform.GetChild(0).GetComponent<PopWindowAnimator>().ShowWithoutCreate();
+				parentObject.transform.GetChild(0).GetComponent<InviteFriendPanel>().InitInvitePanel();
 				return;
 			}
 			GameObject original = Resources.Load("InviteFriendPanel") as GameObject;
-			GameObject gameObject2 = UnityEngine.Object.Instantiate(original);
-			gameObject2.transform.SetParent(gameObject.transform);
-			gameObject2.transform.localScale = Vector3.one;
-			gameObject2.transform.localPosition = Vector3.zero;
-			gameObject2.GetComponent<InviteFriendPanel>().InitInvitePanel();
+			GameObject panel = UnityEngine.Object.Instantiate(original);
+			panel.transform.SetParent(parentObject.transform);
+			panel.transform.localScale = Vector3.one;
+			panel.transform.localPosition = Vector3.zero;
+			panel.GetComponent<InviteFriendPanel>().InitInvitePanel();
 		}
 		else
 		{
@@ -255,9 +255,9 @@ public class InviteFriendPanel : MonoBehaviour
 		// earlier file.
 		savePath = Application.persistentDataPath + "/" + cardName + ".jpg";
 		FileStream fileStream = new FileStream(savePath, FileMode.Create, FileAccess.Write);
-		byte[] array = newTexture.EncodeToJPG();
+		byte[] jpgBytes = newTexture.EncodeToJPG();
 		UnityEngine.Object.Destroy(newTexture);
-		fileStream.Write(array, 0, array.Length);
+		fileStream.Write(jpgBytes, 0, jpgBytes.Length);
 		fileStream.Close();
 		fileStream.Dispose();
 		ShareInviteCode();
@@ -265,43 +265,43 @@ public class InviteFriendPanel : MonoBehaviour
 
 	private void ShareInviteCode()
 	{
-		using (AndroidJavaClass androidJavaClass = new AndroidJavaClass("android.os.StrictMode"))
+		using (AndroidJavaClass strictMode = new AndroidJavaClass("android.os.StrictMode"))
 		{
-			using (AndroidJavaObject androidJavaObject = new AndroidJavaObject("android.os.StrictMode$VmPolicy$Builder"))
+			using (AndroidJavaObject vmPolicyBuilder = new AndroidJavaObject("android.os.StrictMode$VmPolicy$Builder"))
 			{
-				androidJavaClass.CallStatic("setVmPolicy", androidJavaObject.Call<AndroidJavaObject>("build"));
+				strictMode.CallStatic("setVmPolicy", vmPolicyBuilder.Call<AndroidJavaObject>("build"));
 			}
 		}
-		using (AndroidJavaClass androidJavaClass2 = new AndroidJavaClass("android.content.Intent"))
+		using (AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent"))
 		{
-			using (AndroidJavaObject androidJavaObject2 = new AndroidJavaObject("android.content.Intent"))
+			using (AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent"))
 			{
-				androidJavaObject2.Call<AndroidJavaObject>("setType", "text/plain");
-				androidJavaObject2.Call<AndroidJavaObject>("putExtra", androidJavaClass2.GetStatic<string>("EXTRA_SUBJECT"), "分享");
-				androidJavaObject2.Call<AndroidJavaObject>("putExtra", androidJavaClass2.GetStatic<string>("EXTRA_TITLE"), "Title");
-				androidJavaObject2.Call<AndroidJavaObject>("putExtra", androidJavaClass2.GetStatic<string>("EXTRA_TEXT"), inviteCode.text);
-				androidJavaObject2.Call<AndroidJavaObject>("setFlags", androidJavaClass2.GetStatic<int>("FLAG_ACTIVITY_NEW_TASK"));
-				AndroidJavaClass androidJavaClass3 = new AndroidJavaClass("android.net.Uri");
-				AndroidJavaObject androidJavaObject3 = new AndroidJavaObject("java.io.File", new object[1]
+				intent.Call<AndroidJavaObject>("setType", "text/plain");
+				intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"), "分享");
+				intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TITLE"), "Title");
+				intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), inviteCode.text);
+				intent.Call<AndroidJavaObject>("setFlags", intentClass.GetStatic<int>("FLAG_ACTIVITY_NEW_TASK"));
+				AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
+				AndroidJavaObject file = new AndroidJavaObject("java.io.File", new object[1]
 				{
 					savePath
 				});
-				AndroidJavaObject value = androidJavaClass3.CallStatic<AndroidJavaObject>("fromFile", new object[1]
+				AndroidJavaObject uri = uriClass.CallStatic<AndroidJavaObject>("fromFile", new object[1]
 				{
-					androidJavaObject3
+					file
 				});
-				androidJavaObject2.Call<AndroidJavaObject>("putExtra", androidJavaClass2.GetStatic<string>("EXTRA_STREAM"), value);
+				intent.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uri);
 				// This second setType replaces "text/plain", so the chooser offers image targets.
-				androidJavaObject2.Call<AndroidJavaObject>("setType", "image/jpeg");
-				using (AndroidJavaClass androidJavaClass4 = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+				intent.Call<AndroidJavaObject>("setType", "image/jpeg");
+				using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 				{
-					AndroidJavaObject androidJavaObject4 = androidJavaClass4.GetStatic<AndroidJavaObject>("currentActivity");
-					AndroidJavaObject value2 = androidJavaClass2.CallStatic<AndroidJavaObject>("createChooser", new object[2]
+					AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+					AndroidJavaObject chooser = intentClass.CallStatic<AndroidJavaObject>("createChooser", new object[2]
 					{
-						androidJavaObject2,
+						intent,
 						"请选择"
 					});
-					androidJavaObject4.Call("startActivity", value2);
+					currentActivity.Call("startActivity", chooser);
 				}
 			}
 		}
@@ -337,21 +337,21 @@ public class InviteFriendPanel : MonoBehaviour
 
 	private void CopyInviteCode()
 	{
-		AndroidJavaObject androidJavaObject = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
-		AndroidJavaClass androidJavaClass = new AndroidJavaClass("android.content.ClipboardManager");
-		AndroidJavaObject androidJavaObject2 = new AndroidJavaClass("android.content.ClipboardManager");
-		AndroidJavaClass androidJavaClass2 = new AndroidJavaClass("android.os.Looper");
-		AndroidJavaClass androidJavaClass3 = new AndroidJavaClass("android.content.ClipData");
+		AndroidJavaObject currentActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaClass clipboardManagerClass = new AndroidJavaClass("android.content.ClipboardManager");
+		AndroidJavaObject clipboard = new AndroidJavaClass("android.content.ClipboardManager");
+		AndroidJavaClass looper = new AndroidJavaClass("android.os.Looper");
+		AndroidJavaClass clipData = new AndroidJavaClass("android.content.ClipData");
 		// The clipboard service needs a Looper on the calling thread. Prepare one only when
 		// missing, because preparing twice throws.
-		if (androidJavaClass2.CallStatic<AndroidJavaObject>("myLooper") == null)
+		if (looper.CallStatic<AndroidJavaObject>("myLooper") == null)
 		{
-			androidJavaClass2.CallStatic<AndroidJavaObject>("prepare");
+			looper.CallStatic<AndroidJavaObject>("prepare");
 		}
-		androidJavaObject2 = androidJavaObject.Call<AndroidJavaObject>("getSystemService", "clipboard");
+		clipboard = currentActivity.Call<AndroidJavaObject>("getSystemService", "clipboard");
 		// The copied text is the localized label followed by the code, not the bare code.
-		AndroidJavaObject value = androidJavaClass3.CallStatic<AndroidJavaObject>("newPlainText", "data", LanguageManager.Instance.localLanguageDict["LC_INVITE_Code"][LanguageManager.languageKind] + InviteCodeDataManager.InviteCode);
-		androidJavaObject2.Call("setPrimaryClip", value);
+		AndroidJavaObject clip = clipData.CallStatic<AndroidJavaObject>("newPlainText", "data", LanguageManager.Instance.localLanguageDict["LC_INVITE_Code"][LanguageManager.languageKind] + InviteCodeDataManager.InviteCode);
+		clipboard.Call("setPrimaryClip", clip);
 		SetInfoTextAndShow(LanguageManager.Instance.localLanguageDict["LC_INVITE_Copy_success"][LanguageManager.languageKind]);
 	}
 
