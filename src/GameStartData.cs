@@ -132,8 +132,6 @@ public class GameStartData : MonoBehaviour {
     }
 	public void LoginGame(){
 		LoadWaitingPanel.ShowLoadWaitingPanel ("LoadWaitPanelParent");
-		string filePath = Application.persistentDataPath + "/IDInfo";
-
         PlayerPrefs.SetInt("IsFirstLoad", 1);
         PlayerPrefs.SetInt("IsShowId",1);
 
@@ -206,21 +204,21 @@ public class GameStartData : MonoBehaviour {
         RemoteSend = GameObject.Find("LoadAsset").GetComponent<RemoteNotification>();
         Dictionary<string, string> infoDic = new Dictionary<string, string>();
         string token=LoadJsonFromFile("IDInfo","tok");
-        string token2=LoadJsonFromFile("IDInfo","ttp");
+        string ttp=LoadJsonFromFile("IDInfo","ttp");
         string uid=LoadJsonFromFile("IDInfo","uid");
 		infoDic.Add ("tok", token);
-		infoDic.Add ("ttp", token2);
+		infoDic.Add ("ttp", ttp);
 		infoDic.Add ("os", "windows");	
 		infoDic.Add ("uid", uid);
 		infoDic.Add ("cmd", "getInfos");
 		infoDic.Add ("client_ver", "1.0.0");
 		StartCoroutine (WWWEX.WaitForResponse (WWWEX.URL, infoDic, ResponsePlayerInfo));
         Debug.LogError("Send2");
-        RemoteSend.NotificationInfo(token, token2, uid);
+        RemoteSend.NotificationInfo(token, ttp, uid);
     }  
 
 	void ResponsePlayerInfo(string text){
-        PaserLVJson(text);
+        ParseLVJson(text);
 		HideLogin ();
 	}
 		
@@ -232,11 +230,11 @@ public class GameStartData : MonoBehaviour {
             File.Delete(file);
         }
 
-        FileInfo t = new FileInfo(file);
-        StreamWriter sr = t.CreateText();
-		sr.WriteLine(saveContent);
-		sr.Close();//关闭
-		sr.Dispose();//释放
+        FileInfo fileInfo = new FileInfo(file);
+        StreamWriter writer = fileInfo.CreateText();
+		writer.WriteLine(saveContent);
+		writer.Close();//关闭
+		writer.Dispose();//释放
 	}
 
 	public static string LoadJsonFromFile(string filename,string key)
@@ -261,7 +259,7 @@ public class GameStartData : MonoBehaviour {
 		return null;
 	}
 
-    void PaserLVJson(string text)
+    void ParseLVJson(string text)
     {
         Debug.LogError("GameStartData: " + text);
 		int langKind=PlayerPrefs.GetInt("LanguageKind") ;
@@ -330,29 +328,27 @@ public class GameStartData : MonoBehaviour {
        
 
         //检测是否要显示有新领奖状态信息
-        GameObject her = GameObject.Find("MainCanvas/MainScreen/Mask/FunctionBtn/HasNewGetInfo");
-        if (her != null)
+        GameObject hasNewGetInfo = GameObject.Find("MainCanvas/MainScreen/Mask/FunctionBtn/HasNewGetInfo");
+        if (hasNewGetInfo != null)
         {
-            her.GetComponent<InviteInfoManager>().ShowInfoItem();
+            hasNewGetInfo.GetComponent<InviteInfoManager>().ShowInfoItem();
         }
         #endregion
 
-        Dictionary<string, LevelInfo> dic=new Dictionary<string, LevelInfo>();
-        dic=LevelInfo.storyInfo;
-        foreach (KeyValuePair<string,LevelInfo> key in dic)
+        foreach (KeyValuePair<string,LevelInfo> entry in LevelInfo.storyInfo)
         {
-            GameObject obj=GameObject.Find(key.Key);
+            GameObject obj=GameObject.Find(entry.Key);
             if (obj!=null)
             {
                 StoryItem st = obj.GetComponent<StoryItem>();
-                if (level.InitIcon(key.Value, key.Key))
+                if (level.InitIcon(entry.Value, entry.Key))
                 {
-                    PlayerPrefs.SetInt(key.Key + "OnReading", 0);
+                    PlayerPrefs.SetInt(entry.Key + "OnReading", 0);
                     st.SetState(true);
                 }
                 else
                 {
-                    PlayerPrefs.SetInt(key.Key + "OnReading", 1);
+                    PlayerPrefs.SetInt(entry.Key + "OnReading", 1);
                     st.SetState(false);
                 }
                 st.gameObject.GetComponent<NumberChanged>().SetCurNum();
@@ -448,13 +444,13 @@ public class GameStartData : MonoBehaviour {
 
 	public void CheckAccountBindFB(){
 		string token=LoadJsonFromFile("IDInfo","tok");
-		string token2=LoadJsonFromFile("IDInfo","ttp");
+		string ttp=LoadJsonFromFile("IDInfo","ttp");
 		string uid=LoadJsonFromFile("IDInfo","uid");
 		string fbPlayerID=PlayerPrefs.GetString("FacebookUserId");
 
 		JsonData jsonSend = new JsonData();
 		jsonSend ["uid"] = uid;
-		jsonSend ["ttp"] = token2;
+		jsonSend ["ttp"] = ttp;
 		jsonSend ["tok"] = token;
 		jsonSend ["cmd"] = "attribute";
 		jsonSend ["_cmd"] = "search";
@@ -466,9 +462,9 @@ public class GameStartData : MonoBehaviour {
 
 	public void CheckResult(string text){
 		Debug.LogError ("CheckResult: " + text);
-		JsonData jsonSend = JsonMapper.ToObject(text);
+		JsonData response = JsonMapper.ToObject(text);
 
-		string result = jsonSend ["bind_uid"].ToString ();
+		string result = response ["bind_uid"].ToString ();
 
 		if (result.Equals ("-1")) {
 			BindToFacebook ();
@@ -480,13 +476,13 @@ public class GameStartData : MonoBehaviour {
 
 	public void BindToFacebook(){
 		string token=LoadJsonFromFile("IDInfo","tok");
-		string token2=LoadJsonFromFile("IDInfo","ttp");
+		string ttp=LoadJsonFromFile("IDInfo","ttp");
 		string uid=LoadJsonFromFile("IDInfo","uid");
 		string fbPlayerID=PlayerPrefs.GetString("FacebookUserId");
 
 		JsonData jsonSend = new JsonData();
 		jsonSend ["uid"] = uid;
-		jsonSend ["ttp"] = token2;
+		jsonSend ["ttp"] = ttp;
 		jsonSend ["tok"] = token;
 		jsonSend ["cmd"] = "attribute";
 		jsonSend ["_cmd"] = "bind";
@@ -498,16 +494,16 @@ public class GameStartData : MonoBehaviour {
 
 	public void BindResult(string text){		
 		Debug.LogError ("BindResult: " + text);
-		JsonData jsonSend = JsonMapper.ToObject(text);
-		int result = int.Parse (jsonSend ["code"].ToString ());
+		JsonData response = JsonMapper.ToObject(text);
+		int result = int.Parse (response ["code"].ToString ());
 		if (result == 1) {
-			int coffee = int.Parse (jsonSend ["attr"] ["energy"].ToString ());
+			int coffee = int.Parse (response ["attr"] ["energy"].ToString ());
 			Debug.LogError ("coffee = " + coffee);
-			int dia = int.Parse (jsonSend ["attr"] ["cash"].ToString ());
+			int dia = int.Parse (response ["attr"] ["cash"].ToString ());
 			Debug.LogError ("diamonds = " + dia);
 
-			GetProperty.instatce.coffeNum =  jsonSend ["attr"] ["energy"].ToString ();
-			GetProperty.instatce.dianum=  jsonSend ["attr"] ["cash"].ToString ();
+			GetProperty.instatce.coffeNum =  response ["attr"] ["energy"].ToString ();
+			GetProperty.instatce.dianum=  response ["attr"] ["cash"].ToString ();
 
 			RefreshCostUI.RefreshMainUI ();
 			FacebookLogin.needToBind = false;
