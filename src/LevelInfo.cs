@@ -45,25 +45,25 @@ public class LevelInfo {
         GetKey(lvInfo);
         for (int i = 0; i < StoryContentManager.Instance.storyContentList.Count; i++)
         {
-            StoryContent tempStoryCt = StoryContentManager.Instance.storyContentList[i];
-            if (NameArray.Contains(tempStoryCt.StoryId))
+            StoryContent storyContent = StoryContentManager.Instance.storyContentList[i];
+            if (NameArray.Contains(storyContent.StoryId))
             {
-                JSONObject obj = new JSONObject(lvInfo["lv"][tempStoryCt.StoryId].ToJson(), -2, false, false);
+                JSONObject obj = new JSONObject(lvInfo["lv"][storyContent.StoryId].ToJson(), -2, false, false);
                 Dictionary<string, string> keyValue = obj.ToDictionary();
 
-                storyInfo.Add(tempStoryCt.StoryId, new LevelInfo(int.Parse(keyValue["id"]), System.Convert.ToBoolean(keyValue["unlock"]), System.Convert.ToBoolean(keyValue["com"])));
-                NextLevel(tempStoryCt.StoryId);
+                storyInfo.Add(storyContent.StoryId, new LevelInfo(int.Parse(keyValue["id"]), System.Convert.ToBoolean(keyValue["unlock"]), System.Convert.ToBoolean(keyValue["com"])));
+                NextLevel(storyContent.StoryId);
             }
             else
             {
 
               
-                storyInfo.Add(tempStoryCt.StoryId, new LevelInfo(1, false, false));
-                PlayerPrefs.SetInt(tempStoryCt.StoryId + "ShowTypeOne" , 1);
-                PlayerPrefs.SetInt(tempStoryCt.StoryId + "ShowEnd", 0);
+                storyInfo.Add(storyContent.StoryId, new LevelInfo(1, false, false));
+                PlayerPrefs.SetInt(storyContent.StoryId + "ShowTypeOne" , 1);
+                PlayerPrefs.SetInt(storyContent.StoryId + "ShowEnd", 0);
 
             }
-            CurrentStory = tempStoryCt.StoryId;
+            CurrentStory = storyContent.StoryId;
 
         }
     }
@@ -72,8 +72,8 @@ public class LevelInfo {
         JSONObject obj = new JSONObject(data["lv"].ToJson(), -2, false, false);
         for (int i = 0; i < obj.Count; i++)
         {
-            string tempP = obj.keys[i].ToString();
-            NameArray.Add(tempP);
+            string storyId = obj.keys[i].ToString();
+            NameArray.Add(storyId);
         }
     }
     void NextLevel(string levelId)
