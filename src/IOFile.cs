@@ -23,8 +23,8 @@ public class IOFile
     public static bool IsFileExists(string path)
     {
         // Reports files only; a directory at this path returns false.
-        FileInfo dir = new FileInfo(path);
-        return dir.Exists;
+        FileInfo fileInfo = new FileInfo(path);
+        return fileInfo.Exists;
     }
 
     // 删除文件
