@@ -13,9 +13,9 @@ public class InviteData
 	{
 		get { return rewardNum; }
 	}
-    public InviteData(int numOne,int numTwo)
+    public InviteData(int invites,int reward)
     {
-         inviteNum=numOne;
-        rewardNum=numTwo;
+        inviteNum=invites;
+        rewardNum=reward;
     }
 }
