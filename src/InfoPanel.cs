@@ -33,21 +33,21 @@ public class InfoPanel : MonoBehaviour
     /// </summary>
     public static void ShowPanel(string content, int btnType, string btnOneContent = null, UnityEngine.Events.UnityAction confirmResult = null, string containername = null, UnityEngine.Events.UnityAction cancelResult = null)
     {
-        GameObject MainUICanvasObj;
+        GameObject container;
         InfoPanel infoPanel = null;
 
         if (containername == null)
         {
-            MainUICanvasObj = GameObject.Find("InfoPanelParent");
-            infoPanel = MainUICanvasObj.GetComponentInChildren<InfoPanel>();
+            container = GameObject.Find("InfoPanelParent");
+            infoPanel = container.GetComponentInChildren<InfoPanel>();
         }
         else
         {
-            // A named container that is not found leaves MainUICanvasObj null, and the instantiate
+            // A named container that is not found leaves container null, and the instantiate
             // branch then has no parent to attach to.
-            MainUICanvasObj = GameObject.Find(containername);
-            if (MainUICanvasObj != null)
-                infoPanel = MainUICanvasObj.GetComponentInChildren<InfoPanel>();
+            container = GameObject.Find(containername);
+            if (container != null)
+                infoPanel = container.GetComponentInChildren<InfoPanel>();
 
         }
         if (infoPanel)
@@ -56,9 +56,9 @@ public class InfoPanel : MonoBehaviour
         }
         else
         {
-            GameObject go = Resources.Load("InfoPanel") as GameObject;
-            GameObject instance = Instantiate(go);
-            instance.transform.SetParent(MainUICanvasObj.transform);
+            GameObject prefab = Resources.Load("InfoPanel") as GameObject;
+            GameObject instance = Instantiate(prefab);
+            instance.transform.SetParent(container.transform);
             instance.transform.localScale = Vector3.one;
             instance.transform.localPosition = Vector3.zero;
             instance.GetComponent<InfoPanel>().InitPanel(content, btnType, btnOneContent, confirmResult, cancelResult);
@@ -69,19 +69,19 @@ public class InfoPanel : MonoBehaviour
     /// </summary>
     public static void ShowPanelSub(string content, int btnType, string btnOneContent = null, UnityEngine.Events.UnityAction confirmResult = null, string containername = null, UnityEngine.Events.UnityAction cancelResult = null)
     {
-        GameObject MainUICanvasObj;
+        GameObject container;
         InfoPanel infoPanel = null;
 
         if (containername == null)
         {
-            MainUICanvasObj = GameObject.Find("InfoPanelParent");
-            infoPanel = MainUICanvasObj.GetComponentInChildren<InfoPanel>();
+            container = GameObject.Find("InfoPanelParent");
+            infoPanel = container.GetComponentInChildren<InfoPanel>();
         }
         else
         {
-            MainUICanvasObj = GameObject.Find(containername);
-            if (MainUICanvasObj != null)
-                infoPanel = MainUICanvasObj.GetComponentInChildren<InfoPanel>();
+            container = GameObject.Find(containername);
+            if (container != null)
+                infoPanel = container.GetComponentInChildren<InfoPanel>();
 
         }
         if (infoPanel)
@@ -90,9 +90,9 @@ public class InfoPanel : MonoBehaviour
         }
         else
         {
-            GameObject go = Resources.Load("InfoPanelSub") as GameObject;
-            GameObject instance = Instantiate(go);
-            instance.transform.SetParent(MainUICanvasObj.transform);
+            GameObject prefab = Resources.Load("InfoPanelSub") as GameObject;
+            GameObject instance = Instantiate(prefab);
+            instance.transform.SetParent(container.transform);
             instance.transform.localScale = Vector3.one;
             instance.transform.localPosition = Vector3.zero;
             instance.GetComponent<InfoPanel>().InitPanel(content, btnType, btnOneContent, confirmResult, cancelResult);
