@@ -50,13 +50,9 @@ public class MainCanvasCtr : MonoBehaviour {
 
     void AddName()
     {
-        string one, two, three;
-        one = "最近玩过";
-        two = "最近更新";
-        three = "全部";
-        tempName.Add(one);
-        tempName.Add(two);
-        tempName.Add(three);
+        tempName.Add("最近玩过");
+        tempName.Add("最近更新");
+        tempName.Add("全部");
     }
 
     public static void CofAndDiaNum(CofAndDiaDelegate num)
