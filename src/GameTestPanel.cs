@@ -23,11 +23,11 @@ public class GameTestPanel : MonoBehaviour
     {
         if(ConfirmBtn)
         {
-            ConfirmBtn.onClick.AddListener(ConfimLoadScene);
+            ConfirmBtn.onClick.AddListener(ConfirmLoadScene);
         }
     }
 
-    private void ConfimLoadScene()
+    private void ConfirmLoadScene()
     {
         // Loads from the number typed in storyNum, passed as a scene name; chapterNum is only
         // exposed through ChapterNum.

@@ -41,11 +41,11 @@ public class LoadAsset : MonoBehaviour {
         abPath = Application.persistentDataPath + "/home/" + name + ".asset";
         if (!IsExistAB(name))
         {
-            StartCoroutine(loadBundle(rootPath,name,hash,OnSussess));
+            StartCoroutine(loadBundle(rootPath,name,hash,OnSuccess));
         }
         else
         {
-            StartCoroutine(loadBundleFromLocal(name,version,OnSussess));
+            StartCoroutine(loadBundleFromLocal(name,version,OnSuccess));
         }
     }
 
@@ -170,7 +170,7 @@ public class LoadAsset : MonoBehaviour {
         return true;
     }
 
-    void OnSussess(AssetBundle ab)
+    void OnSuccess(AssetBundle ab)
     {
         refreshLoad(ab);
     }
