@@ -29,9 +29,9 @@ public class LoadAssetScence : MonoBehaviour {
         if (www.error == null)
         {
             AssetBundle assetBundle = www.assetBundle;
-            AsyncOperation asy = SceneManager.LoadSceneAsync(assetname,LoadSceneMode.Additive);
-            yield return asy;
-            if (asy.isDone)
+            AsyncOperation loading = SceneManager.LoadSceneAsync(assetname,LoadSceneMode.Additive);
+            yield return loading;
+            if (loading.isDone)
             {
                 assetBundle.Unload(false);
             }
