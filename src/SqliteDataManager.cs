@@ -19,7 +19,7 @@ public class SqliteDataManager : MonoBehaviour{
     /**** public members ****/
     public SqliteHelper sh;
     public Text temp;
-    private int SeverGameVersion;
+    private int serverGameVersion;
     private Coroutine timeCounterRoutine;
     void Start(){   
         LoadAsset.instance.LoadGameVersion(GetGameVersion);
@@ -29,15 +29,15 @@ public class SqliteDataManager : MonoBehaviour{
     /// <summary>
     /// 判斷sqlite是否需要更新
     /// </summary>
-    private void VersioCom()
+    private void CompareSqliteVersion()
     {        
         string dirPath = Application.persistentDataPath;
         string localPath = FilePathUtil.Combine(dirPath, "Sqlite_Version.txt");
         string filePath=FilePathUtil.Combine(dirPath,"stories_sqlite.db");
         // int.Parse throws if the downloaded version text is empty or not a plain integer.
-        int num = int.Parse(LoadAsset.instance.ver);
+        int serverVersion = int.Parse(LoadAsset.instance.ver);
 
-        if (FileManager.ReadSqliteVersion(localPath) == num)
+        if (FileManager.ReadSqliteVersion(localPath) == serverVersion)
         {
             // Equal versions reuse the existing local file; CopyDbFile only copies from streaming
             // assets when the file is missing.
@@ -47,8 +47,8 @@ public class SqliteDataManager : MonoBehaviour{
         {
             // Another server version (newer, or older after a rollback) closes any open connection
             // before deleting the file, since an open handle could keep the old database in use.
-            SqliteHelper s = GetComponent<SqliteHelper>();
-            s.CloseDataBase();
+            SqliteHelper helper = GetComponent<SqliteHelper>();
+            helper.CloseDataBase();
             if (File.Exists(filePath))
             {
                 File.Delete(filePath);
@@ -140,29 +140,28 @@ public class SqliteDataManager : MonoBehaviour{
         return cachePackageName;
     }
     private static string InternalGetPackageName() {
-        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        string packageName = jo.Call<string>("getPackageName");
-        return packageName;
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+        return activity.Call<string>("getPackageName");
     }
 
     static public void OpenGooglePlayStore() {
         Debug.LogError("OpenGooglePlayStore");
-        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
         // 在主線程中組出 Google Play 商店的網址並開啟
-        jo.Call("runOnUiThread", new AndroidJavaRunnable(() =>
+        activity.Call("runOnUiThread", new AndroidJavaRunnable(() =>
         {
             try
             {
                 Debug.LogError("OpenGooglePlayStore - runOnUiThread ");
                 AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
                 String actionView = intentClass.GetStatic<string>("ACTION_VIEW");
-                string _url = "https://play.google.com/store/apps/details?id=" + PackageName;
+                string url = "https://play.google.com/store/apps/details?id=" + PackageName;
                 AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
-                AndroidJavaObject uri = uriClass.CallStatic<AndroidJavaObject>("parse", _url);
+                AndroidJavaObject uri = uriClass.CallStatic<AndroidJavaObject>("parse", url);
                 AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent", actionView, uri);
-                jo.Call("startActivity", intent);
+                activity.Call("startActivity", intent);
             }
             catch (Exception e)
             {
@@ -172,12 +171,12 @@ public class SqliteDataManager : MonoBehaviour{
     }
     /// <summary> 連線server </summary>
     private void CheckServer() {
-        JsonData _requestServerData = new JsonData();
-        _requestServerData["uid"] = "-1"; //user id
+        JsonData requestData = new JsonData();
+        requestData["uid"] = "-1"; //user id
         Debug.LogError("hhhhhhhh : "+LANRENOCore.GetGUDID());
-        _requestServerData["udid"] = LANRENOCore.GetGUDID();
-        _requestServerData["cmd"] = "start";
-        StartCoroutine(WWWEX.WaitForResponse(WWWEX.URL, _requestServerData.ToJson(), CheckResult));
+        requestData["udid"] = LANRENOCore.GetGUDID();
+        requestData["cmd"] = "start";
+        StartCoroutine(WWWEX.WaitForResponse(WWWEX.URL, requestData.ToJson(), CheckResult));
     }
     void CheckResult(string text) {
         Debug.LogError("====CheckResult: " + text);
@@ -230,7 +229,7 @@ public class SqliteDataManager : MonoBehaviour{
     private void ReadStoryContent() {
         SqliteDataReader reader = sh.ReadFullTableData("Story_table");
         while (reader.Read()) {
-            StoryContent s = new StoryContent(reader.GetByte(reader.GetOrdinal("INT_ID")),
+            StoryContent content = new StoryContent(reader.GetByte(reader.GetOrdinal("INT_ID")),
                 reader.GetByte(reader.GetOrdinal("INT_StoryID")).ToString(),
                 reader.GetString(reader.GetOrdinal("STR_Image")),
                 reader.GetString(reader.GetOrdinal("STR_TitleKey")),
@@ -239,7 +238,7 @@ public class SqliteDataManager : MonoBehaviour{
                 reader.GetByte(reader.GetOrdinal("INT_CardTotal")),
                 reader.GetString(reader.GetOrdinal("STR_Card_Image"))
                 );
-            StoryContentManager.Instance.storyContentList.Add(s);
+            StoryContentManager.Instance.storyContentList.Add(content);
         }
 
 
@@ -285,21 +284,21 @@ public class SqliteDataManager : MonoBehaviour{
                 reader.GetString(13);
             }
             else {
-                string A = reader.GetString(0);
-                int B = int.Parse(reader.GetString(3));
+                string rowId = reader.GetString(0);
+                int rowType = int.Parse(reader.GetString(3));
                 // Column 3 picks the row type: 1 builds a shop item, 2 an activity item, and any
                 // other value is skipped.
-                if (B == 1) {
-                    ShopItem shopItems = new ShopItem(int.Parse(reader.GetString(1)), int.Parse(reader.GetString(2)), reader.GetString(4), reader.GetString(5), int.Parse(reader.GetString(6)), int.Parse(reader.GetString(7)), reader.GetString(8), reader.GetString(9), int.Parse(reader.GetString(10)), reader.GetString(11), reader.GetString(12), int.Parse(reader.GetString(13)));
-                    ShopDataManager.Instance.shopItemList.Add(shopItems);
+                if (rowType == 1) {
+                    ShopItem shopItem = new ShopItem(int.Parse(reader.GetString(1)), int.Parse(reader.GetString(2)), reader.GetString(4), reader.GetString(5), int.Parse(reader.GetString(6)), int.Parse(reader.GetString(7)), reader.GetString(8), reader.GetString(9), int.Parse(reader.GetString(10)), reader.GetString(11), reader.GetString(12), int.Parse(reader.GetString(13)));
+                    ShopDataManager.Instance.shopItemList.Add(shopItem);
                 }
-                else if (B == 2) {
-                    ActivityItem actItems = new ActivityItem(A, int.Parse(reader.GetString(1)), int.Parse(reader.GetString(2)), reader.GetString(4), reader.GetString(5), int.Parse(reader.GetString(6)), int.Parse(reader.GetString(7)), reader.GetString(9), int.Parse(reader.GetString(13)));
+                else if (rowType == 2) {
+                    ActivityItem activityItem = new ActivityItem(rowId, int.Parse(reader.GetString(1)), int.Parse(reader.GetString(2)), reader.GetString(4), reader.GetString(5), int.Parse(reader.GetString(6)), int.Parse(reader.GetString(7)), reader.GetString(9), int.Parse(reader.GetString(13)));
                     reader.GetString(8);
                     reader.GetString(10);
                     reader.GetString(11);
                     reader.GetString(12);
-                    ShopDataManager.Instance.activityItemList.Add(actItems);
+                    ShopDataManager.Instance.activityItemList.Add(activityItem);
                 }
             }
             i++;
@@ -386,19 +385,19 @@ public class SqliteDataManager : MonoBehaviour{
     ///  -Story2課程類別,Item課程編號,Chapter章節,ChapterCost章節花費
     /// </summary>
     private void ReadStoryConfig() {
-        SqliteDataReader reader1 = sh.ReadFullTableData("Config");
+        SqliteDataReader reader = sh.ReadFullTableData("Config");
         int i = 0;
-        while (reader1.Read()) {
+        while (reader.Read()) {
             if (i == 0) {
-                reader1.GetString(1);
-                reader1.GetString(2);
-                reader1.GetString(3);
-                reader1.GetString(4);
+                reader.GetString(1);
+                reader.GetString(2);
+                reader.GetString(3);
+                reader.GetString(4);
             }
             else {
-                TempClass tempClass = new TempClass(reader1.GetString(1),
-                    int.Parse(reader1.GetString(2)),
-                    int.Parse(reader1.GetString(4)));
+                TempClass tempClass = new TempClass(reader.GetString(1),
+                    int.Parse(reader.GetString(2)),
+                    int.Parse(reader.GetString(4)));
                 ProgressDataManager.Instance.TempClassList.Add(tempClass);
             }
             i++;
@@ -406,13 +405,13 @@ public class SqliteDataManager : MonoBehaviour{
         // Each story gets one ProgressData, and chapterCost is filled from every Config row whose
         // StoryID matches that story.
         for (int j = 0; j < StoryContentManager.Instance.storyContentList.Count; j++) {
-            ProgressData temp = new ProgressData(StoryContentManager.Instance.storyContentList[j].StoryId);
+            ProgressData progressData = new ProgressData(StoryContentManager.Instance.storyContentList[j].StoryId);
             for (int k = 0; k < ProgressDataManager.Instance.TempClassList.Count; k++) {
                 if (ProgressDataManager.Instance.TempClassList[k].StoryID.Equals(StoryContentManager.Instance.storyContentList[j].StoryId)) {
-                    temp.chapterCost[ProgressDataManager.Instance.TempClassList[k].Chapter] = ProgressDataManager.Instance.TempClassList[k].ChapterCost;
+                    progressData.chapterCost[ProgressDataManager.Instance.TempClassList[k].Chapter] = ProgressDataManager.Instance.TempClassList[k].ChapterCost;
                 }
             }
-            ProgressDataManager.Instance.ProgressDataList.Add(temp);
+            ProgressDataManager.Instance.ProgressDataList.Add(progressData);
         }
     }
 
@@ -421,24 +420,24 @@ public class SqliteDataManager : MonoBehaviour{
     /// </summary>
     private void PushNotification() {
 
-        SqliteDataReader reader1 = sh.ReadFullTableData("Push");
+        SqliteDataReader reader = sh.ReadFullTableData("Push");
         int i = 0;
-        while (reader1.Read()) {
+        while (reader.Read()) {
             if (i == 0) {
-                reader1.GetString(0);
-                reader1.GetString(1);
-                reader1.GetString(2);
-                reader1.GetString(3);
-                reader1.GetString(4);
-                reader1.GetString(5);
+                reader.GetString(0);
+                reader.GetString(1);
+                reader.GetString(2);
+                reader.GetString(3);
+                reader.GetString(4);
+                reader.GetString(5);
             }
             else {
-                PushItem pushItem = new PushItem(int.Parse(reader1.GetString(0)),
-                    int.Parse(reader1.GetString(1)),
-                    int.Parse(reader1.GetString(2)),
-                    int.Parse(reader1.GetString(3)),
-                    int.Parse(reader1.GetString(4)),
-                    reader1.GetString(5));
+                PushItem pushItem = new PushItem(int.Parse(reader.GetString(0)),
+                    int.Parse(reader.GetString(1)),
+                    int.Parse(reader.GetString(2)),
+                    int.Parse(reader.GetString(3)),
+                    int.Parse(reader.GetString(4)),
+                    reader.GetString(5));
 
                 NotificationMessage.Instance.PushList.Add(pushItem);
             }
@@ -451,9 +450,9 @@ public class SqliteDataManager : MonoBehaviour{
     private void ReadPriceLv() {
         SqliteDataReader reader = sh.ReadFullTableData("price");
         while (reader.Read()) {
-            PriceLevelClass temp = new PriceLevelClass(reader.GetByte(reader.GetOrdinal("INT_Level")),
+            PriceLevelClass priceLevel = new PriceLevelClass(reader.GetByte(reader.GetOrdinal("INT_Level")),
                 (reader.GetInt32(reader.GetOrdinal("INT_USD")) / 100f));
-            PriceLvManager.Instance.PriceLevelList.Add(temp);
+            PriceLvManager.Instance.PriceLevelList.Add(priceLevel);
         }
     }
     #endregion
@@ -466,11 +465,11 @@ public class SqliteDataManager : MonoBehaviour{
 
         // The bundled Game_Version resource has to parse as an integer to compare with the server
         // value.
-        string ver = Resources.Load("Game_Version").ToString();
-        int num = int.Parse(ver);
-        Debug.LogError("LocalGame" + num);
-        Debug.LogError("Sever:" + SeverGameVersion);
-        if (SeverGameVersion == num) {
+        string localVersionText = Resources.Load("Game_Version").ToString();
+        int localVersion = int.Parse(localVersionText);
+        Debug.LogError("LocalGame" + localVersion);
+        Debug.LogError("Sever:" + serverGameVersion);
+        if (serverGameVersion == localVersion) {
             Debug.LogError("True");
             return true;
         }
@@ -483,8 +482,8 @@ public class SqliteDataManager : MonoBehaviour{
         Debug.LogError("?????:" + ver);
         // The server game version is stored before the sqlite version check starts, because
         // IsDownGame compares against it later.
-        SeverGameVersion = int.Parse(ver);
-        LoadAsset.instance.LoadSqliteVersion(VersioCom);
+        serverGameVersion = int.Parse(ver);
+        LoadAsset.instance.LoadSqliteVersion(CompareSqliteVersion);
     }
     
     #region TimeCounter - 
@@ -496,20 +495,20 @@ public class SqliteDataManager : MonoBehaviour{
     /// <returns></returns>
     private IEnumerator TimeCounter(long remindsTime)
     {
-        long temp = remindsTime;
+        long secondsLeft = remindsTime;
 
         while (true)
         {
             // Waiting one second per step means a value of 30 gives about 30 seconds between
             // CheckServer calls, and the loop repeats until the coroutine is stopped.
-            while (temp > 0)
+            while (secondsLeft > 0)
             {
                 yield return new WaitForSeconds(1);
-                temp--;
+                secondsLeft--;
             }
-            if (temp <= 0)
+            if (secondsLeft <= 0)
             {
-                temp = remindsTime;
+                secondsLeft = remindsTime;
                 CheckServer();
             }
         }
