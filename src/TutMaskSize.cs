@@ -44,31 +44,31 @@ public class TutMaskSize : MonoBehaviour {
         if (screenWidth / screenHeight != 0)
         {
             //up      
-            float upSizeHeiht = (-middlePos.y - middleSize.y / 2) + screenHeight / 2;
+            float upSizeHeight = (-middlePos.y - middleSize.y / 2) + screenHeight / 2;
             // Example: screenHeight 1280, middle at y 0 with height 200 gives an up panel 540 high
             // centred at y 370.
-            float upyOffset = upSizeHeiht / 2 - screenHeight / 2;
-            up.anchoredPosition = new Vector2(0, -upyOffset);
-            up.sizeDelta = new Vector2(screenWidth, upSizeHeiht);
+            float upYOffset = upSizeHeight / 2 - screenHeight / 2;
+            up.anchoredPosition = new Vector2(0, -upYOffset);
+            up.sizeDelta = new Vector2(screenWidth, upSizeHeight);
 
             //down
             float downSizeHeight = screenHeight / 2 + middlePos.y - middleSize.y / 2;
-            float dowyOffset = screenHeight / 2 - downSizeHeight / 2;
-            down.anchoredPosition = new Vector2(0, -dowyOffset);
+            float downYOffset = screenHeight / 2 - downSizeHeight / 2;
+            down.anchoredPosition = new Vector2(0, -downYOffset);
             down.sizeDelta = new Vector2(screenWidth, downSizeHeight);
 
             //right
-            float leftSizeWidth = screenWidth/2-middleSize.x / 2 - middlePos.x;
-            float xOffset = screenWidth/2-middleSize.x / 2 + middlePos.x;
-            float leftXOffset = middlePos.x + middleSize.x / 2 + leftSizeWidth / 2;
-            float rightxOffset = middlePos.x - middleSize.x / 2 - xOffset / 2;
+            float rightSizeWidth = screenWidth/2-middleSize.x / 2 - middlePos.x;
+            float leftSizeWidth = screenWidth/2-middleSize.x / 2 + middlePos.x;
+            float rightXOffset = middlePos.x + middleSize.x / 2 + rightSizeWidth / 2;
+            float leftXOffset = middlePos.x - middleSize.x / 2 - leftSizeWidth / 2;
             // Side panels share the middle's y and height, so they cover only its row; up and down
             // cover the rest. Each reaches from the middle's edge to the canvas edge.
-            right.anchoredPosition = new Vector2(leftXOffset, middlePos.y);
-            right.sizeDelta = new Vector2(leftSizeWidth, middleSize.y);
+            right.anchoredPosition = new Vector2(rightXOffset, middlePos.y);
+            right.sizeDelta = new Vector2(rightSizeWidth, middleSize.y);
             //left
-            left.anchoredPosition = new Vector2(rightxOffset, middlePos.y);
-            left.sizeDelta = new Vector2(xOffset, middleSize.y);
+            left.anchoredPosition = new Vector2(leftXOffset, middlePos.y);
+            left.sizeDelta = new Vector2(leftSizeWidth, middleSize.y);
         }
     }
 
