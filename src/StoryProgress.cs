@@ -18,14 +18,14 @@ public class StoryProgress : MonoBehaviour {
 	[SerializeField]
 	private GameObject originPos;
 
-	private int _storyLenth;
+	private int _storyLength;
 
 	public int StoryLength {
 		get {
-			return _storyLenth;
+			return _storyLength;
 		}
 		set {
-			_storyLenth = value;
+			_storyLength = value;
 		}
 	}
 
@@ -37,10 +37,10 @@ public class StoryProgress : MonoBehaviour {
 		handle.gameObject.SetActive (true);
 		handleFix.gameObject.SetActive (true);
 		if (PlayerPrefs.GetInt (gameObject.name + "OnReading") < 1&&LevelInfo.storyInfo[gameObject.name].Id>=2) {
-			StartCoroutine (Process (0, ((float)LevelInfo.storyInfo [gameObject.name].Id - 1f) / ((float)StoryContentManager.Instance.GetStoryLength(gameObject.name) + 1f), 0.5f));
+			StartCoroutine (Process (0, (LevelInfo.storyInfo [gameObject.name].Id - 1f) / (StoryContentManager.Instance.GetStoryLength(gameObject.name) + 1f), 0.5f));
 
 		} else {
-			StartCoroutine (Process (0, LevelInfo.storyInfo [gameObject.name].Id / ((float)StoryContentManager.Instance.GetStoryLength(gameObject.name) + 1f), 0.5f));
+			StartCoroutine (Process (0, LevelInfo.storyInfo [gameObject.name].Id / (StoryContentManager.Instance.GetStoryLength(gameObject.name) + 1f), 0.5f));
 		}
 	}
 	IEnumerator  Process(float startValue,float endValue,float time){
@@ -48,9 +48,9 @@ public class StoryProgress : MonoBehaviour {
 		// Rotates by the delta of each fill so the handle's angle stays 360 times fillAmount.
 		while (offset <= time) {
 			offset += Time.deltaTime;
-			float offserAngle = circle.fillAmount;
+			float previousFill = circle.fillAmount;
 			circle.fillAmount=Mathf.Lerp (startValue, endValue, offset / time);
-			handle.rectTransform.RotateAround (pos.transform.position, new Vector3 (0, 0, -1), (circle.fillAmount - offserAngle) * 360);
+			handle.rectTransform.RotateAround (pos.transform.position, new Vector3 (0, 0, -1), (circle.fillAmount - previousFill) * 360);
 			yield return null;
 		}
 	}
@@ -74,9 +74,9 @@ public class StoryProgress : MonoBehaviour {
 		
 		float endValue = 0;
 		if (PlayerPrefs.GetInt (gameObject.name + "OnReading") < 1&&LevelInfo.storyInfo[gameObject.name].Id>=2) {
-			endValue= ((float)LevelInfo.storyInfo [gameObject.name].Id - 1f)/ ((float)StoryContentManager.Instance.GetStoryLength(gameObject.name) + 1f);
+			endValue= (LevelInfo.storyInfo [gameObject.name].Id - 1f)/ (StoryContentManager.Instance.GetStoryLength(gameObject.name) + 1f);
 		} else {
-			endValue = LevelInfo.storyInfo [gameObject.name].Id / ((float)StoryContentManager.Instance.GetStoryLength(gameObject.name) + 1f);
+			endValue = LevelInfo.storyInfo [gameObject.name].Id / (StoryContentManager.Instance.GetStoryLength(gameObject.name) + 1f);
 		}
 		circle.fillAmount = endValue;
 		handle.rectTransform.anchoredPosition = new Vector3 (0, 41.97f, 0);
