@@ -24,16 +24,16 @@ public class WindowMgr {
         GameObject obj = null;
 
         if (findWindow(prefabname) == null) {
-            GameObject res = Resources.Load(prefabname) as GameObject;
-            GameObject node1 = GameObject.Instantiate(res);
-            node1.name = prefabname;
-            Transform ts = GameObject.Find(containername).transform;
-            node1.transform.SetParent(ts);
-            node1.transform.localPosition = Vector3.zero;
-            node1.transform.eulerAngles = Vector3.zero;
-            node1.transform.localScale = Vector3.one;
-            objCache.Add(node1);
-            obj = node1;
+            GameObject prefab = Resources.Load(prefabname) as GameObject;
+            GameObject window = GameObject.Instantiate(prefab);
+            window.name = prefabname;
+            Transform container = GameObject.Find(containername).transform;
+            window.transform.SetParent(container);
+            window.transform.localPosition = Vector3.zero;
+            window.transform.eulerAngles = Vector3.zero;
+            window.transform.localScale = Vector3.one;
+            objCache.Add(window);
+            obj = window;
         }
         else {
             obj = findWindow(prefabname);
@@ -41,16 +41,16 @@ public class WindowMgr {
         }
         return obj;
     }
-    GameObject findWindow(string prafebname) {
+    GameObject findWindow(string prefabname) {
         for (int i = 0; i < objCache.Count; i++) {
-            if (objCache[i].name == prafebname) {
+            if (objCache[i].name == prefabname) {
                 return objCache[i];
             }
         }
         return null;
     }
-    public void closeWindow(string prafebname) {
-        GameObject obj = findWindow(prafebname);
+    public void closeWindow(string prefabname) {
+        GameObject obj = findWindow(prefabname);
         if (obj != null) {
             obj.SetActive(false);
         }
@@ -60,8 +60,8 @@ public class WindowMgr {
         objCache.Clear();
     }
 
-    public void delete(string prafabname) {
-        GameObject.Destroy(findWindow(prafabname));
-        objCache.Remove(findWindow(prafabname));
+    public void delete(string prefabname) {
+        GameObject.Destroy(findWindow(prefabname));
+        objCache.Remove(findWindow(prefabname));
     }
 }
