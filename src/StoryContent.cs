@@ -22,15 +22,15 @@ public class StoryContent
     /// <summary>
     /// The eight constructor arguments are stored in the same order as the fields are declared.
     /// </summary>
-    public StoryContent(int initid, string id, string path, string keyOne, string keyTwo, int length, int cNum, string imgName)
+    public StoryContent(int initid, string id, string path, string titleKey, string introduceKey, int length, int cardNum, string imgName)
     {
         this.initId = initid;
         this.storyId = id;
         this.imagePath = path;
-        this.titleKey = keyOne;
-        this.introduceKey = keyTwo;
+        this.titleKey = titleKey;
+        this.introduceKey = introduceKey;
         this.storyLength = length;
-        this.cardNum = cNum;
+        this.cardNum = cardNum;
         this.collectionCover = imgName;
     }
 

@@ -8,18 +8,18 @@ public class StoryData
     private string storyName;
     private int chapterLength;            //章数
 
-    private List<string> chpaters;        //保存时章数里的值
+    private List<string> chapters;        //保存时章数里的值
 
-    public StoryData(string stroyname, int chapterlength)
+    public StoryData(string storyname, int chapterlength)
     {
-        storyName = stroyname;
+        storyName = storyname;
         chapterLength = chapterlength;
-        chpaters = new List<string>();
+        chapters = new List<string>();
         // Keys are numbered from 1 to chapterlength. Example: ("A", 2) gives "AChapter1" and
         // "AChapter2". A count of zero or less gives an empty list.
         for (int i = 1; i <= chapterlength; i++)
         {
-            chpaters.Add(stroyname + "Chapter" + i);
+            chapters.Add(storyname + "Chapter" + i);
         }
     }
 
@@ -38,7 +38,7 @@ public class StoryData
     }
 
     /// <summary>
-    /// Setting ChapterLength or StoryName later does not rebuild Chpaters, so the keys can stop
+    /// Setting ChapterLength or StoryName later does not rebuild Chapters, so the keys can stop
     /// matching these values.
     /// </summary>
     public int ChapterLength
@@ -54,16 +54,16 @@ public class StoryData
         }
     }
 
-    public List<string> Chpaters
+    public List<string> Chapters
     {
         get
         {
-            return chpaters;
+            return chapters;
         }
 
         set
         {
-            chpaters = value;
+            chapters = value;
         }
     }
 };

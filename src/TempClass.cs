@@ -7,10 +7,10 @@ public class TempClass {
 	string storyId;
 	int chapter;
 	int chapterCost;
-	public TempClass(string id,int cha,int chaCost){
+	public TempClass(string id,int chapter,int chapterCost){
 		this.storyId = id;
-		this.chapter = cha;
-		this.chapterCost = chaCost;
+		this.chapter = chapter;
+		this.chapterCost = chapterCost;
 	}
 
 	public string StoryID {
