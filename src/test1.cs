@@ -30,7 +30,7 @@ public class test1 : MonoBehaviour {
 
 	void ProcessBgImg_for_ios()
 	{
-		float multiple = ((float)Screen.width / (float)Screen.height) / (float)0f;
+		float multiple = ((float)Screen.width / (float)Screen.height) / 0f;
 		if (multiple < 1.0f && multiple>0.0f) 
 		{
 			
