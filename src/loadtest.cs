@@ -35,13 +35,13 @@ public class loadtest : MonoBehaviour
         yield return www;
         if(www.error==null)
         {
-            AssetBundle ab = www.assetBundle;
-            AsyncOperation asy = SceneManager.LoadSceneAsync(assetname,LoadSceneMode.Additive);
-            yield return asy;
+            AssetBundle bundle = www.assetBundle;
+            AsyncOperation loading = SceneManager.LoadSceneAsync(assetname,LoadSceneMode.Additive);
+            yield return loading;
             
-            if(asy.isDone)
+            if(loading.isDone)
             {
-                ab.Unload(false);
+                bundle.Unload(false);
             }
         }
         else
