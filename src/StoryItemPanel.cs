@@ -31,9 +31,9 @@ public class StoryItemPanel : MonoBehaviour {
     [SerializeField]
     private Button bgBtn;
 
-	private ChapterEventNew cenScipts;
+	private ChapterEventNew chapterEvent;
 
-	private StoryContent tempContent;
+	private StoryContent storyContent;
 
     /// <summary>
 	/// 通过StoryContentManager
@@ -42,8 +42,8 @@ public class StoryItemPanel : MonoBehaviour {
     public void InitUiPanel(int storyId)
     {	
 		// Looks up by name on every call, so the scene needs an object named ProgressItem.
-		cenScipts = GameObject.Find("ProgressItem").GetComponent<ChapterEventNew>();
-		tempContent = StoryContentManager.Instance.GetStoryContent(storyId);
+		chapterEvent = GameObject.Find("ProgressItem").GetComponent<ChapterEventNew>();
+		storyContent = StoryContentManager.Instance.GetStoryContent(storyId);
 
 		// Loads the language table when it is empty. A key missing from the dictionary throws
 		// KeyNotFoundException.
@@ -51,13 +51,13 @@ public class StoryItemPanel : MonoBehaviour {
 			Manager.LanguageManager.Instance.ChangeLanguage(Manager.LanguageManager.languageKind);
 		}
 
-        storyTitle.text = Manager.LanguageManager.Instance.localLanguageDict[tempContent.TitleKey][Manager.LanguageManager.languageKind];
-        storyTitleUT.key = tempContent.TitleKey;
+        storyTitle.text = Manager.LanguageManager.Instance.localLanguageDict[storyContent.TitleKey][Manager.LanguageManager.languageKind];
+        storyTitleUT.key = storyContent.TitleKey;
 
-        storyInfo.text = Manager.LanguageManager.Instance.localLanguageDict[tempContent.IntroduceKey][Manager.LanguageManager.languageKind];
-        storyInfoUT.key = tempContent.IntroduceKey;
+        storyInfo.text = Manager.LanguageManager.Instance.localLanguageDict[storyContent.IntroduceKey][Manager.LanguageManager.languageKind];
+        storyInfoUT.key = storyContent.IntroduceKey;
 
-		string source = "NewHomeResource/home/" + tempContent.ImagePath;
+		string source = "NewHomeResource/home/" + storyContent.ImagePath;
 
 		// Resources.Load returns null when no sprite exists at the path.
 		storyBg.sprite = Resources.Load<Sprite>(source);
@@ -73,10 +73,10 @@ public class StoryItemPanel : MonoBehaviour {
 
         // StoryItem reads LevelInfo.storyInfo and PlayerPrefs by gameObject.name, so this name is
         // the key.
-        this.name = tempContent.StoryId;
+        this.name = storyContent.StoryId;
     }
 
     private void PressUiBtn() {
-        cenScipts.StoryName(tempContent.StoryId);
+        chapterEvent.StoryName(storyContent.StoryId);
     }
 }
