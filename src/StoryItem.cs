@@ -29,7 +29,7 @@ public class StoryItem : MonoBehaviour{
 	private bool isFirstPlayed;
 	private bool isFirstTimeHide;
 
-	private bool flag;
+	private bool hasStarted;
 
 	private bool _onPlaying;
 	public bool onPlaying {
@@ -55,12 +55,12 @@ public class StoryItem : MonoBehaviour{
 	}
 	
 	void Start () {
-		flag = true;
+		hasStarted = true;
 	}
 
 	public void OnEnable() {
 		// 由于在第一次初始化的时候，会导致在Awake周期中，Enable的条件不成立，则自动返回，再次触发Enable是在Start周期中
-		if (!flag) {
+		if (!hasStarted) {
 			return;
 		}
 	}
