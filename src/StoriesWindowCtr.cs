@@ -59,7 +59,7 @@ public class StoriesWindowCtr : MonoBehaviour
     private Button outMenuBtn;
     private Animator menuAnimator;
     private CanvasGroup mask;
-    private GameObject mask1;
+    private GameObject maskObject;
     private GameObject falseMenu;
 
     private GameObject MaskScreen;
@@ -146,9 +146,9 @@ public class StoriesWindowCtr : MonoBehaviour
         if (mask == null)
         {
             mask = MaskScreen.transform.Find("Image").GetComponent<CanvasGroup>();
-            mask1 = MaskScreen.transform.Find("Image").gameObject;
+            maskObject = MaskScreen.transform.Find("Image").gameObject;
             // The mask starts hidden and is only shown while the menu is open.
-            mask1.SetActive(false);
+            maskObject.SetActive(false);
         }
 
         falseMenu = GameObject.Find("MainCanvas/MainScreen/Mask/FalseMenu");
@@ -353,7 +353,7 @@ public class StoriesWindowCtr : MonoBehaviour
             settingButton.transform.localPosition = new Vector3(0, -264f, 0);
             facebookButton.transform.localPosition = new Vector3(0, -264f, 0);
             profileButton.transform.localPosition = new Vector3(0, -264f, 0);
-            mask1.SetActive(true);
+            maskObject.SetActive(true);
             mask.DOFade(1, 0.3f);
             menuCg.alpha = 1f;
             //设定前与设定后的位置距离
@@ -389,7 +389,7 @@ public class StoriesWindowCtr : MonoBehaviour
                 // until then.
                 mask.DOFade(0, 0.3f).onComplete = () =>
                 {
-                    mask1.SetActive(false);
+                    maskObject.SetActive(false);
                 };
 
                 //设定前与设定后的位置距离
