@@ -56,7 +56,7 @@ public class WWWEX
             LoadWaitingPanel.HideLoadWaitingPanel("LoadWaitPanelParent");
             string infoText = Manager.LanguageManager.Instance.localLanguageDict["LC_UI_Slow_network"][Manager.LanguageManager.languageKind];
             string retryConnect = Manager.LanguageManager.Instance.localLanguageDict["LC_UI_Relink"][Manager.LanguageManager.languageKind];
-            InfoPanel.ShowPanel(infoText, 1, retryConnect, test, "InfoPanelParent", null);
+            InfoPanel.ShowPanel(infoText, 1, retryConnect, OnRetry, "InfoPanelParent", null);
             while (!retry) yield return null;
             Debug.LogError("isTimeOut: " + retry);
             if (retry)
@@ -107,7 +107,7 @@ public class WWWEX
             LoadWaitingPanel.HideLoadWaitingPanel("LoadWaitPanelParent");
             string infoText = Manager.LanguageManager.Instance.localLanguageDict["LC_UI_Slow_network"][Manager.LanguageManager.languageKind];
             string retryConnect = Manager.LanguageManager.Instance.localLanguageDict["LC_UI_Relink"][Manager.LanguageManager.languageKind];
-            InfoPanel.ShowPanel(infoText, 1, retryConnect, test, "InfoContainer", null);
+            InfoPanel.ShowPanel(infoText, 1, retryConnect, OnRetry, "InfoContainer", null);
             while (!retry) yield return null;
             Debug.LogError("isTimeOut: " + retry);
             if (retry)
@@ -119,7 +119,7 @@ public class WWWEX
         }
 
     }
-    private static void test()
+    private static void OnRetry()
     {
         retry = true;
     }
