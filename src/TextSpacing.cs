@@ -73,7 +73,7 @@ public class TextSpacing : BaseMeshEffect
 			}
 		}
 
-			UIVertex temp;
+			UIVertex vertex;
 			for (int j = 0; j < linesLengthList.Length; j ++) {
 				// Starting at +6 leaves the first character in place. Each later one shifts by
 				// spacing times its index in the line; the third character moves 2 * _textSpacing.
@@ -81,18 +81,18 @@ public class TextSpacing : BaseMeshEffect
 					// Skips indices beyond the generated vertices when fewer quads exist than
 					// counted characters.
 					if (i >= 0 && i < verts.Count) {
-						temp = verts[i];
-						temp.position += new Vector3(_textSpacing * ((i - linesLengthList[j].StartVertexIndex) / 6), 0, 0);
+						vertex = verts[i];
+						vertex.position += new Vector3(_textSpacing * ((i - linesLengthList[j].StartVertexIndex) / 6), 0, 0);
 
-						verts[i] = temp;
+						verts[i] = vertex;
 						// The stream holds six vertices per quad, but vh holds four. Stream 0, 1
 						// and 2 map to quad 0, 1 and 2, and stream 4 maps to quad 3. Stream 3 and
 						// 5 are duplicates.
 						if (i % 6 <= 2) {
-							vh.SetUIVertex(temp, (i / 6) * 4 + (i % 6));
+							vh.SetUIVertex(vertex, (i / 6) * 4 + (i % 6));
 						}
 						if (i % 6 == 4) {
-							vh.SetUIVertex(temp, (i / 6) * 4 + (i - 1) % 6);
+							vh.SetUIVertex(vertex, (i / 6) * 4 + (i - 1) % 6);
 						}
 					}
 				}
