@@ -62,14 +62,14 @@ public class SelectionAndCaiDanManager : MonoBehaviour, IPointerDownHandler
     }
 
 
-    public void OnPointerDown(PointerEventData eventdate)
+    public void OnPointerDown(PointerEventData eventData)
     {
         // Pointer down comes before the button's click, so disabling the button here stops
         // OnConsumeClick for an unaffordable choice.
         int leftNum = int.Parse(leftDiaNum.text);
 
         // A balance equal to the cost is enough.
-        bool isShowRechange = leftNum < consumeDiaNum ? true : false;
+        bool isShowRechange = leftNum < consumeDiaNum;
 
         if (isShowRechange)
         {
