@@ -45,7 +45,7 @@ public class ScrollRectManagerNew : MonoBehaviour,IBeginDragHandler,IEndDragHand
         //停止拖动后进行滑动
         if (!isDraging && !isChanging)
         {
-            // Content alpha follows the formula at line 367: 1 at the centre, 0 at 0.1 and 0.9.
+            // Content alpha follows the formula in OnDrag: 1 at the centre, 0 at 0.1 and 0.9.
             myScrollRect.horizontalNormalizedPosition = Mathf.Lerp(myScrollRect.horizontalNormalizedPosition, targetPos, Time.deltaTime * smoothing);
 
             // 动态改变content的alpha值
