@@ -489,13 +489,13 @@ public class SqliteDataManager : MonoBehaviour{
     #region TimeCounter - 
 
     /// <summary>
-    /// 每隔 remindsTime 秒重新連線檢查 server
+    /// 每隔 intervalSeconds 秒重新連線檢查 server
     /// </summary>
-    /// <param name="remindsTime"></param>
+    /// <param name="intervalSeconds"></param>
     /// <returns></returns>
-    private IEnumerator TimeCounter(long remindsTime)
+    private IEnumerator TimeCounter(long intervalSeconds)
     {
-        long secondsLeft = remindsTime;
+        long secondsLeft = intervalSeconds;
 
         while (true)
         {
@@ -508,7 +508,7 @@ public class SqliteDataManager : MonoBehaviour{
             }
             if (secondsLeft <= 0)
             {
-                secondsLeft = remindsTime;
+                secondsLeft = intervalSeconds;
                 CheckServer();
             }
         }
