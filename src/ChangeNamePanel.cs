@@ -36,7 +36,7 @@ public class ChangeNamePanel : MonoBehaviour {
     {
         int languageKind = PlayerPrefs.GetInt("LanguageKind");
 
-        if (languageKind == 0)
+        if (languageKind == Manager.LanguageManager.Language.ChineseT)
         {
             placeholder.text = "輸入名字";
         }
@@ -136,7 +136,7 @@ public class ChangeNamePanel : MonoBehaviour {
         {
             int languageKind = PlayerPrefs.GetInt("LanguageKind");
 
-            if (languageKind == 0)
+            if (languageKind == Manager.LanguageManager.Language.ChineseT)
             {
                 placeholder.text = "輸入名字";
             }

@@ -40,7 +40,7 @@ public class LanguageSelectPanel : MonoBehaviour
 	private void OnCN()
 	{
 		// LanguageKind 1 is simplified Chinese and 0 is traditional, matching OnTW.
-		PlayerPrefs.SetInt("LanguageKind", 1);
+		PlayerPrefs.SetInt("LanguageKind", LanguageManager.Language.ChineseS);
 		LanguageManager.Instance.ChangeLanguage(LanguageManager.Language.ChineseS);
 		pwa.HideWindowDont();
 		Tutorial();
@@ -48,7 +48,7 @@ public class LanguageSelectPanel : MonoBehaviour
 
 	private void OnTW()
 	{
-		PlayerPrefs.SetInt("LanguageKind", 0);
+		PlayerPrefs.SetInt("LanguageKind", LanguageManager.Language.ChineseT);
 		LanguageManager.Instance.ChangeLanguage(LanguageManager.Language.ChineseT);
 		pwa.HideWindowDont();
 		Tutorial();

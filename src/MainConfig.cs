@@ -199,7 +199,7 @@ public class MainConfig : MonoBehaviour
         // 0, which is also the value when the key is unset, selects TW. Any other value selects
         // CN.
         int languageKind = PlayerPrefs.GetInt("LanguageKind");
-        if(languageKind == 0)
+        if(languageKind == LanguageManager.Language.ChineseT)
         { 
             toggleTW.isOn = true;
         }
@@ -216,7 +216,7 @@ public class MainConfig : MonoBehaviour
         if (value)
         {
             LanguageManager.Instance.ChangeLanguage(LanguageManager.Language.ChineseS);
-            PlayerPrefs.SetInt("LanguageKind", 1);
+            PlayerPrefs.SetInt("LanguageKind", LanguageManager.Language.ChineseS);
         }
     }
     private void OnTWToggle(bool value)
@@ -224,7 +224,7 @@ public class MainConfig : MonoBehaviour
         if (value)
         {
             LanguageManager.Instance.ChangeLanguage(LanguageManager.Language.ChineseT);
-            PlayerPrefs.SetInt("LanguageKind", 0);
+            PlayerPrefs.SetInt("LanguageKind", LanguageManager.Language.ChineseT);
         }
     }
 }
