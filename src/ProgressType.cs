@@ -348,11 +348,11 @@ public class ProgressType : MonoBehaviour
         if (Level.IsEnoughOfCof("1", "home"))
         {
             GameObject win = WindowMgr.GetInstance().openWindow("MainCanvas", "MessageBox");
-            if (LanguageManager.languageKind == 0)
+            if (LanguageManager.languageKind == LanguageManager.Language.ChineseT)
             {
                 win.GetComponent<MessageBox>().Init("確定要重新開始章節？", ResetChapterContent);
             }
-            else if (LanguageManager.languageKind == 1)
+            else if (LanguageManager.languageKind == LanguageManager.Language.ChineseS)
             {
                 win.GetComponent<MessageBox>().Init("确定要重新开始章节？", ResetChapterContent);
             }
@@ -398,12 +398,12 @@ public class ProgressType : MonoBehaviour
         if (Level.IsEnoughOfCof("1", "home"))
         {
             GameObject win = WindowMgr.GetInstance().openWindow("MainCanvas", "MessageBox");
-            if (LanguageManager.languageKind == 0)
+            if (LanguageManager.languageKind == LanguageManager.Language.ChineseT)
             {
 
                 win.GetComponent<MessageBox>().Init("確定要重新開始故事？", ResetStoryContent);
             }
-            else if (LanguageManager.languageKind == 1)
+            else if (LanguageManager.languageKind == LanguageManager.Language.ChineseS)
             {
                 win.GetComponent<MessageBox>().Init("确定要重新开始故事？", ResetStoryContent);
 
