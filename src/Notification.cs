@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public class Notification : MonoBehaviour
 {
-	List<PushItem> pushArry;
+	List<PushItem> pushList;
 	 int leftCof;
 	 int recoverTime;
 	 long currentTime ;
@@ -28,35 +28,35 @@ public class Notification : MonoBehaviour
 		int randomNum = UnityEngine.Random.Range (7, 14);
 		GetMessageContent ();
 		if (pause&&PlayerPrefs.GetInt ("notice")==1) {
-			int num = 1;
-			foreach (var item in pushArry) {
+			int notificationId = 1;
+			foreach (var item in pushList) {
 				if (item.ItemType == 1) {
-					var str = Manager.LanguageManager.Instance.localLanguageDict [item.SendMessageContent] [Manager.LanguageManager.languageKind];
-					AndroidHelp.SendLocalNotification (item.TimeSpan, "lovestory", str, num);
+					var text = Manager.LanguageManager.Instance.localLanguageDict [item.SendMessageContent] [Manager.LanguageManager.languageKind];
+					AndroidHelp.SendLocalNotification (item.TimeSpan, "lovestory", text, notificationId);
 				
-					num++;
+					notificationId++;
 				}
 				if (item.ItemType == 2 && item.ItemId == randomNum) {
-					int time = DelayTime (item.SpecifiedTime);
-					var str = Manager.LanguageManager.Instance.localLanguageDict [item.SendMessageContent] [Manager.LanguageManager.languageKind];
+					int firstDelay = DelayTime (item.SpecifiedTime);
+					var text = Manager.LanguageManager.Instance.localLanguageDict [item.SendMessageContent] [Manager.LanguageManager.languageKind];
 					for (int i = 0; i < 3; i++) {
-						int time2 = time + i * 60 * 60 * 24;
-						AndroidHelp.SendLocalNotification (time2, "lovestory", str, num);
-						num++;
+						int delay = firstDelay + i * 60 * 60 * 24;
+						AndroidHelp.SendLocalNotification (delay, "lovestory", text, notificationId);
+						notificationId++;
 					}
 				}
 				if (item.ItemType == 3) {
-					var str = Manager.LanguageManager.Instance.localLanguageDict [item.SendMessageContent] [Manager.LanguageManager.languageKind];
+					var text = Manager.LanguageManager.Instance.localLanguageDict [item.SendMessageContent] [Manager.LanguageManager.languageKind];
 					currentTime = System.DateTime.Now.Ticks/10000000;
-					int coff =int.Parse (GetProperty.instatce.coffeNum);
-					if (coff < 4) {
+					int coffeeNum =int.Parse (GetProperty.instatce.coffeNum);
+					if (coffeeNum < 4) {
 						// totalTime stays 0 until CofSend has run, which makes this delay
 						// negative.
 						long second = totalTime - currentTime;
-						AndroidHelp.SendLocalNotification ((int)second, "loverStory", str,num);
+						AndroidHelp.SendLocalNotification ((int)second, "loverStory", text,notificationId);
 					}
 
-					num++;
+					notificationId++;
 				}
 			}
 		} else {
@@ -67,7 +67,7 @@ public class Notification : MonoBehaviour
 	//得到推送的内容
 	void GetMessageContent()
 	{
-		pushArry=NotificationMessage.Instance.PushList;
+		pushList=NotificationMessage.Instance.PushList;
 	}
 
 	/// <summary>
@@ -79,15 +79,15 @@ public class Notification : MonoBehaviour
 		int year = DateTime.Now.Year;
 		int month=DateTime.Now.Month;
 		int day = DateTime.Now.Day;
-		DateTime _time;
-		_time = new DateTime (year,month,day, hour, 0,0); 
+		DateTime todayAtHour;
+		todayAtHour = new DateTime (year,month,day, hour, 0,0); 
 		int time;
 		if (DateTime.Now.Hour >= hour) {
-			time=(int)(24 * 60 * 60 - (DateTime.Now.Ticks - _time.Ticks)/10000000);
+			time=(int)(24 * 60 * 60 - (DateTime.Now.Ticks - todayAtHour.Ticks)/10000000);
 		
 		}else{
 			
-			time=(int)(((_time.Ticks - DateTime.Now.Ticks)/10000000));
+			time=(int)(((todayAtHour.Ticks - DateTime.Now.Ticks)/10000000));
 		}
 		return time;
 	}
