@@ -212,23 +212,23 @@ public class MainScripts : MonoBehaviour, IBeginDragHandler, IEndDragHandler
     /// </summary>
     void InitStories()
     {
-        GameObject obj = GameObject.Find("BatteryAndEtc");
-        if (obj != null)
+        GameObject batteryBar = GameObject.Find("BatteryAndEtc");
+        if (batteryBar != null)
         {
-            obj.GetComponent<Canvas>().sortingOrder = 40;
+            batteryBar.GetComponent<Canvas>().sortingOrder = 40;
         }
 
-        // temp holds how far the scroll rect moves to the anchor. The mask is shifted back by the
-        // same amount so it keeps its place on screen.
-        float temp = scrollRect.GetComponent<RectTransform>().localPosition.y;
+        // scrollShift holds how far the scroll rect moves to the anchor. The mask is shifted back by
+        // the same amount so it keeps its place on screen.
+        float scrollShift = scrollRect.GetComponent<RectTransform>().localPosition.y;
 		// World-space gap between the two anchors. Each card rises by a fraction of it when it
 		// appears.
 		moveOffset = anchorPosTemp.transform.position.y - anchorPos.transform.position.y; 
         scrollRect.GetComponent<RectTransform>().localPosition = new Vector2(0, anchorPos.transform.localPosition.y);
-        temp = scrollRect.GetComponent<RectTransform>().localPosition.y - temp;
+        scrollShift = scrollRect.GetComponent<RectTransform>().localPosition.y - scrollShift;
         StartCoroutine(InitStoryItems());
         maskCanvas.sizeDelta = new Vector2(rootCanvas.sizeDelta.x, rootCanvas.sizeDelta.y);
-        maskCanvas.transform.localPosition = new Vector2(0, maskCanvas.transform.localPosition.y - temp);
+        maskCanvas.transform.localPosition = new Vector2(0, maskCanvas.transform.localPosition.y - scrollShift);
         // Each card gets itemPrefHeight of content. For example, 5 stories give 5 × 1016 = 5080
         // units of height, 720 wide.
         storyContentParent.GetComponent<RectTransform>().sizeDelta = new Vector2(720, storyLength * itemPrefHeight);
@@ -246,22 +246,22 @@ public class MainScripts : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         bottomBg.SetActive(false);
         for (int i = 0; i < storyLength; i++)
         {
-            GameObject siTemp = Resources.Load<GameObject>("StoryBaseItem");
-            GameObject si = Instantiate(siTemp) as GameObject;
-            StoryItemPanel sip = si.GetComponent<StoryItemPanel>();
+            GameObject itemPrefab = Resources.Load<GameObject>("StoryBaseItem");
+            GameObject item = Instantiate(itemPrefab);
+            StoryItemPanel itemPanel = item.GetComponent<StoryItemPanel>();
 
-            si.transform.SetParent(storyContentParent.transform);
-            si.transform.localScale = new Vector3(1, 1, 1);
+            item.transform.SetParent(storyContentParent.transform);
+            item.transform.localScale = new Vector3(1, 1, 1);
 
-            stroyItems.Add(si.GetComponent<StoryItem>());
+            stroyItems.Add(item.GetComponent<StoryItem>());
             //初始化Panel
-            sip.InitUiPanel(i+1);
+            itemPanel.InitUiPanel(i+1);
 
             //初始化此处的动画
-            InitAnimation(si.transform, i);
+            InitAnimation(item.transform, i);
 
             //刷新页面 与跳转页面会重复
-            si.GetComponent<StoryItem>().RefreshUi(i);
+            item.GetComponent<StoryItem>().RefreshUi(i);
             yield return new WaitForSeconds(0.2f);
         }
         raycastPanel.SetActive(false);
@@ -345,10 +345,10 @@ public class MainScripts : MonoBehaviour, IBeginDragHandler, IEndDragHandler
     {
         // Normalized positions run from 1 (first card, top) to 0 (last card). With 5 stories: 1,
         // 0.75, 0.5, 0.25, 0. A single story stays at 1.
-        float tmp = storyLength > 1 ? (float)1 / (storyLength - 1) : 0;
+        float pageStep = storyLength > 1 ? (float)1 / (storyLength - 1) : 0;
         for (int i = 0; i < storyLength; i++)
         {
-            storyPage[i] = 1 - (i* tmp);
+            storyPage[i] = 1 - (i* pageStep);
         }
         if (currentPageIndex < storyLength-1)
         {
@@ -356,8 +356,8 @@ public class MainScripts : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         }
         BlockRayCast(false);
         // The upper bound of Next is exclusive, so the suffix is 1, 2 or 3.
-        System.Random r = new System.Random();
-        extraImg.sprite = Resources.Load<Sprite>("ExtraCard/share_photo_s" + r.Next(1,4));
+        System.Random random = new System.Random();
+        extraImg.sprite = Resources.Load<Sprite>("ExtraCard/share_photo_s" + random.Next(1,4));
     }
     /// <summary>
     /// Raises the begin drag event.
