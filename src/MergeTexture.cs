@@ -12,9 +12,9 @@ public class MergeTexture : MonoBehaviour
     {
         // Load order decides which texture is the base (index 0) and which is the overlay (index
         // 1).
-        Texture2D[] t = Resources.LoadAll<Texture2D>("textures");
+        Texture2D[] textures = Resources.LoadAll<Texture2D>("textures");
 
-        Texture2D sheet = Merge(t);
+        Texture2D sheet = Merge(textures);
         Sprite sprite = Sprite.Create(sheet, new Rect(0, 0, sheet.width, sheet.height), new Vector2(0.5f, 0.5f));
         GetComponent<Image>().sprite = sprite;
     }
@@ -56,10 +56,10 @@ public class MergeTexture : MonoBehaviour
         int height = 1560;
         Texture2D tex = new Texture2D(width, height);
 
-        Color32[] pixels = texture[0].GetPixels32(0);
-        tex.SetPixels32(0, 0, texture[0].width, texture[0].height, pixels);
+        Color32[] basePixels = texture[0].GetPixels32(0);
+        tex.SetPixels32(0, 0, texture[0].width, texture[0].height, basePixels);
 
-        Color32[] pixels2 = texture[1].GetPixels32();
+        Color32[] overlayPixels = texture[1].GetPixels32();
         for (var i = 0; i < texture[1].height; i++)
         {
             for (var j = 0; j < texture[1].width; j++)
@@ -67,12 +67,12 @@ public class MergeTexture : MonoBehaviour
                 // Overlay pixels with alpha under 200 are replaced by the base pixel under them (640
                 // rows up and 360 columns across), so blending uses the base picture instead of
                 // transparency.
-                if (pixels2[i * texture[1].width + j].a < 200)
-                    pixels2[i * texture[1].width + j] = pixels[(i + 640) * texture[0].width + 360 +j];
+                if (overlayPixels[i * texture[1].width + j].a < 200)
+                    overlayPixels[i * texture[1].width + j] = basePixels[(i + 640) * texture[0].width + 360 +j];
             }
         }
         // The overlay is written at x 360, y 640, where its fill pixels were sampled from.
-        tex.SetPixels32(360, 640, texture[1].width, texture[1].height, pixels2);
+        tex.SetPixels32(360, 640, texture[1].width, texture[1].height, overlayPixels);
 
 
         // Apply uploads the SetPixels32 changes to the GPU; without it the sprite would show the
@@ -97,7 +97,7 @@ public class MergeTexture : MonoBehaviour
         {
             // The bytes are PNG-encoded although the file name ends in .jpg.
             bytes = tempT2D.EncodeToPNG();
-            fs    .Write(bytes, 0, bytes.Length);
+            fs.Write(bytes, 0, bytes.Length);
         }
 
     }
