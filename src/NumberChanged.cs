@@ -25,20 +25,20 @@ public class NumberChanged : MonoBehaviour
     [SerializeField]
     private float totalTime = 1f;
 
-    private bool flag =false;
+    private bool hasStarted =false;
     // Use this for initialization
     void Start()
     {
         refreshUI();
-        flag = true;
+        hasStarted = true;
     }
 
     /// <summary>
-    /// The first OnEnable runs before Start; the flag skips it and Start does the first refresh.
+    /// The first OnEnable runs before Start; hasStarted skips it and Start does the first refresh.
     /// </summary>
     void OnEnable()
     {
-        if (!flag)
+        if (!hasStarted)
         {
             return;
         }
