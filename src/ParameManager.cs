@@ -71,22 +71,22 @@ public class ParameManager : MonoBehaviour
         {
             Dictionary<string, string> parames = new Dictionary<string, string>();
             parames = ProgressManager.parameArray[storyNum];
-            parameData = (JsonData)JsonMapper.ToJson(parames);
+            parameData = JsonMapper.ToJson(parames);
         }
         else
         {
-            parameData = (JsonData)string.Empty;
+            parameData = string.Empty;
         }
         
       
         JsonData json = new JsonData();
         json.Clear();
-        json["ttp"] = (JsonData)GameStartData.LoadJsonFromFile("IDInfo", "ttp");
-        json["tok"] = (JsonData)GameStartData.LoadJsonFromFile("IDInfo", "tok");
-        json["uid"] = (JsonData)GameStartData.LoadJsonFromFile("IDInfo", "uid");
-        json["cmd"] = (JsonData)"game";
-        json["_cmd"] = (JsonData)"var";
-        json["story"] = (JsonData)storyNum;
+        json["ttp"] = GameStartData.LoadJsonFromFile("IDInfo", "ttp");
+        json["tok"] = GameStartData.LoadJsonFromFile("IDInfo", "tok");
+        json["uid"] = GameStartData.LoadJsonFromFile("IDInfo", "uid");
+        json["cmd"] = "game";
+        json["_cmd"] = "var";
+        json["story"] = storyNum;
         json["var"] = parameData;
         return json;
     }
@@ -97,13 +97,13 @@ public class ParameManager : MonoBehaviour
 
         JsonData json = new JsonData()
         {
-            ["ttp"] = (JsonData)GameStartData.LoadJsonFromFile("IDInfo", "ttp"),
-            ["tok"] = (JsonData)GameStartData.LoadJsonFromFile("IDInfo", "tok"),
-            ["cmd"] = (JsonData)"game",
-            ["_cmd"] = (JsonData)"diamond",
-            ["consume_id"] = (JsonData)raw,
-            ["uid"] = (JsonData)GameStartData.LoadJsonFromFile("IDInfo", "uid"),
-            ["story"] = (JsonData)ChapterEventNew.CurStoryName,
+            ["ttp"] = GameStartData.LoadJsonFromFile("IDInfo", "ttp"),
+            ["tok"] = GameStartData.LoadJsonFromFile("IDInfo", "tok"),
+            ["cmd"] = "game",
+            ["_cmd"] = "diamond",
+            ["consume_id"] = raw,
+            ["uid"] = GameStartData.LoadJsonFromFile("IDInfo", "uid"),
+            ["story"] = ChapterEventNew.CurStoryName,
 
         };
         return json;
