@@ -40,7 +40,7 @@ public class ParameInfo
     public string key;
     public string value;
 
-    List<string> NameArray = new List<string>();
+    List<string> storyNames = new List<string>();
     public ParameInfo() { }
    
     public ParameInfo(string _key, string _value)
@@ -56,32 +56,32 @@ public class ParameInfo
         GetKey(Paramedata);
         ProgressManager.selectionId.Clear();
         ProgressManager.parameArray.Clear();
-        foreach (string str in NameArray)
+        foreach (string storyName in storyNames)
         {
             Dictionary<string, string> pair = new Dictionary<string, string>();
-            JSONObject selection = new JSONObject(Paramedata["expd"][str].ToJson());       
+            JSONObject selection = new JSONObject(Paramedata["expd"][storyName].ToJson());       
             if (selection.Count != 0)
             {
                 foreach (string key in selection.keys)
                 {
                     if (key == "var")
                     {
-                        string varExpd = (string)Paramedata["expd"][str]["var"];
+                        string varExpd = (string)Paramedata["expd"][storyName]["var"];
                         
                         JsonData externdToJson = JsonMapper.ToObject(varExpd);
                         JSONObject externed = JSONObject.Create(varExpd);
 
                         if (selection.Count != 0)
                         {
-                            foreach (string key1 in externed.keys)
+                            foreach (string varName in externed.keys)
                             {
-                                string keyValue = externed[key1].ToString();
+                                string keyValue = externed[varName].ToString();
                                 string[] keyValues = keyValue.Split(new char[] { '"' });
                                 string value = keyValues[1];
-                                pair.Add(key1, value);
+                                pair.Add(varName, value);
                             }
                         }
-                        ProgressManager.parameArray.Add(str, pair);
+                        ProgressManager.parameArray.Add(storyName, pair);
                     }
                     else if (key == "diamond_consume")
                     {
@@ -95,7 +95,7 @@ public class ParameInfo
                             ids.Add(id);
                         }
 
-                        ProgressManager.selectionId.Add(str, ids);
+                        ProgressManager.selectionId.Add(storyName, ids);
                     }
                 }
             }
@@ -112,7 +112,7 @@ public class ParameInfo
         for (int i = 0; i < selection.Count; i++)
         {
             string key = selection.keys[i].ToString();
-            NameArray.Add(key);
+            storyNames.Add(key);
         }
     }
 }
