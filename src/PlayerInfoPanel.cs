@@ -156,7 +156,7 @@ public class PlayerInfoPanel : MonoBehaviour
         yield return www;
         Texture2D texture = www.texture;
         www.Dispose();
-        Sprite m_sprite = Sprite.Create(texture, new Rect(0, 0, 128, 128), new Vector2(0f, 0f));
-        image.sprite = m_sprite;
+        Sprite sprite = Sprite.Create(texture, new Rect(0, 0, 128, 128), new Vector2(0f, 0f));
+        image.sprite = sprite;
     }
 }
