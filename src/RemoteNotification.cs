@@ -28,9 +28,9 @@ public class RemoteNotification : MonoBehaviour {
 	/// plateform stays unset on platforms other than Android and iOS, and "_cmd" is then sent as
 	/// null.
 	/// </summary>
-	void GetToken(string str)
+	void GetToken(string pushToken)
 	{
-		Dictionary<string,string> dic=new Dictionary<string, string> ();
+		Dictionary<string,string> post=new Dictionary<string, string> ();
 		var plateformName = Utage.AssetBundleHelper.RuntimeAssetBundleTarget ().ToString ();
 		Debug.LogError ("平台：" +plateformName +">>>"+ token);
 		if (plateformName== "Android") {
@@ -38,12 +38,12 @@ public class RemoteNotification : MonoBehaviour {
 		} else if (plateformName == "iOS") {
 			plateform = "ios";
 		} 
-		dic.Add ("tok" , token);
-		dic.Add ("ttp",ttp);
-		dic.Add ("uid",uid);
-		dic.Add ("cmd","giveToken");
-		dic.Add ("_cmd", plateform);
-		dic.Add ("token",str);
-		StartCoroutine (WWWEX.WaitForResponse (WWWEX.URL, dic, ReturnInfo, null));
+		post.Add ("tok" , token);
+		post.Add ("ttp",ttp);
+		post.Add ("uid",uid);
+		post.Add ("cmd","giveToken");
+		post.Add ("_cmd", plateform);
+		post.Add ("token",pushToken);
+		StartCoroutine (WWWEX.WaitForResponse (WWWEX.URL, post, ReturnInfo, null));
 	}
 }
