@@ -461,21 +461,21 @@ public class SampleUI : MonoBehaviour
     void UpdateLoginStatus()
     {
         // Any user type outside the three cases keeps the "Anonymous" label.
-        string t = "Anonymous";
-        SWUserInfo.UserType ut = SWAccessManager.Instance.getUserType();
-        switch (ut)
+        string userTypeName = "Anonymous";
+        SWUserInfo.UserType userType = SWAccessManager.Instance.getUserType();
+        switch (userType)
         {
             case SWUserInfo.UserType.Anonymous:
-                t = "Anonymous";
+                userTypeName = "Anonymous";
                 break;
             case SWUserInfo.UserType.Registered:
-                t = "Registered";
+                userTypeName = "Registered";
                 break;
             case SWUserInfo.UserType.Guest:
-                t = "Guest";
+                userTypeName = "Guest";
                 break;
         }
-        userTypeText.text = "UserType: " + t;
+        userTypeText.text = "UserType: " + userTypeName;
         userIdText.text = "User Id: " + SWAccessManager.Instance.getUserId();
         accessTokenText.text = "Access Token: " + SWAccessManager.Instance.getAccessToken();
     }
