@@ -24,7 +24,7 @@ public class PanelMgr : MonoBehaviour
             return (T)dict[name];
         }
         GameObject res = Resources.Load<GameObject>(skinPath);
-        GameObject skin = res != null ? (GameObject)Instantiate(res) : new GameObject(name);
+        GameObject skin = res != null ? Instantiate(res) : new GameObject(name);
         T panel = skin.AddComponent<T>();
         panel.skinpath = skinPath;
         panel.skin = skin;
