@@ -7,9 +7,9 @@ using UnityEngine;
 public class PriceLevelClass{
 	int priceLevel;
 	float price;
-	public PriceLevelClass(int lv,float num){
-		this.priceLevel = lv;
-		this.price = num;
+	public PriceLevelClass(int level,float price){
+		this.priceLevel = level;
+		this.price = price;
 	}
 
 	public int PriceLevel {
